@@ -1,0 +1,27 @@
+namespace com.quaretra.superstar.client.model.asset {
+	/// <summary>
+	/// Up to five rewards for a given month and day. Slots left null are unused. birthday is
+	/// nullable and is only set on some entries.
+	/// </summary>
+	public class AttendanceData : IAsset {
+		public short? headerIconType;
+		public short? iconType1;
+		public short? iconType2;
+		public short? iconType3;
+		public short? iconType4;
+		public short? iconType5;
+		public short? icon1;
+		public short? icon2;
+		public short? icon3;
+		public short? icon4;
+		public short? icon5;
+		public short? birthday;
+		public short months;
+		public short days;
+		public int? quantity1;
+		public int? quantity2;
+		public int? quantity3;
+		public int? quantity4;
+		public int? quantity5;
+	}
+}

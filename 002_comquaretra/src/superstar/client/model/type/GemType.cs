@@ -1,0 +1,14 @@
+namespace com.quaretra.superstar.client.model.type
+{
+	/// <summary>
+	/// Values are implicit from zero, so member order fixes them.
+	/// </summary>
+	public enum GemType
+	{
+		GEM_NORMAL,
+
+		GEM_SPECIAL,
+
+		GEM_EVENT
+	}
+}
