@@ -184,7 +184,7 @@ public class NewsView : com.quaretra.superstar.app.view.View
 
         GroupPanelView.Params param = new GroupPanelView.Params();
         param.newsType = InfoDisplayObject.NewsType.ImageNews;
-        param.newsParams = new com.quaretra.superstar.app.view.GameNewsObject.Params();
+        param.newsParams = new GameNewsObject.Params();
         param.newsParams.ids = e.offsetIndex;
         param.newsParams.path = (TexturePath)newsData.ImageDownloadPath;
 

@@ -7,5 +7,8 @@ namespace UnityEngine
 		public float y;
 		public float width;
 		public float height;
+
+		public float xMin { get { return x; } }
+		public float yMax { get { return y + height; } }
 	}
 }

@@ -363,7 +363,7 @@ namespace com.quaretra.superstar.app.control
 
                 switch (loginResult)
                 {
-                    case LoginControl.LOGIN_RESULT.OK:
+                    case LoginControl.LOGIN_RESULT.Ok:
                         if (provideList != null)
                         {
                             ProvideControl.Clear();

@@ -41,6 +41,11 @@ namespace com.quaretra.superstar.app.control {
 		public static int LoadingTipCount { get; set; }
 		public static float LoadingTipTerm { get; set; }
 
+		// Observer ids LeagueWeeklyControl notifies: the status bar's league (VIEW_EVENT.League);
+		// the code gives LayoutOf.Event no number (804 is free).
+		public static class Layout { public const int LeagueWeekly = (int)Define.VIEW_EVENT.League; }
+		public static class LayoutOf { public static class Event { public const int LeagueWeekly = 804; } }
+
 		/// <summary>
 		/// Calls Close first so a second Open does not register the same handlers twice or keep
 		/// textures and panels from the previous session.

@@ -181,7 +181,7 @@ namespace com.quaretra.superstar.app.popup {
     }
 
     private void OnReceiveDaily(GameObject go) {
-      this.SoundFx.Play(AssetControl.SOUND_SELECT);
+      SoundFx.Play(AssetControl.SOUND_SELECT);
       // Day and month rollovers are checked before any claim, so a reward is never requested
       // against a stale calendar. Each check opens its own notice and returns true.
       if (this.NoticeDayChanged() || this.NoticeMonthChanged())
@@ -267,7 +267,7 @@ namespace com.quaretra.superstar.app.popup {
         string icon = LocaleControl.GetString(31011001);
         string title = LocaleControl.GetString(31012001);
         string btnOkText = LocaleControl.GetString(31014001);
-        com.quaretra.superstar.app.control.contents.ProvideControl.AddParams(new com.quaretra.superstar.app.control.contents.ProvideControl.Params(com.quaretra.superstar.app.control.contents.ProvideControl.TYPE.All, icon, title, btnOkText, new Color32?(), (Color32?) null));
+        com.quaretra.superstar.app.control.contents.ProvideControl.AddParams(new com.quaretra.superstar.app.control.contents.ProvideControl.Params(com.quaretra.superstar.app.control.contents.ProvideControl.TYPE.All, icon, title, btnOkText, new Color32?(), (string) null));
         com.quaretra.superstar.app.control.contents.ProvideControl.Open((System.Action) (() => this.PopAttendanceAddon(0, AttendanceRewardPopup.POPTYPE.ContinuingReceived, (Popup.OnResultCallback) ((pop, btn) => {
           this.BtnOkEnable = true;
           this.SetCalendarTouchState(true);
@@ -327,7 +327,7 @@ namespace com.quaretra.superstar.app.popup {
       com.quaretra.superstar.app.control.contents.AttendanceSystemControl.CheckAttendance((System.Action<com.quaretra.superstar.app.control.contents.AttendanceSystemControl.CHECK_ATTENDANCE_RESULT, List<com.quaretra.superstar.app.control.contents.ProvideControl.Data>>) ((result, list) => {
         LoadingIndicator.Complete();
         switch (result) {
-          case com.quaretra.superstar.app.control.contents.AttendanceSystemControl.CHECK_ATTENDANCE_RESULT.OK:
+          case com.quaretra.superstar.app.control.contents.AttendanceSystemControl.CHECK_ATTENDANCE_RESULT.Ok:
             this.BtnOkEnable = false;
             this.SetCalendarTouchState(false);
             com.quaretra.superstar.app.control.contents.ProvideControl.Clear();
@@ -335,7 +335,7 @@ namespace com.quaretra.superstar.app.popup {
             string icon = LocaleControl.GetString(31011001);
             string title = LocaleControl.GetString(31012001);
             string btnOkText = LocaleControl.GetString(31014001);
-            com.quaretra.superstar.app.control.contents.ProvideControl.AddParams(new com.quaretra.superstar.app.control.contents.ProvideControl.Params(com.quaretra.superstar.app.control.contents.ProvideControl.TYPE.All, icon, title, btnOkText, new Color32?(), (Color32?) null));
+            com.quaretra.superstar.app.control.contents.ProvideControl.AddParams(new com.quaretra.superstar.app.control.contents.ProvideControl.Params(com.quaretra.superstar.app.control.contents.ProvideControl.TYPE.All, icon, title, btnOkText, new Color32?(), (string) null));
             com.quaretra.superstar.app.control.contents.ProvideControl.Open((System.Action) (() => this.PopAttendanceAddon(index, AttendanceRewardPopup.POPTYPE.Received, (Popup.OnResultCallback) ((pop, btn) => this.Show()))), string.Empty);
             break;
           default:
@@ -401,7 +401,7 @@ namespace com.quaretra.superstar.app.popup {
         com.quaretra.superstar.app.control.contents.AttendanceSystemControl.GetAttendanceInfo((System.Action<com.quaretra.superstar.app.control.contents.AttendanceSystemControl.CHECK_ATTENDANCE_RESULT, List<com.quaretra.superstar.app.control.contents.ProvideControl.Data>>) ((result, list) => {
           LoadingIndicator.Complete();
           switch (result) {
-            case com.quaretra.superstar.app.control.contents.AttendanceSystemControl.CHECK_ATTENDANCE_RESULT.OK:
+            case com.quaretra.superstar.app.control.contents.AttendanceSystemControl.CHECK_ATTENDANCE_RESULT.Ok:
               Params paramBuffer = (Params) this.ParamBuffer;
               // lastOpenTime is reset before the rebuild so that later rollover checks compare
               // against the new month.

@@ -77,7 +77,7 @@ namespace com.quaretra.superstar.app.popup
 				{
 				        switch (result)
 				        {
-				            case AttendanceSystemControl.CHECK_ATTENDANCE_RESULT.Success:
+				            case AttendanceSystemControl.CHECK_ATTENDANCE_RESULT.Ok:
 							{
 								p.attendancePopup.PlayReceiveAnimation(p.index );
 							}

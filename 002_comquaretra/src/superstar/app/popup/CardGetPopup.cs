@@ -304,7 +304,7 @@ namespace com.quaretra.superstar.app.popup
 			{
 				case TYPE.One:
 				{
-					if ( CardGet.State == CardGetObject.STATE.Open )
+					if ( CardGet.State == CardGetObject.STATE.Loop )
 					{
 						CardGet.OnNext();
 						return;
@@ -315,7 +315,7 @@ namespace com.quaretra.superstar.app.popup
 
 				case TYPE.Normal:
 				{
-					if ( CardPackOpenNormal.State == CardPackOpenObject.STATE.OPEN )
+					if ( CardPackOpenNormal.State == CardPackOpenObject.STATE.Loop )
 					{
 						CardPackOpenNormal.OnNext();
 						return;
@@ -326,7 +326,7 @@ namespace com.quaretra.superstar.app.popup
 
 				case TYPE.Premium:
 				{
-					if ( CardPackOpenPremium.State == CardPackOpenObject.STATE.OPEN )
+					if ( CardPackOpenPremium.State == CardPackOpenObject.STATE.Loop )
 					{
 						CardPackOpenPremium.OnNext();
 						return;

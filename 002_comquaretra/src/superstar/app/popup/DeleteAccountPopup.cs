@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using com.quaretra.superstar.client.command;
-using com.quaretra.superstar.client.Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.view;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using com.quaretra.superstar.app.control;
 
 namespace com.quaretra.superstar.app.popup {
 	/// <summary>

@@ -106,7 +106,7 @@ namespace com.quaretra.superstar.app.popup {
 					{
 	        			case  control.contents.UserControl.CHANGE_LANGUAGE_RESULT.Ok:
 							// Observers are notified before LanguageCode itself is updated.
-							control.based.ObserverMap.NotifyObservers(control.Message.LANGUAGE_INGAME_REFRESH, null);
+							control.based.ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.Language, null);
 
 							control.LocaleControl.LanguageCode = SelectLocale;
 		

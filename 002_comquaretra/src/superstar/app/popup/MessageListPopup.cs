@@ -236,7 +236,7 @@ public class MessageListPopup : Popup
 
             switch (result)
             {
-                case MessageControl.TAKE_ATTACHMENT_ALL_RESULT.Success:
+                case MessageControl.TAKE_ATTACHMENT_ALL_RESULT.OK:
                     // A successful claim-all with no rewards is treated as a full card inventory.
                     if (list.Count < 1) {
                         Receipt_Except_InvenFull();

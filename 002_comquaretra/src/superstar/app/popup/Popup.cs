@@ -307,7 +307,7 @@ namespace com.quaretra.superstar.app.popup
         /// <param name='name'>名前.</param>
         /// <param name='p'>パラメータ.</param>
         /// <param name='callback'>コールバック.</param>
-        public static Popup Open(string name, Params p, OnResultCallback callback)
+        public static Popup Open(string name, Params p, OnResultCallback callback = null)
         {
             Popup pop = Popup.Get(name);
             if (null != pop)
@@ -323,7 +323,7 @@ namespace com.quaretra.superstar.app.popup
         /// A popup that is already cached opens immediately; otherwise its scene is loaded
         /// asynchronously, and this method returns before the popup opens.
         /// </summary>
-        public static void OpenByScene(string name, Params p, OnResultCallback callback)
+        public static void OpenByScene(string name, Params p, OnResultCallback callback = null)
         {
             Popup pop = null;
             if(Map.TryGetValue(name, out pop)) {

@@ -153,7 +153,7 @@ namespace com.quaretra.superstar.app.popup
 						{
 							RecommendStoreControl.Data recommend = RecommendStoreControl.DisplayList[i];
 							
-							if (recommend != null && recommend.Type == RecommendStoreControl.TYPE.BUY_WITH_MONEY)
+							if (recommend != null && recommend.Type == RecommendStoreControl.TYPE.TIME_LIMIT)
 							{
 								TimeSpan span = recommend.DisplayTerm.EndAt - now;
 								
@@ -473,7 +473,7 @@ namespace com.quaretra.superstar.app.popup
 					switch (recommend.Type)
 					{
 						//タイム制限商品
-						case RecommendStoreControl.TYPE.BUY_WITH_MONEY:
+						case RecommendStoreControl.TYPE.TIME_LIMIT:
 							param.isTimeLimit     = true;
 							param.timeLimitHeader = LocaleControl.GetString(CommandType.CMDGET_STRING_62503_010);
 							break;

@@ -314,7 +314,7 @@ namespace com.quaretra.superstar.app.popup
 				{
 					// 플레이한 음악의 데이터를 찾아온다.
 					int music = ranking.GetRecordMusic(n);
-					MusicControl.Data musicData = MusicControl.GetData(music);
+					MusicControl.Data musicData = MusicControl.GetData((short)music);
 
 					// 플레이한 음악 데이터가 없으면 디폴트 상태로 표시한다.
 					if (musicData == null)

@@ -17,7 +17,7 @@ using com.quaretra.superstar.app.control.contents.bank;
 
 namespace com.quaretra.superstar.app.popup
 {
-	public class CardIntensifyPopup : global::Popup
+	public class CardIntensifyPopup : Popup
 	{
 		public enum STATE
 		{
@@ -26,14 +26,14 @@ namespace com.quaretra.superstar.app.popup
 			Result = 2
 		}
 
-		public class Result : global::Popup.Result
+		public class Result : Popup.Result
 		{
 			public bool isMaxLevel;
 			public bool isNotEnough;
 			public bool isMissMatchPrice;
 		}
 
-		public class Params : global::Popup.Params
+		public class Params : Popup.Params
 		{
 			public TexturePath succeedPath;
 			public TexturePath failedPath;
@@ -273,13 +273,13 @@ namespace com.quaretra.superstar.app.popup
 
 			Hide ();
 			
-			global::Popup.Params param = new global::Popup.Params ();
+			Popup.Params param = new Popup.Params ();
 			param.icon = LocaleControl.GetString ( 60401001 );
 			param.title = LocaleControl.GetString ( 60402001 ); 
 			param.message = LocaleControl.GetString ( 60403002 );
 			param.btnOkText = LocaleControl.GetString ( 60404001 );
 			
-			global::Popup.Open ( "Popup_Notice_1Btn", param, (global::Popup open, global::Popup.Result btn) => {
+			Popup.Open ( "Popup_Notice_1Btn", param, (Popup open, Popup.Result btn) => {
 				result.isNotEnough = true;
 				Close ();
 			});
@@ -291,13 +291,13 @@ namespace com.quaretra.superstar.app.popup
 
 			Hide ();
 			
-			global::Popup.Params param = new global::Popup.Params ();
+			Popup.Params param = new Popup.Params ();
 			param.icon = LocaleControl.GetString ( 52011001 );
 			param.title = LocaleControl.GetString ( 52012001 ); 
 			param.message = LocaleControl.GetString ( 52013001 );
 			param.btnOkText = LocaleControl.GetString ( 52014001 );
 			
-			global::Popup.Open ( "Popup_Notice_1Btn", param, (global::Popup open, global::Popup.Result btn) => {
+			Popup.Open ( "Popup_Notice_1Btn", param, (Popup open, Popup.Result btn) => {
 				result.isMissMatchPrice = true;
 				Close ();
 			});
@@ -550,7 +550,7 @@ namespace com.quaretra.superstar.app.popup
 			}
 		}
 		
-		protected override global::Popup.Result AllocResultType ()
+		protected override Popup.Result AllocResultType ()
 		{
 			return new Result ();
 		}

@@ -9,9 +9,9 @@ namespace com.quaretra.superstar.app.popup
 	/// <summary>
 	/// Shows a card and the gold it sells for; the price text gets a plus sign and comma grouping.
 	/// </summary>
-	class CardSellPopup : global::Popup
+	class CardSellPopup : Popup
 	{
-		public class Params : global::Popup.Params
+		public class Params : Popup.Params
 		{
 			public CardObject.Params cardParam;
 			public int price;

@@ -7,9 +7,9 @@ using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup
 {
-    public class ChangeEmailPopup : global::Popup
+    public class ChangeEmailPopup : Popup
     {
-        public class Params : global::Popup.Params
+        public class Params : Popup.Params
         {
             public string btnChangeText;
             public Action changeCallback;

@@ -97,7 +97,7 @@ namespace com.quaretra.superstar.app.scene
             
             MusicControl.Data md = GameControl.SelectedMusic;
             Difficult hardness = GameControl.SelectedDifficult;
-            if(GameControl.PlayMode == GameControl.PLAYMODE_TYPE.Normal) {
+            if(GameControl.PlayMode == GameControl.PLAYMODE_TYPE.Game) {
                 MainView.ShowNormalLayout();
                 
                 //- 일반 플레이, 톱 배너 데이터는 바로 설정
@@ -349,7 +349,7 @@ namespace com.quaretra.superstar.app.scene
                             ApiExceptControl.Except(Client.NetworkHandler.lastErrorCode);
                             break;
                     }
-                }, (GameControl.PlayMode == GameControl.PLAYMODE_TYPE.Normal) && (TutorialControl.IsCompleted == true));
+                }, (GameControl.PlayMode == GameControl.PLAYMODE_TYPE.Game) && (TutorialControl.IsCompleted == true));
             }
             
             // 로딩 코루틴 기동

@@ -123,28 +123,28 @@ namespace com.quaretra.superstar.app.scene
 
 			MainView = (InventoryView)MainViewComponent;
 
-			MainView.AddEvent((int)InventoryView.EVENT.BtnBlock, (@evt, @go) => OnBlock());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnSortSwitch, (@evt, @go) => OnSortSwitch());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnSortGroup, (@evt, @go) => OnSortGroup());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnSortNewest, (@evt, @go) => OnSortSelect(CARD_SORT.Newest));
-			MainView.AddEvent((int)InventoryView.EVENT.BtnSortHighGrade, (@evt, @go) => OnSortSelect(CARD_SORT.HighGrade));
-			MainView.AddEvent((int)InventoryView.EVENT.BtnSortLowGrade, (@evt, @go) => OnSortSelect(CARD_SORT.LowGrade));
-			MainView.AddEvent((int)InventoryView.EVENT.BtnShop, (@evt, @go) => ViewControl.OpenShop(ShopPopup.TYPE.CardPack, null));
-			MainView.AddEvent((int)InventoryView.EVENT.BtnGroupLeft, (@evt, @go) => OnGroupArrow(true));
-			MainView.AddEvent((int)InventoryView.EVENT.BtnGroupRight, (@evt, @go) => OnGroupArrow(false));
+			MainView.AddEvent((int)InventoryView.EVENT.Block, (@evt, @go) => OnBlock());
+			MainView.AddEvent((int)InventoryView.EVENT.SortSwitch, (@evt, @go) => OnSortSwitch());
+			MainView.AddEvent((int)InventoryView.EVENT.SortGroup, (@evt, @go) => OnSortGroup());
+			MainView.AddEvent((int)InventoryView.EVENT.SortNewest, (@evt, @go) => OnSortSelect(CARD_SORT.Newest));
+			MainView.AddEvent((int)InventoryView.EVENT.SortHighGrade, (@evt, @go) => OnSortSelect(CARD_SORT.HighGrade));
+			MainView.AddEvent((int)InventoryView.EVENT.SortLowGrade, (@evt, @go) => OnSortSelect(CARD_SORT.LowGrade));
+			MainView.AddEvent((int)InventoryView.EVENT.Shop, (@evt, @go) => ViewControl.OpenShop(ShopPopup.TYPE.CardPack, null));
+			MainView.AddEvent((int)InventoryView.EVENT.GroupArrowLeft, (@evt, @go) => OnGroupArrow(true));
+			MainView.AddEvent((int)InventoryView.EVENT.GroupArrowRight, (@evt, @go) => OnGroupArrow(false));
 			// The control name is the artist slot index within the group.
-			MainView.AddEvent((int)InventoryView.EVENT.BtnGroupCard, (@evt, @go) => OnGroupCard(int.Parse(@go.name)));
+			MainView.AddEvent((int)InventoryView.EVENT.GroupCard, (@evt, @go) => OnGroupCard(int.Parse(@go.name)));
 			// The control name holds an absolute item index, and subtracting the panel offset
 			// gives the index into CardList.
-			MainView.AddEvent((int)InventoryView.EVENT.BtnCard, (@evt, @go) => OnCard(int.Parse(@go.name) - MainView.CardListPanel.ItemOffsetCount));
-			MainView.AddEvent((int)InventoryView.EVENT.BtnSell, (@evt, @go) => OnSell());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnIntensify, (@evt, @go) => OnIntensify());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnEquip, (@evt, @go) => OnEquip());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnUnequip, (@evt, @go) => OnUnequip());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnCardEquip, (@evt, @go) => OnExecuteEquip());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnMaterialCard, (@evt, @go) => OnMaterialCard(int.Parse(@go.name)));
-			MainView.AddEvent((int)InventoryView.EVENT.BtnRecommand, (@evt, @go) => OnRecommand());
-			MainView.AddEvent((int)InventoryView.EVENT.BtnIntensifyTry, (@evt, @go) => OnIntensifyTry());
+			MainView.AddEvent((int)InventoryView.EVENT.Card, (@evt, @go) => OnCard(int.Parse(@go.name) - MainView.CardListPanel.ItemOffsetCount));
+			MainView.AddEvent((int)InventoryView.EVENT.Sell, (@evt, @go) => OnSell());
+			MainView.AddEvent((int)InventoryView.EVENT.Intensify, (@evt, @go) => OnIntensify());
+			MainView.AddEvent((int)InventoryView.EVENT.Equip, (@evt, @go) => OnEquip());
+			MainView.AddEvent((int)InventoryView.EVENT.Unequip, (@evt, @go) => OnUnequip());
+			MainView.AddEvent((int)InventoryView.EVENT.ExecuteEquip, (@evt, @go) => OnExecuteEquip());
+			MainView.AddEvent((int)InventoryView.EVENT.MaterialCard, (@evt, @go) => OnMaterialCard(int.Parse(@go.name)));
+			MainView.AddEvent((int)InventoryView.EVENT.Recommend, (@evt, @go) => OnRecommand());
+			MainView.AddEvent((int)InventoryView.EVENT.IntensifyTry, (@evt, @go) => OnIntensifyTry());
 
 			// 등록한 카드를 지켜본다
 			ObserverMap.Regist(

@@ -95,41 +95,41 @@ namespace com.quaretra.superstar.app.scene
             // -1 means no news-selected song. OnNext uses the same value for "no selection".
             GameControl.NewsSelectedMusicCode = -1; // Clear NewsSelectedMusic
 
-            MainView.AddEvent((int)LobbyView.BUTTON.InventoryButton,
+            MainView.AddEvent((int)LobbyView.EVENT.Inventory,
                 (int evt, GameObject go) => {
                     OnInventory();
                 });
 
-            MainView.AddEvent((int)LobbyView.BUTTON.ShopButton,
+            MainView.AddEvent((int)LobbyView.EVENT.Shop,
                 (int evt, GameObject go) =>
                 {
                     OnShop();
                 });
 
-            MainView.AddEvent((int)LobbyView.BUTTON.MessageButton,
+            MainView.AddEvent((int)LobbyView.EVENT.Message,
                 (int evt, GameObject go) =>
                 {
                     OnMessage();
                 });
 
-            MainView.AddEvent((int)LobbyView.BUTTON.NextButton,
+            MainView.AddEvent((int)LobbyView.EVENT.Next,
                 (int evt, GameObject go) =>
                 {
                     OnNext();
                 });
 
-            MainView.AddEvent((int)LobbyView.BUTTON.BtnGameNews,
+            MainView.AddEvent((int)LobbyView.EVENT.GameNews,
                 (int evt, GameObject go) =>
                 {
                     OnGameNews(go);
                 });
-            MainView.AddEvent((int)LobbyView.BUTTON.BtnRankItem,
+            MainView.AddEvent((int)LobbyView.EVENT.RankItem,
                 (int evt, GameObject go) =>
                 {
                     OnRankItem(go);
 
                 });
-            MainView.AddEvent((int)LobbyView.BUTTON.HelpButton,
+            MainView.AddEvent((int)LobbyView.EVENT.opeHelp,
                 (int evt, GameObject go) =>
                 {
                     OnHelp();
@@ -140,7 +140,7 @@ namespace com.quaretra.superstar.app.scene
             // turns it on.
             MainView.BtnMessageNewMark.gameObject.SetActive(MessageControl.IsNewMark);
 
-            MainView.AddEvent((int)LobbyView.BUTTON.ExitButton,
+            MainView.AddEvent((int)LobbyView.EVENT.GameExit,
                 (int evt, GameObject go) => {
                     OnExitGame();
                 });

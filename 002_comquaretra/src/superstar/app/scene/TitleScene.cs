@@ -346,7 +346,7 @@ namespace com.quaretra.superstar.app.scene {
 			MainView.ShowVersion(VersionString);
 			// An installed asset version of 0 means no data has been installed yet, so the
 			// first-download gauge is shown.
-			MainView.ShowLoadingGauge((AssetControl.InstalledAssetVersion == 0) ? TitleView.LOADING_TYPE.FirstDownload : TitleView.LOADING_TYPE.Loading);
+			MainView.ShowLoadingGauge((AssetControl.InstalledAssetVersion == 0) ? TitleView.LOADING_TYPE.First : TitleView.LOADING_TYPE.Loading);
 			MainView.StartLoadingGauge();
 
 			StartShowLoadingTip();

@@ -35,7 +35,7 @@ namespace com.quaretra.superstar.app.view
             set {BtnMessage.functionName = value;}
         }
         // 有効・無効を設定
-        public bool IsEnable
+        public virtual bool IsEnable
         {
             get
             {

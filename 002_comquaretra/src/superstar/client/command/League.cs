@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Client;
+using static com.quaretra.superstar.client.Client;
 using app = com.quaretra.superstar.app;
 using prefs = com.quaretra.superstar.app.preferences;
 using client = com.quaretra.superstar.client;

@@ -12,6 +12,9 @@ namespace com.quaretra.superstar.app.control.based {
 public static class ObserverMap {
   private const string CLASSNAME = "ObserverMap";
 
+  // Ids StoreControl notifies, as PromotionControl registers them; NORMAL_EVENTS has no number in the code (803 is free).
+  public static class NOTIFY_ID { public const int REWARD_TO_DIAMOND = 502, CONSUME_TO_DIAMOND = 503, CONSUME_TO_GOLD = 504, NORMAL_EVENTS = 803; }
+
   public static Dictionary<int, LinkedList<Action<int, object>>> Map {
     get;
     private set;

@@ -4,7 +4,7 @@ using UnityEngine;
 using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.client;
 using com.quaretra.superstar.client.command;
-using com.quaretra.superstar.client.Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.storage;
 using com.quaretra.superstar.client.model.asset;

@@ -14,6 +14,9 @@ namespace com.quaretra.superstar.app.control.contents
     {
         private const string CLASSNAME = "ExtraResourceControl";
 
+        // The tutorial (auto-sync) play's background row.
+        public enum RESOURCE_ID { TutoBG = com.quaretra.superstar.client.model.type.ExtraResourceCodes.AUTO_SYNC }
+
         public static bool IsOpened
         {
             get;

@@ -8,7 +8,7 @@ using com.quaretra.superstar.app.control.contents.model;
 using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.util;
 using com.quaretra.superstar.app.view;
-using com.quaretra.superstar.client.Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.command;
 using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.model.account.based;

@@ -4,7 +4,7 @@ using com.quaretra.superstar.app;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.client;
-using com.quaretra.superstar.client.Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.command;
 using com.quaretra.superstar.client.master;
 using com.quaretra.superstar.client.master.info;

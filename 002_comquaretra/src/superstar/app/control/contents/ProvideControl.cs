@@ -607,7 +607,7 @@ namespace com.quaretra.superstar.app.control.contents
 				LoadingIndicator.Active();
 				MessageControl.GetMessageList(true, delegate(MessageControl.GET_MESSAGE_LIST_RESULT result) {
 					LoadingIndicator.Complete();
-					if( result == MessageControl.GET_MESSAGE_LIST_RESULT.OK ) {
+					if( result == MessageControl.GET_MESSAGE_LIST_RESULT.Ok ) {
 						ProvideControl.OpenPopup(tag);
 					}
 				});

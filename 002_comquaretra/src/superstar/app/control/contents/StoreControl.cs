@@ -279,7 +279,7 @@ public enum TYPE {
 		string base64EncodedReceipt = Convert.ToBase64String(receipt);
 				
 		checkFunc(
-				delegate(Client.NetworkHandler handle, model.account.RecentProvideWithEvents recentProvideWithEvents)
+				delegate(Client.NetworkHandler handle, client.model.account.RecentProvideWithEvents recentProvideWithEvents)
 				{
 					if (handle.isSucceed)
 					{
@@ -297,7 +297,7 @@ public enum TYPE {
 				VersionControl.TargetDevice).setTimer(60, -1);
 	}
 	
-	private static List<ProvideControl.Data> IAP_GenerateProvideList(List<model.account.RecentProvide> list)
+	private static List<ProvideControl.Data> IAP_GenerateProvideList(List<client.model.account.RecentProvide> list)
 	{
 		List<ProvideControl.Data> provideList	= ProvideControl.CreateList(list);
 		if (null != provideList)
@@ -395,8 +395,8 @@ public enum TYPE {
 		return IAP_RESULT.Except;
 	}
 	
-	public delegate Client.NetworkHandler BeginFunc(Action<Client.NetworkHandler, long?> callback, short code, String clientVersion, model.type.Device device);
-	public delegate Client.NetworkHandler CheckFunc(Action<Client.NetworkHandler, model.account.RecentProvideWithEvents> callback, long purchaseObjectID, String base64EncodedReceipt, model.type.Device device);
+	public delegate Client.NetworkHandler BeginFunc(Action<Client.NetworkHandler, long?> callback, short code, String clientVersion, client.model.type.Device device);
+	public delegate Client.NetworkHandler CheckFunc(Action<Client.NetworkHandler, client.model.account.RecentProvideWithEvents> callback, long purchaseObjectID, String base64EncodedReceipt, client.model.type.Device device);
 
     ///! 未処理の課金情報追加
     private struct StoreApiInfo
@@ -482,7 +482,7 @@ public enum TYPE {
 		RhythmPoint,		// リズムポイント
 	}
 
-    private delegate Client.NetworkHandler buyFunc(Action<Client.NetworkHandler, List<model.account.RecentProvide>> callback, short code);
+    private delegate Client.NetworkHandler buyFunc(Action<Client.NetworkHandler, List<client.model.account.RecentProvide>> callback, short code);
     /// <summary>
     /// The local balance is checked before any request, returning -32201 for diamonds or -32202 for
     /// rhythm points without contacting the server.
@@ -510,7 +510,7 @@ public enum TYPE {
 		}
 		
 		func(
-			delegate(Client.NetworkHandler handle, List<model.account.RecentProvide> list)
+			delegate(Client.NetworkHandler handle, List<client.model.account.RecentProvide> list)
 			{
 				if (handle.isSucceed)
 				{
@@ -627,11 +627,11 @@ public enum TYPE {
 	public static void GetPurchaseEvent(Action<GET_FIRST_PURCHASE_STATUS_RESULT> callback)
 	{
 		Store.getPurchaseEvent(
-			delegate(Client.NetworkHandler handle, List<model.account.PurchaseEventStatus> list)
+			delegate(Client.NetworkHandler handle, List<client.model.account.PurchaseEventStatus> list)
 			{
 				if (handle.isSucceed)
 				{
-                    foreach (model.account.PurchaseEventStatus ev in list)
+                    foreach (client.model.account.PurchaseEventStatus ev in list)
                     {
                         // Status codes with no matching event data are ignored.
                         CashPurchaseEventDataControl.Data d = CashPurchaseEventDataControl.GetData(ev.code);
@@ -655,7 +655,7 @@ public enum TYPE {
 	public static void GetBuyCount(Action<GET_BUY_COUNT_RESULT> callback)
 	{
 		Store.getBuyCount(
-			delegate(Client.NetworkHandler handle, List<model.account.RecommendBuyCount> list)
+			delegate(Client.NetworkHandler handle, List<client.model.account.RecommendBuyCount> list)
 			{
 				if (handle.isSucceed)
 				{
@@ -666,7 +666,7 @@ public enum TYPE {
 			        }
 
 			        if (CountMap != null)
-			        foreach (model.account.RecommendBuyCount buy in list)
+			        foreach (client.model.account.RecommendBuyCount buy in list)
 			        {
 			            // Add throws if the server sends the same code twice.
 			            CountMap.Add(buy.code, buy.buyCount);

@@ -1,7 +1,7 @@
 using App;
 using UnityEngine;
 using com.quaretra.superstar.client.model.type;
-using com.quaretra.superstar.client.Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.app.view.popup;
 using com.quaretra.superstar.app.view.main;

@@ -8,7 +8,7 @@ using com.quaretra.superstar.client.model.template;
 using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.client.factory;
-using com.quaretra.superstar.client.Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.command;
 using com.quaretra.superstar.app.util;
 using App;

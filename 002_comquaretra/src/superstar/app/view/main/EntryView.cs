@@ -13,6 +13,11 @@ namespace com.quaretra.superstar.app.view.main
             DoneSM
         }
 
+        public enum EventID
+        {
+            CreatedEmblem
+        }
+
         public GameObject bg { get; private set; }
 
         public UICache Kakao = null;
@@ -25,6 +30,12 @@ namespace com.quaretra.superstar.app.view.main
             SM.Rebuild(SM.gameObject, false);
 
             bg = transform.FindChild("UI Root (2D)/MainPanel/bg").gameObject;
+        }
+
+        // Start runs after the scene's OnOpen has added the handler, which starts the emblem build.
+        void Start()
+        {
+            DoEvent((int)EventID.CreatedEmblem);
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ namespace com.quaretra.superstar.client.model.type
         None = -1,
         AUTOSYNC_PLAY = 0,
         PROFILE_SETTING,
+        START = AUTOSYNC_PLAY,
     }
 	
 	/// <summary>
@@ -42,6 +43,7 @@ namespace com.quaretra.superstar.client.model.type
 		PERFECT,
 		GOOD,
 		MISS,
+		STAGE_CLEAR = CLEAR,
 	}
 	
 	public enum OperatorType
@@ -80,5 +82,7 @@ namespace com.quaretra.superstar.client.model.type
     public enum MusicType
     {
         FREE = 0,
+        BASE = 1,
+        MUSIC = 2,
     }
 }

@@ -30,6 +30,7 @@ namespace com.quaretra.superstar.client.model.type
         S = 3,
         R = 4,
         MAX_COUNT = 5,
+        Max = R,
     }
 
     public enum CardIntensifyResult
@@ -37,6 +38,7 @@ namespace com.quaretra.superstar.client.model.type
         SUCCESS = 0,
         FAILED = 1,
         ABORT = 2,
+        Succeed = SUCCESS,
     }
 
     /// <summary>
@@ -173,5 +175,6 @@ namespace com.quaretra.superstar.client.model.type
         EASY = 0,
         NORMAL = 1,
         HARD = 2,
+        UNCHOSEN = -1,
     }
 }

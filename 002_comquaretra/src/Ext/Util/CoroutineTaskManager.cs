@@ -1,0 +1,149 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs IEnumerator tasks without an owning MonoBehaviour, like the engine's coroutines: the first
+/// step runs inside AddTask, later steps on a hidden DontDestroyOnLoad runner. A yielded null or
+/// number resumes next frame, WaitForEndOfFrame at the end of the frame (LateUpdate),
+/// WaitForSeconds after that much game time, AsyncOperation once done, and a yielded IEnumerator
+/// runs nested until it ends. An exception ends the task and is logged.
+/// </summary>
+public static class CoroutineTaskManager
+{
+	enum WAIT { Frame, EndOfFrame, Seconds, Async }
+
+	sealed class Task
+	{
+		public Coroutine Handle;
+		public Stack<IEnumerator> Stack = new Stack<IEnumerator>();
+		public WAIT Wait;
+		public int Frame;
+		public bool InLate;
+		public float Until;
+		public AsyncOperation Async;
+		public bool Removed;
+	}
+
+	/// <summary>The hidden runner; its Update and LateUpdate drive the tasks.</summary>
+	public sealed class Runner : MonoBehaviour
+	{
+		void Update()
+		{
+			++FrameNo;
+			Step(false);
+		}
+
+		void LateUpdate()
+		{
+			Step(true);
+		}
+	}
+
+	static readonly List<Task> Tasks = new List<Task>();
+	static Runner Instance;
+	static int FrameNo;
+
+	public static Coroutine AddTask(IEnumerator routine)
+	{
+		if (routine == null) {
+			throw new ArgumentNullException("routine");
+		}
+		if (Instance == null) {
+			GameObject go = new GameObject("CoroutineTaskManager");
+			UnityEngine.Object.DontDestroyOnLoad(go);
+			Instance = go.AddComponent<Runner>();
+		}
+		Task t = new Task { Handle = new Coroutine() };
+		t.Stack.Push(routine);
+		Tasks.Add(t);
+		Advance(t, false);
+		return t.Handle;
+	}
+
+	public static void RemoveTask(Coroutine c)
+	{
+		for (int i = 0; i < Tasks.Count; ++i) {
+			if (Tasks[i].Handle == c) {
+				Tasks[i].Removed = true;
+				Tasks.RemoveAt(i);
+				return;
+			}
+		}
+	}
+
+	static void Step(bool late)
+	{
+		Task[] snapshot = Tasks.ToArray();
+		foreach (Task t in snapshot) {
+			if (t.Removed) {
+				continue;
+			}
+			bool ready;
+			switch (t.Wait) {
+			case WAIT.EndOfFrame: ready = late && (!t.InLate || t.Frame < FrameNo); break;
+			case WAIT.Seconds: ready = !late && Time.time >= t.Until; break;
+			case WAIT.Async: ready = !late && (t.Async == null || t.Async.isDone); break;
+			default: ready = !late && t.Frame < FrameNo; break;
+			}
+			if (ready) {
+				Advance(t, late);
+			}
+		}
+	}
+
+	/// <summary>Steps the innermost enumerator until it yields something to wait on.</summary>
+	static void Advance(Task t, bool late)
+	{
+		for (;;) {
+			IEnumerator e = t.Stack.Peek();
+			bool more;
+			try {
+				more = e.MoveNext();
+			} catch (Exception ex) {
+				Debug.LogError(ex);
+				Finish(t);
+				return;
+			}
+			if (t.Removed) {
+				return;
+			}
+			if (!more) {
+				t.Stack.Pop();
+				if (t.Stack.Count == 0) {
+					Finish(t);
+					return;
+				}
+				continue;
+			}
+			object y = e.Current;
+			IEnumerator nested = y as IEnumerator;
+			if (nested != null) {
+				t.Stack.Push(nested);
+				continue;
+			}
+			t.Frame = FrameNo;
+			t.InLate = late;
+			t.Async = null;
+			if (y is WaitForEndOfFrame) {
+				t.Wait = WAIT.EndOfFrame;
+			} else if (y is WaitForSeconds) {
+				t.Wait = WAIT.Seconds;
+				t.Until = Time.time + ((WaitForSeconds)y).seconds;
+			} else if (y is AsyncOperation) {
+				t.Wait = WAIT.Async;
+				t.Async = (AsyncOperation)y;
+			} else {
+				t.Wait = WAIT.Frame;
+			}
+			return;
+		}
+	}
+
+	static void Finish(Task t)
+	{
+		t.Removed = true;
+		Tasks.Remove(t);
+	}
+}

@@ -1,0 +1,36 @@
+using com.quaretra.superstar.client.model.type;
+
+namespace com.quaretra.superstar.app
+{
+	/// <summary>
+	/// Text ids of the nickname, star-select and language popups. The names carry no number: each
+	/// is the LocaleCodes key of the same text (the nickname checks use the keys TitleScene uses).
+	/// </summary>
+	public static class StringTable
+	{
+		public enum ID
+		{
+			POPUP_NICKNAME_ICON = LocaleCodes.EDIT_NICKNAME_POP_ICON,
+			POPUP_NICKNAME_TITLE = LocaleCodes.EDIT_NICKNAME_POP_TITLE,
+			POPUP_NICKNAME_DESCRIPTION = LocaleCodes.EDIT_NICKNAME_POP_MSG,
+			POPUP_NICKNAME_OK = LocaleCodes.EDIT_NICKNAME_POP_BTN1,
+			POPUP_NICKNAME_CANCLE = LocaleCodes.EDIT_NICKNAME_POP_BTN2,
+			POPUP_NICKNAME_OK_DIAMOND = LocaleCodes.EDIT_NICKNAME_POP_BTN_BUY,
+			POPUP_NICKNAME_CONFIRM_ICON = LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_ICON,
+			POPUP_NICKNAME_CONFIRM_TITLE = LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_TITLE,
+			POPUP_NICKNAME_CONFIRM_TOP_DESCRIPTION = LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_MSG1,
+			POPUP_NICKNAME_CONFIRM_BOTTOM_DESCRIPTION = LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_MSG2,
+			POPUP_NICKNAME_CONFIRM_OK = LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_BTN1,
+			POPUP_NICKNAME_CONFIRM_CANCLE = LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_BTN2,
+			POPUP_NICKNAME_CONFIRM_OK_DIAMOND = LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_BTN_BUY,
+			COMMON_NICKNAME_TIP_NOT_VALID_LEN_1 = LocaleCodes.VERIFY_TEXT_NICKNAME_LENGTH_NOT_VALID,
+			COMMON_NICKNAME_TIP_HAS_SPACE = LocaleCodes.VERIFY_TEXT_NICKNAME_NOT_VALID,
+			Popup_Select_Star_ICON = LocaleCodes.SELECT_PROFILE_POP_ICON,
+			Popup_Select_Star_TITLE = LocaleCodes.SELECT_PROFILE_POP_TITLE,
+			Popup_Select_Star_DESCRIPTION = LocaleCodes.SELECT_PROFILE_POP_MSG,
+			Popup_Select_Star_OK = LocaleCodes.SELECT_PROFILE_POP_BTN1,
+			Popup_Select_Star_CANCLE = LocaleCodes.SELECT_PROFILE_POP_BTN2,
+			POPUP_LANGUAGE_SETTING_DESCRIPTION = LocaleCodes.LANGUAGE_POP_MSG,
+		}
+	}
+}

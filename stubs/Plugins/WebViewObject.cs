@@ -1,0 +1,86 @@
+// Stand-in for the web view plugin's component WebViewObject (a native browser laid over the game).
+// It renders nothing: it records what it was asked to load, keeps a back history, and sends the
+// page messages its callers handle ("startLoad", then "canGoBackTrue"/"canGoBackFalse", then
+// "finishLoad"), one message a frame from Update, as a page loading would.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class WebViewObject : MonoBehaviour
+{
+	Action<string> callback;
+	readonly Queue<string> messages = new Queue<string>();
+
+	public readonly List<string> LoadedUrls = new List<string>();
+	public readonly List<string> History = new List<string>();
+	public readonly List<string> EtcActions = new List<string>();
+	public bool IsTransparent { get; private set; }
+	public bool IsVisible { get; private set; }
+	public int MarginLeft { get; private set; }
+	public int MarginTop { get; private set; }
+	public int MarginRight { get; private set; }
+	public int MarginBottom { get; private set; }
+
+	public void Init(Action<string> cb, bool transparent)
+	{
+		callback = cb;
+		IsTransparent = transparent;
+	}
+
+	public void LoadURL(string url)
+	{
+		LoadedUrls.Add(url);
+		History.Add(url);
+		QueueLoad();
+	}
+
+	void QueueLoad()
+	{
+		messages.Enqueue("startLoad");
+		messages.Enqueue(History.Count > 1 ? "canGoBackTrue" : "canGoBackFalse");
+		messages.Enqueue("finishLoad");
+	}
+
+	public void SetVisibility(bool visibility)
+	{
+		IsVisible = visibility;
+	}
+
+	public void SetMargins(int left, int top, int right, int bottom)
+	{
+		MarginLeft = left;
+		MarginTop = top;
+		MarginRight = right;
+		MarginBottom = bottom;
+	}
+
+	// "back" goes one page back in the history; every action is recorded.
+	public void SetEtcAction(string action)
+	{
+		EtcActions.Add(action);
+		if (action == "back" && History.Count > 1)
+		{
+			History.RemoveAt(History.Count - 1);
+			QueueLoad();
+		}
+	}
+
+	public void Destroy()
+	{
+		callback = null;
+		messages.Clear();
+		UnityEngine.Object.Destroy(gameObject);
+	}
+
+	void Update()
+	{
+		if (messages.Count > 0)
+		{
+			string msg = messages.Dequeue();
+			if (callback != null)
+			{
+				callback(msg);
+			}
+		}
+	}
+}
