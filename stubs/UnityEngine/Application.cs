@@ -108,7 +108,8 @@ namespace UnityEngine
 				foreach (GameObject go in Engine.objects.ToArray())
 					if (!go.asset && !go.dontDestroy && go.transform.parent == null) Engine.Destroy(go);
 			}
-			new GameObject(name) { placeholder = true };
+			GameObject root = new GameObject(name) { placeholder = true };
+			if (Host.SceneLoaded != null) Host.SceneLoaded(root);
 		}
 
 		internal static void Reset() { targetFrameRate = -1; }

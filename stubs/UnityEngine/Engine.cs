@@ -148,21 +148,29 @@ namespace UnityEngine
 			});
 		}
 
-		static void Fill(Component c)
+		// A plain [Serializable] object in a field gets its own engine-object fields set to the blank
+		// child named after that outer field (a UICache field "Kakao" wraps the child "Kakao").
+		static void Fill(Component c) { Fill(c, c, null, 0); }
+
+		static void Fill(object target, Component c, string child, int depth)
 		{
-			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
 				Type ft = f.FieldType;
-				if (f.GetValue(c) != null) continue;
-				if (ft == typeof(string)) f.SetValue(c, "");
-				else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				if (f.GetValue(target) != null) continue;
+				string name = child ?? f.Name;
+				if (ft == typeof(string)) f.SetValue(target, "");
+				else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
 				else if (IsList(ft) || (ft.IsClass && !typeof(Object).IsAssignableFrom(ft)))
 				{
-					if (!ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
+					if (ft.IsAbstract || ft.GetConstructor(Type.EmptyTypes) == null) continue;
+					object value = Activator.CreateInstance(ft);
+					f.SetValue(target, value);
+					if (!IsList(ft) && depth < 2) Fill(value, c, name, depth + 1);
 				}
-				else if (ft == typeof(GameObject)) f.SetValue(c, BlankChild(c, f.Name));
-				else if (ft == typeof(Transform)) f.SetValue(c, BlankChild(c, f.Name).transform);
-				else if (typeof(Component).IsAssignableFrom(ft)) f.SetValue(c, AddBlankOrExisting(BlankChild(c, f.Name), ft));
+				else if (ft == typeof(GameObject)) f.SetValue(target, BlankChild(c, name));
+				else if (ft == typeof(Transform)) f.SetValue(target, BlankChild(c, name).transform);
+				else if (typeof(Component).IsAssignableFrom(ft)) f.SetValue(target, AddBlankOrExisting(BlankChild(c, name), ft));
 			}
 		}
 

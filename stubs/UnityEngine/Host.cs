@@ -10,6 +10,10 @@ namespace UnityEngine
 		public const float FrameTime = 1f / 60f;
 		static bool inFrame;
 
+		// Called with the placeholder root of each scene that is loaded (named after the scene, or its
+		// index): the host puts there what the scene file would hold (scene 0: the game's start object).
+		public static Action<GameObject> SceneLoaded;
+
 		// Set by Application.Quit; the host ends its frame loop.
 		public static bool QuitRequested { get; internal set; }
 
@@ -57,6 +61,7 @@ namespace UnityEngine
 			Screen.Reset();
 			Random.seed = 0;
 			QuitRequested = false;
+			SceneLoaded = null;
 		}
 
 		// The app goes to (true) or returns from (false) the background: OnApplicationPause(bool) is sent

@@ -174,28 +174,34 @@ public static partial class WWWFile
 		return ret;
 	}
 
+	/// <summary>Runs the queue; if the pump is stopped from outside (Host.Reset), its requests stop too.</summary>
 	static IEnumerator Pump()
 	{
-		for (;;) {
-			yield return null;
-			Result[] notify = Notify.ToArray();
+		try {
+			for (;;) {
+				yield return null;
+				Result[] notify = Notify.ToArray();
+				Notify.Clear();
+				foreach (Result r in notify) {
+					Deliver(r);
+				}
+				while (Pending.Count > 0 && Running.Count < MaxRunning) {
+					Request req = Pending.First.Value;
+					Pending.RemoveFirst();
+					Running.Add(req);
+					Begin(req);
+				}
+				foreach (Request req in Running.ToArray()) {
+					Poll(req);
+				}
+				if (Pending.Count == 0 && Running.Count == 0 && Notify.Count == 0) {
+					yield break;
+				}
+			}
+		} finally {
+			Pumping = false;
 			Notify.Clear();
-			foreach (Result r in notify) {
-				Deliver(r);
-			}
-			while (Pending.Count > 0 && Running.Count < MaxRunning) {
-				Request req = Pending.First.Value;
-				Pending.RemoveFirst();
-				Running.Add(req);
-				Begin(req);
-			}
-			foreach (Request req in Running.ToArray()) {
-				Poll(req);
-			}
-			if (Pending.Count == 0 && Running.Count == 0 && Notify.Count == 0) {
-				Pumping = false;
-				yield break;
-			}
+			StopTasks();
 		}
 	}
 
@@ -276,11 +282,10 @@ public static partial class WWWFile
 			Location.ValidChecker checker = req.Current.Checker ?? Location.NetDefaultValidChecker;
 			if (!string.IsNullOrEmpty(www.error)) {
 				req.Value.Error = www.error;
+				req.Value.Except = new System.Net.WebException(www.url + ": " + www.error);
 			} else if (checker != null && !checker(www)) {
 				req.Value.Error = "invalid response";
 			} else {
-				req.Value.Error = null;
-				req.Value.Except = null;
 				Succeed(req, www.bytes, true);
 				return;
 			}
@@ -355,6 +360,10 @@ public static partial class WWWFile
 
 	static void Complete(Request req, bool succeed)
 	{
+		if (succeed) {
+			req.Value.Error = null;
+			req.Value.Except = null;
+		}
 		req.Value.IsSucceed = succeed;
 		req.Value.IsDone = true;
 		Running.Remove(req);

@@ -8,7 +8,8 @@ using UnityEngine;
 /// step runs inside AddTask, later steps on a hidden DontDestroyOnLoad runner. A yielded null or
 /// number resumes next frame, WaitForEndOfFrame at the end of the frame (LateUpdate),
 /// WaitForSeconds after that much game time, AsyncOperation once done, and a yielded IEnumerator
-/// runs nested until it ends. An exception ends the task and is logged.
+/// runs nested until it ends. An exception ends the task and is logged. A task that is removed, or
+/// whose runner is destroyed (Host.Reset), stops and its enumerators are disposed (finally blocks run).
 /// </summary>
 public static class CoroutineTaskManager
 {
@@ -24,6 +25,7 @@ public static class CoroutineTaskManager
 		public float Until;
 		public AsyncOperation Async;
 		public bool Removed;
+		public bool Running;
 	}
 
 	/// <summary>The hidden runner; its Update and LateUpdate drive the tasks.</summary>
@@ -31,7 +33,6 @@ public static class CoroutineTaskManager
 	{
 		void Update()
 		{
-			++FrameNo;
 			Step(false);
 		}
 
@@ -39,11 +40,20 @@ public static class CoroutineTaskManager
 		{
 			Step(true);
 		}
+
+		void OnDestroy()
+		{
+			if (ReferenceEquals(Instance, this)) {
+				Instance = null;
+				foreach (Task t in Tasks.ToArray()) {
+					Finish(t);
+				}
+			}
+		}
 	}
 
 	static readonly List<Task> Tasks = new List<Task>();
 	static Runner Instance;
-	static int FrameNo;
 
 	public static Coroutine AddTask(IEnumerator routine)
 	{
@@ -66,8 +76,7 @@ public static class CoroutineTaskManager
 	{
 		for (int i = 0; i < Tasks.Count; ++i) {
 			if (Tasks[i].Handle == c) {
-				Tasks[i].Removed = true;
-				Tasks.RemoveAt(i);
+				Finish(Tasks[i]);
 				return;
 			}
 		}
@@ -82,10 +91,10 @@ public static class CoroutineTaskManager
 			}
 			bool ready;
 			switch (t.Wait) {
-			case WAIT.EndOfFrame: ready = late && (!t.InLate || t.Frame < FrameNo); break;
+			case WAIT.EndOfFrame: ready = late && (!t.InLate || t.Frame < Time.frameCount); break;
 			case WAIT.Seconds: ready = !late && Time.time >= t.Until; break;
 			case WAIT.Async: ready = !late && (t.Async == null || t.Async.isDone); break;
-			default: ready = !late && t.Frame < FrameNo; break;
+			default: ready = !late && t.Frame < Time.frameCount; break;
 			}
 			if (ready) {
 				Advance(t, late);
@@ -99,14 +108,18 @@ public static class CoroutineTaskManager
 		for (;;) {
 			IEnumerator e = t.Stack.Peek();
 			bool more;
+			t.Running = true;
 			try {
 				more = e.MoveNext();
 			} catch (Exception ex) {
 				Debug.LogError(ex);
+				t.Running = false;
 				Finish(t);
 				return;
 			}
+			t.Running = false;
 			if (t.Removed) {
+				Finish(t);
 				return;
 			}
 			if (!more) {
@@ -123,7 +136,7 @@ public static class CoroutineTaskManager
 				t.Stack.Push(nested);
 				continue;
 			}
-			t.Frame = FrameNo;
+			t.Frame = Time.frameCount;
 			t.InLate = late;
 			t.Async = null;
 			if (y is WaitForEndOfFrame) {
@@ -141,9 +154,20 @@ public static class CoroutineTaskManager
 		}
 	}
 
+	/// <summary>Drops the task; its enumerators are disposed once it is not inside a step.</summary>
 	static void Finish(Task t)
 	{
 		t.Removed = true;
 		Tasks.Remove(t);
+		while (!t.Running && t.Stack.Count > 0) {
+			IDisposable d = t.Stack.Pop() as IDisposable;
+			try {
+				if (d != null) {
+					d.Dispose();
+				}
+			} catch (Exception ex) {
+				Debug.LogError(ex);
+			}
+		}
 	}
 }

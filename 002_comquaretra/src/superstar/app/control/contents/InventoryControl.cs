@@ -252,7 +252,7 @@ namespace com.quaretra.superstar.app.control.contents
 				if (IsOpened)
 				{
 					CardMap[card.objectID] = item;
-					if (!Storage<long, account.Card>.Contains(card.objectID))
+					if (Storage<long, account.Card>.IsOpened)
 						Storage<long, account.Card>.Add(card.objectID, card);
 				}
 			}
@@ -494,7 +494,7 @@ namespace com.quaretra.superstar.app.control.contents
 			if (IsOpened)
 			{
 				CardMap[card.objectID] = cardItem;
-				if (!Storage<long, account.Card>.Contains(card.objectID))
+				if (Storage<long, account.Card>.IsOpened)
 					Storage<long, account.Card>.Add(card.objectID, card);
 			}
 		}
