@@ -5,7 +5,8 @@
 //                                                  the tap also moves the keyboard focus to go's UIInput (or clears it)
 //   bool UICamera.Type(GameObject go, string keys)  taps go first unless its UIInput has the focus, then types keys into
 //                                                  it: '\b' erases, '\n' submits (onSubmit), any other char is added
-// Both return false and send nothing when EnableProcessTouch is off (Type: also EnableProcessOthers, the keyboard), when
+//   bool UICamera.Drag(GameObject go, Vector2 delta) a swipe on go: OnPress(true), OnDrag(delta), OnPress(false), no click
+// They return false and send nothing when EnableProcessTouch is off (Type: also EnableProcessOthers, the keyboard), when
 // go is not active in its hierarchy, or when go's collider or UIButton is disabled (Type: when go has no UIInput).
 using UnityEngine;
 
@@ -25,6 +26,15 @@ public class UICamera : MonoBehaviour
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	public static bool Drag(GameObject go, Vector2 delta)
+	{
+		if (!EnableProcessTouch || !Touchable(go)) return false;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's Time, Debug, Application, PlayerPrefs, Screen and Input (the engine is
 // not on this machine). Time runs in fixed frames (Host.FrameTime); data folders come from
-// $UNITY_STANDIN_DATA (default: <temp>/unity-standin); Input is fed by the host through Host.Set*.
+// $UNITY_STANDIN_DATA (default: <temp>/unity-standin), the streaming assets are the ones the game ships (as
+// Resources: $UNITY_STANDIN_STREAMING or 002_comquaretra/src/StreamingAssets); Input and the connection are fed by
+// the host through Host.Set*.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,9 +51,9 @@ namespace UnityEngine
 		}
 		public static string persistentDataPath { get { return Folder("persistent"); } }
 		public static string temporaryCachePath { get { return Folder("cache"); } }
-		public static string streamingAssetsPath { get { return Folder("streaming"); } }
+		public static string streamingAssetsPath { get { return Resources.Shipped("UNITY_STANDIN_STREAMING", "StreamingAssets") ?? Folder("streaming"); } }
 
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static RuntimePlatform platform
@@ -92,7 +94,8 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
 		// Scenes: no scene file exists, so a load makes a blank placeholder root named after the scene
-		// (by index: the number). A single load destroys (at the end of the frame) what is not DontDestroyOnLoad.
+		// (by index: the number). A single load ends the old scene: what is not DontDestroyOnLoad is destroyed at once,
+		// as a finished load has unloaded it.
 		public static void LoadLevel(string name) { Load(name, -1, false); }
 		public static void LoadLevel(int index) { Load(null, index, false); }
 		public static void LoadLevelAdditive(string name) { Load(name, -1, true); }
@@ -106,13 +109,13 @@ namespace UnityEngine
 			if (!additive)
 			{
 				foreach (GameObject go in Engine.objects.ToArray())
-					if (!go.asset && !go.dontDestroy && go.transform.parent == null) Engine.Destroy(go);
+					if (!go.asset && !go.dontDestroy && go.transform.parent == null) Engine.DestroyNow(go);
 			}
 			GameObject root = new GameObject(name) { placeholder = true };
 			if (Host.SceneLoaded != null) Host.SceneLoaded(root);
 		}
 
-		internal static void Reset() { targetFrameRate = -1; }
+		internal static void Reset() { targetFrameRate = -1; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
 	}
 
 	// Kept in memory and written to <persistentDataPath>/PlayerPrefs.txt by Save (and Application.Quit).

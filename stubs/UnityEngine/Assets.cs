@@ -105,7 +105,7 @@ namespace UnityEngine
 
 		static TextAsset ReadText(string path)
 		{
-			string root = Folder();
+			string root = Shipped("UNITY_STANDIN_RESOURCES", "Resources");
 			if (root == null) return null;
 			string dir = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
 			if (!Directory.Exists(dir)) return null;
@@ -118,16 +118,18 @@ namespace UnityEngine
 			return null;
 		}
 
-		// $UNITY_STANDIN_RESOURCES, else 002_comquaretra/src/Resources found upwards from the program.
-		static string Folder()
+		// A folder the game ships: $env, else 002_comquaretra/src/<name> found upwards from the program or the
+		// working directory (null if none).
+		internal static string Shipped(string env, string name)
 		{
-			string env = Environment.GetEnvironmentVariable("UNITY_STANDIN_RESOURCES");
-			if (!string.IsNullOrEmpty(env)) return env;
-			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-			{
-				string candidate = Path.Combine(d.FullName, "002_comquaretra", "src", "Resources");
-				if (Directory.Exists(candidate)) return candidate;
-			}
+			string dir = Environment.GetEnvironmentVariable(env);
+			if (!string.IsNullOrEmpty(dir)) return dir;
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				{
+					string candidate = Path.Combine(d.FullName, "002_comquaretra", "src", name);
+					if (Directory.Exists(candidate)) return candidate;
+				}
 			return null;
 		}
 

@@ -74,5 +74,7 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 		public static void SetMouseButton(int button, bool pressed) { Input.SetKey(KeyCode.Mouse0 + button, pressed); }
 		public static void SetKey(KeyCode key, bool pressed) { Input.SetKey(key, pressed); }
+		// The device's connection, as Application.internetReachability reports it (Reset: local network).
+		public static void SetInternetReachability(NetworkReachability value) { Application.internetReachability = value; }
 	}
 }

@@ -154,6 +154,7 @@ namespace com.quaretra.superstar.client {
 				if (fake) {
 					return;
 				}
+				if (null != cts) cts.Dispose();
 				cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeout));
 				task = Post(endpoint, JsonConvert.SerializeObject(request), cts.Token);
 			}
@@ -249,6 +250,10 @@ namespace com.quaretra.superstar.client {
 				handlers.Remove(this);
 				status = result;
 				code = resultCode;
+				if (null == response) {
+					// Callers read response.result on every outcome (Store.getPurchaseEvent).
+					response = new Response { code = resultCode };
+				}
 				if (isFailed) {
 					lastErrorCode = resultCode;
 				}

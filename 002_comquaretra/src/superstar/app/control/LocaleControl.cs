@@ -8,15 +8,15 @@ namespace com.quaretra.superstar.app.control
 {
 	/// <summary>
 	/// Text by id: the row of the locale table (LocaleData, one value per language, indexed by the
-	/// language code) from the asset storage, else from the built-in table the game ships for the
-	/// screens before and without the asset download. An id with no text gives "".
+	/// language code) from the asset storage, else the built-in text the game ships (one for every
+	/// language) for the screens before and without the asset download. An id with no text gives "".
 	/// </summary>
 	public static class LocaleControl
 	{
 		const string PATH_BUILTIN = "Data/locale";
 
 		static short? LanguageCode_;
-		static Dictionary<int, string[]> BuiltIn;
+		static Dictionary<int, string> BuiltIn;
 
 		/// <summary>
 		/// The language in use (client.model.type.Language; 0 is the first); until set, the build's.
@@ -33,17 +33,12 @@ namespace com.quaretra.superstar.app.control
 		}
 
 		/// <summary>
-		/// (Re)reads the built-in table: a JSON array of locale rows ({"code", "value"}) under
-		/// Resources.
+		/// (Re)reads the built-in table under Resources: a JSON object of id to text.
 		/// </summary>
 		public static void Open()
 		{
-			BuiltIn = new Dictionary<int, string[]>();
 			TextAsset asset = Resources.Load<TextAsset>(PATH_BUILTIN);
-			if (null == asset)
-				return;
-			foreach (LocaleData row in JsonConvert.DeserializeObject<List<LocaleData>>(asset.text))
-				BuiltIn[row.code32] = row.value;
+			BuiltIn = null == asset ? new Dictionary<int, string>() : JsonConvert.DeserializeObject<Dictionary<int, string>>(asset.text);
 		}
 
 		public static string GetString(int id)
@@ -53,21 +48,17 @@ namespace com.quaretra.superstar.app.control
 
 		public static string GetStringWantlang(int id, short lang)
 		{
-			string[] values = null;
 			LocaleData row = Storage<int, LocaleData>.IsOpened ? Storage<int, LocaleData>.Find(id) : null;
+			string text;
 			if (null != row)
-			{
-				values = row.value;
-			}
+				text = (null != row.value && 0 <= lang && lang < row.value.Length) ? row.value[lang] : null;
 			else
 			{
 				if (null == BuiltIn)
 					Open();
-				BuiltIn.TryGetValue(id, out values);
+				BuiltIn.TryGetValue(id, out text);
 			}
-			if (null == values || lang < 0 || values.Length <= lang)
-				return string.Empty;
-			return values[lang] ?? string.Empty;
+			return text ?? string.Empty;
 		}
 
 		/// <summary>

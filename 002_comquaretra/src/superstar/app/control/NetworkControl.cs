@@ -197,7 +197,7 @@ namespace com.quaretra.superstar.app.control
 		private static void CheckServerUrl_Step2()
 		{
 			StringBuilder vcTextUrlSB = new StringBuilder(128);
-			vcTextUrlSB.Append("https://resource.superstar.example/version/");
+			vcTextUrlSB.Append(string.IsNullOrEmpty(ServerSetManager.serverCustomVersionURL) ? "https://resource.superstar.example" : ServerSetManager.serverCustomVersionURL).Append("/version/");
 			if (VersionControl.ServerType != VersionControl.SERVER_TYPE.Real)
 				vcTextUrlSB.Append(VersionControl.ServerCode).Append("/");
 			SetVControlServerAddress(vcTextUrlSB.Append("j_").Append(VersionControl.VersionString).Append(".txt?t=").Append(System.TimeExtension.DateTimeToUnixTimeMs(System.DateTime.UtcNow)).ToString());

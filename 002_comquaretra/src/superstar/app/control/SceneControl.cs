@@ -76,6 +76,7 @@ namespace com.quaretra.superstar.app.control
 			if (null == view)
 				throw new InvalidOperationException("SceneControl: no " + type + " view at the root of scene " + name);
 			SceneInstance = scene;
+			Debug.Log("SceneControl: " + name + " opened");
 			scene.Open(view);
 			ViewControl.UpdateScene(type);
 			if (IsHidden)

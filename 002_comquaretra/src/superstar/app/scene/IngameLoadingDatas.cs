@@ -46,6 +46,8 @@ namespace com.quaretra.superstar.app.scene
         public FastArray<IngameView.Note> LoadedSingleNotes { get; set; }
         public CachedList<IngameView.LongNoteInfo> LoadedLongNotes { get; set; }
         public int LoadedPlayNoteCount { get; set; }
+        /// <summary>How many channels the chart uses: the lanes of the play screen.</summary>
+        public int LoadedLaneCount { get; set; }
 
         public IngameView.ScoreData LoadedScore { get; set; }
         public IngameView.FeverTableData LoadedFeverTable { get; set; }
@@ -100,6 +102,7 @@ namespace com.quaretra.superstar.app.scene
             LoadedSingleNotes = null;
             LoadedLongNotes = null;
             LoadedPlayNoteCount = 0;
+            LoadedLaneCount = 0;
 
             LoadedScore = null;
             LoadedFeverTable = null;

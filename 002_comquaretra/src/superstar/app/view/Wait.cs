@@ -17,7 +17,7 @@ namespace com.quaretra.superstar.app.view
             // 0..1 (経過 / 秒数)
             public float Progress { get; internal set; }
             internal float Seconds;
-            internal float Elapsed;
+            internal float StartAt;
             internal bool IsLock;
             internal bool IsProgress;
             internal bool IsStopped;
@@ -63,6 +63,7 @@ namespace com.quaretra.superstar.app.view
         {
             Data d = new Data();
             d.Seconds = seconds;
+            d.StartAt = Time.time;
             d.IsLock = isLock;
             d.IsProgress = isProgress;
             d.Callback = callback;
@@ -79,13 +80,11 @@ namespace com.quaretra.superstar.app.view
         }
         private void Update()
         {
-            float dt = Time.deltaTime;
             // 呼び出し中に追加・停止されても良いように複製で回す
             foreach (Data d in Waits.ToArray())
             {
                 if (d.IsStopped) continue;
-                d.Elapsed += dt;
-                d.Progress = (0f < d.Seconds) ? Mathf.Clamp01(d.Elapsed / d.Seconds) : 1f;
+                d.Progress = (0f < d.Seconds) ? Mathf.Clamp01((Time.time - d.StartAt) / d.Seconds) : 1f;
                 bool isEnd = 1f <= d.Progress;
                 if (isEnd) Stop(d);
                 if ((isEnd || d.IsProgress) && null != d.Callback) d.Callback(d);

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text.RegularExpressions;
 
 using com.quaretra.superstar.app.util;
 using com.quaretra.superstar.client.model.asset;
@@ -123,8 +126,9 @@ namespace com.quaretra.superstar.app.control.contents
 		}
 
 		/// <summary>
-		/// Draws among the rows in their display term, in code order: each row wins with its rate
-		/// (percent), and the first winner is returned; null when none wins.
+		/// Draws among the rows in their display term whose condition the play just finished meets,
+		/// in code order: each row wins with its rate (percent), and the first winner is returned;
+		/// null when none wins.
 		/// </summary>
 		public static Data GetHiddenGame()
 		{
@@ -136,14 +140,72 @@ namespace com.quaretra.superstar.app.control.contents
 			list.Sort((l, r) => l.Code.CompareTo(r.Code));
 			foreach (Data data in list)
 			{
-				if (!data.DisplayTerm.Contains(now))
-					continue;
-				if (!string.IsNullOrEmpty(data.ConditionScript))
-					throw new NotImplementedException("issue 7: hidden game condition scripts (" + data.Code + ")");
-				if (UnityEngine.Random.Range(0f, 100f) < data.Rate)
+				if (data.DisplayTerm.Contains(now) && IsConditionMet(data) && UnityEngine.Random.Range(0f, 100f) < data.Rate)
 					return data;
 			}
 			return null;
+		}
+
+		static readonly Regex Clause = new Regex(@"^\s*(\w+)\s*(==|!=|>=|<=|>|<)\s*(\S+)\s*$");
+
+		/// <summary>
+		/// The conditionScript is a test on the play just finished: clauses joined by "&amp;&amp;", each
+		/// "Name Op Value" (Op: == != &gt;= &lt;= &gt; &lt;), e.g. "MusicCode == 101 &amp;&amp; IsStageClear == true".
+		/// Names are MusicCode and Difficult (GameControl's selection, Difficult as its number) and
+		/// the fields of GameControl.Results (TotalScore, MaxCombo, MissCount ...; flags compare with
+		/// true/false). An empty script always holds; a malformed clause or an unknown name never.
+		/// </summary>
+		static bool IsConditionMet(Data data)
+		{
+			if (string.IsNullOrEmpty(data.ConditionScript))
+				return true;
+			foreach (string clause in data.ConditionScript.Split(new string[] { "&&" }, StringSplitOptions.None))
+			{
+				Match m = Clause.Match(clause);
+				double left, right;
+				if (!m.Success || !TryGetValue(m.Groups[1].Value, out left) || !TryParse(m.Groups[3].Value, out right))
+				{
+					UnityEngine.Debug.LogWarningFormat("{0}: condition of {1} not understood: {2}", CLASSNAME, data.Code, clause);
+					return false;
+				}
+				int c = left.CompareTo(right);
+				switch (m.Groups[2].Value)
+				{
+					case "==": if (c != 0) return false; break;
+					case "!=": if (c == 0) return false; break;
+					case ">=": if (c < 0) return false; break;
+					case "<=": if (c > 0) return false; break;
+					case ">": if (c <= 0) return false; break;
+					default: if (c >= 0) return false; break;
+				}
+			}
+			return true;
+		}
+
+		static bool TryGetValue(string name, out double value)
+		{
+			object v = null;
+			if (name == "MusicCode")
+				v = GameControl.SelectedMusicCode;
+			else if (name == "Difficult")
+				v = (int)GameControl.SelectedDifficult;
+			else if (GameControl.ResultsInstance != null)
+			{
+				FieldInfo field = typeof(GameControl.Results).GetField(name);
+				if (field != null)
+					v = field.GetValue(GameControl.ResultsInstance);
+			}
+			return TryParse(v is bool ? ((bool)v ? "true" : "false") : Convert.ToString(v, CultureInfo.InvariantCulture), out value);
+		}
+
+		static bool TryParse(string text, out double value)
+		{
+			if (text == "true" || text == "false")
+			{
+				value = text == "true" ? 1 : 0;
+				return true;
+			}
+			return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 		}
 	}
 }

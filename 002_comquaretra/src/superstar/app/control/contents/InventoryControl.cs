@@ -23,7 +23,8 @@ namespace com.quaretra.superstar.app.control.contents
 	{
 		private const string CLASSNAME = "InventoryControl";
 
-		// Server answers the actions switch on (-6004 is the store's "not enough rhythm points").
+		// Server answers the actions switch on. -6004 is the store's "not enough rhythm points"; the
+		// code names no number for the other two, so these are agreed with the server stand-in.
 		public const int CODE_EQUIP_SLOT_EXCESS = -7001;
 		public const int CODE_INTENSIFY_PRICE_MISMATCH = -7002;
 		public const int CODE_NOT_ENOUGH_RHYTHM_POINT = -6004;

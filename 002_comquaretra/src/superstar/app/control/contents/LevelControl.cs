@@ -6,9 +6,9 @@ using com.quaretra.superstar.client.storage;
 namespace com.quaretra.superstar.app.control.contents
 {
 	/// <summary>
-	/// The player level table over Storage&lt;short, LevelData&gt;, keyed by level. AssetControl
-	/// does not open it, so the map is built from storage on first use and again whenever the
-	/// storage row count changes.
+	/// The player level table, read straight from Storage&lt;short, LevelData&gt; (keyed by level),
+	/// so it follows the table whenever that is opened; AssetControl has no Open/Close for it.
+	/// Level L starts at AccrueExp(L) and needs Exp(L) more to reach L + 1.
 	/// </summary>
 	public static class LevelControl
 	{
@@ -41,42 +41,27 @@ namespace com.quaretra.superstar.app.control.contents
 			}
 		}
 
-		static Dictionary<short, Data> Map_;
-
-		static Dictionary<short, Data> Map
-		{
-			get
-			{
-				int count = Storage<short, LevelData>.Count;
-				if (Map_ == null || Map_.Count != count)
-				{
-					Map_ = new Dictionary<short, Data>(count);
-					MaxLevel_ = 0;
-					foreach (KeyValuePair<short, LevelData> kv in Storage<short, LevelData>.KeyValues)
-					{
-						Map_.Add(kv.Key, new Data(kv.Value));
-						if (MaxLevel_ < kv.Key)
-							MaxLevel_ = kv.Key;
-					}
-				}
-				return Map_;
-			}
-		}
-
-		static int MaxLevel_;
-
 		/// <summary>
 		/// The highest level in the table; 0 while the table is empty.
 		/// </summary>
 		public static int MaxLevel
 		{
-			get { return Map.Count == 0 ? 0 : MaxLevel_; }
+			get
+			{
+				int max = 0;
+				foreach (KeyValuePair<short, LevelData> kv in Storage<short, LevelData>.KeyValues)
+				{
+					if (max < kv.Key)
+						max = kv.Key;
+				}
+				return max;
+			}
 		}
 
 		public static Data Find(short level)
 		{
-			Data data;
-			return Map.TryGetValue(level, out data) ? data : null;
+			LevelData raw = Storage<short, LevelData>.Find(level);
+			return raw != null ? new Data(raw) : null;
 		}
 
 		/// <summary>
@@ -86,10 +71,10 @@ namespace com.quaretra.superstar.app.control.contents
 		public static int GetLevel(int totalExp)
 		{
 			int level = 1;
-			foreach (Data data in Map.Values)
+			foreach (KeyValuePair<short, LevelData> kv in Storage<short, LevelData>.KeyValues)
 			{
-				if (data.AccrueExp <= totalExp && level < data.Level)
-					level = data.Level;
+				if (kv.Value.accrueExp <= totalExp && level < kv.Key)
+					level = kv.Key;
 			}
 			return level;
 		}

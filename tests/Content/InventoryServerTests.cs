@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.quaretra.superstar.app;
+using com.quaretra.superstar.app.control.based;
+using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.app.control.contents;
+using com.quaretra.superstar.client.command;
+using com.quaretra.superstar.client.model.account;
+using com.quaretra.superstar.client.model.type;
+using com.quaretra.superstar.client.storage;
+using Xunit;
+using Handler = com.quaretra.superstar.client.Client.NetworkHandler;
+using Item = com.quaretra.superstar.app.control.contents.InventoryControl.CardItem;
+
+namespace Tests.Content
+{
+	// The card inventory's jobs against the game server stand-in, through InventoryControl as the
+	// inventory screen and the reward chain call it; after each the server's own list must agree.
+	public class InventoryServerTests
+	{
+		static List<int> Heard(params Define.VIEW_EVENT[] events)
+		{
+			List<int> heard = new List<int>();
+			foreach (Define.VIEW_EVENT e in events)
+				ObserverMap.Regist((int)e, (id, o) => heard.Add(id));
+			return heard;
+		}
+
+		// The server's cards by object id, from a fresh getCardList.
+		static Dictionary<long, Card> ServerCards(Live live)
+		{
+			live.OpenInventory();
+			return Storage<long, Card>.Values.ToDictionary(c => c.objectID);
+		}
+
+		[Fact]
+		public void OpensAfterLoginWithThePlayersCardsAndTakesTheCardsOfAReward()
+		{
+			using (Live live = new Live())
+			{
+				live.OpenInventory();
+				Assert.Empty(InventoryControl.CardMap);
+				List<int> heard = Heard(Define.VIEW_EVENT.CardGet, Define.VIEW_EVENT.CardCount);
+				live.TakeTutorialPack();
+				Item[] got = ProvideControl.FindProvide("tutorialNormalCardPack30").NormalCardSheet.First.Value.CardItems;
+				Assert.Equal(3, got.Length);
+				Assert.All(got, i => Assert.True(i.IsNew && InventoryControl.CardMap[i.ObjectID] == i && Storage<long, Card>.Find(i.ObjectID) == i.Raw));
+				Assert.Equal(new[] { (int)Define.VIEW_EVENT.CardGet, (int)Define.VIEW_EVENT.CardCount }, heard);
+				InventoryControl.HideNewMark();
+				Assert.DoesNotContain(got, i => i.IsNew);
+
+				live.OpenInventory();
+				Assert.Equal(got.Select(i => i.ObjectID).OrderBy(x => x), InventoryControl.CardMap.Keys.OrderBy(x => x));
+				Assert.All(got, i => Assert.Equal(i.Card.Code, InventoryControl.CardMap[i.ObjectID].Card.Code));
+			}
+		}
+
+		[Fact]
+		public void EquipUnequipAndMultiEquipAsTheServerKeepsThem()
+		{
+			using (Live live = new Live())
+			{
+				live.OpenInventory();
+				live.TakeTutorialPack();
+				Assert.True(Live.Wait<Handler>(cb => CardInventory.buyCheerCardPack((h, l) => { ProvideControl.AddRewards(ProvideControl.CreateList(l)); cb(h); }, 2, "1", Device.ANDROID)).isSucceed);
+				List<Item> cards = InventoryControl.CardMap.Values.ToList();
+				var byArtist = cards.GroupBy(i => i.Card.ArtistCode).OrderByDescending(g => g.Count()).ToList();
+				Item a1 = byArtist[0].ElementAt(0), a2 = byArtist[0].ElementAt(1), b1 = byArtist[1].First();
+				short artistA = a1.Card.ArtistCode;
+				List<int> heard = Heard(Define.VIEW_EVENT.CardEquip, Define.VIEW_EVENT.CardUnequip);
+
+				Assert.Equal(InventoryControl.EQUIP_RESULT.Ok, Live.Wait<InventoryControl.EQUIP_RESULT>(cb => InventoryControl.Equip(a1, cb)));
+				Assert.Same(a1, InventoryControl.GetEquippedCard(artistA));
+				Assert.Contains(a1, InventoryControl.FindToGroupItem(a1.Card.GroupCode).CardItemList.ToArray());
+				// a second card of the artist takes the slot
+				Assert.Equal(InventoryControl.EQUIP_RESULT.Ok, Live.Wait<InventoryControl.EQUIP_RESULT>(cb => InventoryControl.Equip(a2, cb)));
+				Assert.False(a1.IsEquip);
+				Assert.Same(a2, InventoryControl.GetEquippedCard(artistA));
+				Assert.Equal(InventoryControl.UNEQUIP_RESULT.Ok, Live.Wait<InventoryControl.UNEQUIP_RESULT>(cb => InventoryControl.Unequip(a2, cb)));
+				Assert.Null(InventoryControl.GetEquippedCard(artistA));
+				Assert.DoesNotContain(a2, InventoryControl.FindToGroupItem(a1.Card.GroupCode).CardItemList.ToArray());
+				// the reward chain's multi-equip: one card per artist at once
+				Assert.Equal(InventoryControl.MULTI_EQUIP_RESULT.Ok, Live.Wait<InventoryControl.MULTI_EQUIP_RESULT>(cb => InventoryControl.MulitEquip(new[] { a1, b1 }, cb)));
+				Assert.True(a1.IsEquip && b1.IsEquip);
+				Assert.Equal(new[] { 101, 101, 102, 101 }, heard);
+
+				Dictionary<long, Card> server = ServerCards(live);
+				Assert.Equal(new[] { a1.ObjectID, b1.ObjectID }.OrderBy(x => x), server.Values.Where(c => c.isEquip).Select(c => c.objectID).OrderBy(x => x));
+				Assert.Equal(2, InventoryControl.CardMap.Values.Count(i => i.IsEquip));
+
+				// a card the server no longer has: refused, nothing changes
+				Item gone = new Item(new Card { objectID = 999999, cardID = a2.Card.Code, level = 1 });
+				Assert.Equal(InventoryControl.EQUIP_RESULT.Except, Live.Wait<InventoryControl.EQUIP_RESULT>(cb => InventoryControl.Equip(gone, cb)));
+				Assert.Same(InventoryControl.CardMap[a1.ObjectID], InventoryControl.GetEquippedCard(artistA));
+			}
+		}
+
+		[Fact]
+		public void SellPaysTheSellPriceAndTheServerRefusesAnEquippedCard()
+		{
+			using (Live live = new Live())
+			{
+				live.OpenInventory();
+				live.TakeTutorialPack();
+				Item sold = InventoryControl.CardMap.Values.First(), kept = InventoryControl.CardMap.Values.Last();
+				int rp = UserControl.RhythmPoint, price = sold.SellPrice;
+				Assert.True(price > 0);
+				List<int> heard = Heard(Define.VIEW_EVENT.CardSell, Define.VIEW_EVENT.CardCount);
+				Assert.Equal(InventoryControl.SELL_RESULT.Ok, Live.Wait<InventoryControl.SELL_RESULT>(cb => InventoryControl.Sell(sold, cb)));
+				Assert.Equal(rp + price, UserControl.RhythmPoint);
+				Assert.False(InventoryControl.CardMap.ContainsKey(sold.ObjectID));
+				Assert.Null(Storage<long, Card>.Find(sold.ObjectID));
+				Assert.Equal(new[] { 104, 105 }, heard);
+				Assert.Equal(rp + price, Live.Wait(live.Login).rhythmPoint);
+
+				Assert.Equal(InventoryControl.EQUIP_RESULT.Ok, Live.Wait<InventoryControl.EQUIP_RESULT>(cb => InventoryControl.Equip(kept, cb)));
+				Assert.Equal(InventoryControl.SELL_RESULT.Except, Live.Wait<InventoryControl.SELL_RESULT>(cb => InventoryControl.Sell(kept, cb)));
+				Assert.Same(kept, InventoryControl.CardMap[kept.ObjectID]);
+				Assert.Equal(rp + price, UserControl.RhythmPoint);
+				Assert.Equal(2, ServerCards(live).Count);
+			}
+		}
+
+		[Fact]
+		public void ExpandTheInventoryWithDiamondsUntilTheStoreHasNoMoreSteps()
+		{
+			using (Live live = new Live())
+			{
+				int max = UserControl.CardInvenMaxCount, diamonds = UserControl.Diamond;
+				List<int> heard = Heard(Define.VIEW_EVENT.CardMaxCount);
+				CardInvenExpandStoreControl.Data step = CardInvenExpandStoreControl.Find(UserControl.CardInvenExpandCount);
+				Assert.Equal(StoreControl.CARDINVEN_RESULT.Ok, Live.Wait<StoreControl.CARDINVEN_RESULT>(cb => StoreControl.BuyCardInvenExpand(step, cb)));
+				Assert.Equal(max + step.Quantity + step.BonusQuantity, UserControl.CardInvenMaxCount);
+				Assert.Equal(diamonds - step.Price, UserControl.Diamond);
+				Assert.Equal(new[] { 106 }, heard);
+				Player server = Live.Wait(live.Login);
+				Assert.Equal(new[] { UserControl.CardInvenMaxCount, UserControl.Diamond }, new[] { server.maxCardInvenCount, server.diamond });
+
+				// once no step is left or the diamonds fall short the server refuses, and nothing changes
+				while ((step = CardInvenExpandStoreControl.Find(UserControl.CardInvenExpandCount)) != null && step.Price <= UserControl.Diamond)
+					Assert.Equal(StoreControl.CARDINVEN_RESULT.Ok, Live.Wait<StoreControl.CARDINVEN_RESULT>(cb => StoreControl.BuyCardInvenExpand(step, cb)));
+				max = UserControl.CardInvenMaxCount;
+				step = step ?? CardInvenExpandStoreControl.First;
+				Assert.Equal(StoreControl.CARDINVEN_RESULT.Except, Live.Wait<StoreControl.CARDINVEN_RESULT>(cb => StoreControl.BuyCardInvenExpand(step, cb)));
+				Assert.Equal(max, UserControl.CardInvenMaxCount);
+			}
+		}
+
+		[Fact]
+		public void IntensifyAppliesTheServersOutcomeAtTheSalePriceOfTheTimeData()
+		{
+			// the server's clock inside the stand-in's intensify sale (2000: prices halved)
+			using (Live live = new Live(new DateTimeOffset(2000, 6, 1, 0, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds() - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()))
+			{
+				live.OpenInventory();
+				live.TakeTutorialPack();
+				Item target = InventoryControl.CardMap.Values.First(), material = InventoryControl.CardMap.Values.Last();
+				FastArray<Item> materials = new FastArray<Item>(1);
+				materials.Add(material);
+				List<int> price = new List<int> { CardIntensifyControl.Find(target.IntensifyCode, material.IntensifyCode).Price };
+				int rp = UserControl.RhythmPoint;
+				Func<short, (InventoryControl.INTENSIFY_RESULT, CardIntensify)> intensify = rate => Live.Wait<(InventoryControl.INTENSIFY_RESULT, CardIntensify)>(
+					cb => InventoryControl.Intensify(target, materials, price, rate, (r, c) => cb((r, c))));
+
+				// the device clock knows no sale: the server answers that the price changed, and nothing changes
+				Assert.Equal(1, InventoryControl.GetInensifyTime());
+				Assert.Equal(InventoryControl.INTENSIFY_RESULT.MissMatchPrice, intensify(1).Item1);
+				Assert.Equal(3, InventoryControl.CardMap.Count);
+				Assert.Equal(rp, UserControl.RhythmPoint);
+
+				// with the server's time, as the screen reads the rate again
+				Assert.True(Live.Wait<Handler>(cb => TimeControl.Open(cb)).isSucceed);
+				short sale = InventoryControl.GetInensifyTime();
+				Assert.Equal(2, sale);
+				List<int> heard = Heard(Define.VIEW_EVENT.EventConsumeRhythmPoint);
+				(InventoryControl.INTENSIFY_RESULT result, CardIntensify outcome) = intensify(sale);
+				Assert.Equal(InventoryControl.INTENSIFY_RESULT.Ok, result);
+				Assert.Single(outcome.result);
+				Assert.Equal(outcome.result[0] == CardIntensifyResult.SUCCESS ? 2 : 1, target.Level);
+				Assert.False(InventoryControl.CardMap.ContainsKey(material.ObjectID));
+				Assert.Equal(rp - price[0] / sale, UserControl.RhythmPoint);
+				Assert.Equal(new[] { 504 }, heard);
+
+				Dictionary<long, Card> server = ServerCards(live);
+				Assert.Equal(2, server.Count);
+				Assert.Equal(target.Level, server[target.ObjectID].level);
+				Assert.Equal(target.Score, server[target.ObjectID].score);
+				Assert.Equal(UserControl.RhythmPoint, Live.Wait(live.Login).rhythmPoint);
+			}
+		}
+	}
+}
