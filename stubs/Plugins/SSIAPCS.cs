@@ -4,7 +4,7 @@
 // States, as SSP polls them (IsDone means Idle):
 //   101 reading product infos, 102 read, 103 read failed;
 //   201 purchasing, 202 paid (Receipt holds the receipt), 203 error, 221 store failed, 222 cancelled;
-//   301 looking for an incomplete purchase, 302 found one, 303 error, 304 none pending.
+//   301 looking for an incomplete purchase, 302 found one, 303 error (with nothing pending no flow begins).
 using System;
 using System.Collections.Generic;
 
@@ -111,19 +111,17 @@ public static class SSIAPCS
 		}
 	}
 
+	// With nothing pending no flow begins: the state stays Idle.
 	public static void StartIncompletePurchaseFlow()
 	{
+		if (pendingSku == null)
+		{
+			return;
+		}
 		Begin(301);
-		if (pendingSku != null)
-		{
-			flowSku = SkuFromIncompletePurchase = pendingSku;
-			Receipt = pendingReceipt;
-			State = 302;
-		}
-		else
-		{
-			State = 304;
-		}
+		flowSku = SkuFromIncompletePurchase = pendingSku;
+		Receipt = pendingReceipt;
+		State = 302;
 	}
 
 	// Ends the flow; a paid purchase is consumed.

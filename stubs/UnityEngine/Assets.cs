@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's assets and Resources (the engine is not on this machine). No art ships:
-// a prefab load gives a blank placeholder, a texture load a blank texture; a TextAsset load reads the file
+// a prefab load gives a blank placeholder (Host.PrefabLoaded fills it), a texture load a blank texture; a TextAsset load reads the file
 // the game ships under 002_comquaretra/src/Resources (or $UNITY_STANDIN_RESOURCES) and is null when absent.
 using System;
 using System.Collections.Generic;
@@ -100,6 +100,7 @@ namespace UnityEngine
 			if (o == null) return null;
 			o.name = o.name ?? last;
 			cache[key] = o;
+			if (type == typeof(GameObject) && Host.PrefabLoaded != null) Host.PrefabLoaded((GameObject)o);
 			return o;
 		}
 

@@ -14,6 +14,10 @@ namespace UnityEngine
 		// index): the host puts there what the scene file would hold (scene 0: the game's start object).
 		public static Action<GameObject> SceneLoaded;
 
+		// Called with each placeholder prefab that Resources.Load<GameObject> makes (named after the last part of its
+		// path), before the caller gets it: the host puts there what the prefab file would hold.
+		public static Action<GameObject> PrefabLoaded;
+
 		// Set by Application.Quit; the host ends its frame loop.
 		public static bool QuitRequested { get; internal set; }
 
@@ -62,6 +66,7 @@ namespace UnityEngine
 			Random.seed = 0;
 			QuitRequested = false;
 			SceneLoaded = null;
+			PrefabLoaded = null;
 		}
 
 		// The app goes to (true) or returns from (false) the background: OnApplicationPause(bool) is sent

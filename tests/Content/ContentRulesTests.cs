@@ -13,13 +13,18 @@ using Xunit;
 namespace Tests.Content
 {
 	// Levels, the hidden game draw, promotion events and the weekly league rewards, read as their callers read them.
-	public class ContentRulesTests
+	public class ContentRulesTests : System.IDisposable
 	{
+		public void Dispose()
+		{
+			Fx.Drop();
+		}
+
 		[Fact]
 		public void LevelIsTheHighestWhoseAccruedExpIsReached()
 		{
 			Host.Reset();
-			Storage<short, LevelData>.Open(new LevelData[0], v => v.code);
+			Fx.Rows<short, LevelData>("[]", v => v.code);
 			Assert.Equal(new[] { 0, 1 }, new[] { LevelControl.MaxLevel, LevelControl.GetLevel(500) });
 			Assert.Null(LevelControl.Find(1));
 

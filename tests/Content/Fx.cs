@@ -15,9 +15,17 @@ namespace Tests.Content
 	// band of mean grade values that gives a group that grade.
 	static class Fx
 	{
+		const string Tag = "Tests.Content";
+
+		// A table as the asset load opens it, dropped with the others by Drop when the test ends.
 		public static void Rows<K, V>(string json, Storage<K, V>.GetKeyCallback key) where V : class
 		{
-			Storage<K, V>.Open(JsonConvert.DeserializeObject<V[]>(json), key);
+			Storage<K, V>.Open(JsonConvert.DeserializeObject<V[]>(json), key, Tag);
+		}
+
+		public static void Drop()
+		{
+			DisposeMap.DisposeAllByTag(Tag);
 		}
 
 		public static void Catalog()
@@ -48,7 +56,7 @@ namespace Tests.Content
 		// The cards as CardInventory.getCardList stores them, then the inventory as login opens it.
 		public static void Inventory(params Card[] cards)
 		{
-			Storage<long, Card>.Open(cards, c => c.objectID);
+			Storage<long, Card>.Open(cards, c => c.objectID, Tag);
 			InventoryControl.Open();
 		}
 

@@ -13,8 +13,13 @@ namespace Tests.Content
 {
 	// The card inventory's rules that need no server: the list orders, the better-card rule, the group
 	// slots, the intensify table and the R-card gauge, read as the inventory screen and its views read them.
-	public class InventoryRulesTests
+	public class InventoryRulesTests : System.IDisposable
 	{
+		public void Dispose()
+		{
+			Fx.Drop();
+		}
+
 		static long[] Sorted(System.Comparison<Item> order)
 		{
 			List<Item> list = InventoryControl.CardMap.Values.ToList();

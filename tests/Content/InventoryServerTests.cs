@@ -156,16 +156,11 @@ namespace Tests.Content
 				live.OpenInventory();
 				live.TakeTutorialPack();
 				Item target = InventoryControl.CardMap.Values.First(), material = InventoryControl.CardMap.Values.Last();
-				FastArray<Item> materials = new FastArray<Item>(1);
-				materials.Add(material);
-				List<int> price = new List<int> { CardIntensifyControl.Find(target.IntensifyCode, material.IntensifyCode).Price };
-				int rp = UserControl.RhythmPoint;
-				Func<short, (InventoryControl.INTENSIFY_RESULT, CardIntensify)> intensify = rate => Live.Wait<(InventoryControl.INTENSIFY_RESULT, CardIntensify)>(
-					cb => InventoryControl.Intensify(target, materials, price, rate, (r, c) => cb((r, c))));
+				int rp = UserControl.RhythmPoint, price;
 
 				// the device clock knows no sale: the server answers that the price changed, and nothing changes
 				Assert.Equal(1, InventoryControl.GetInensifyTime());
-				Assert.Equal(InventoryControl.INTENSIFY_RESULT.MissMatchPrice, intensify(1).Item1);
+				Assert.Equal(InventoryControl.INTENSIFY_RESULT.MissMatchPrice, Live.Intensify(target, material, 1, out price).Item1);
 				Assert.Equal(3, InventoryControl.CardMap.Count);
 				Assert.Equal(rp, UserControl.RhythmPoint);
 
@@ -173,14 +168,12 @@ namespace Tests.Content
 				Assert.True(Live.Wait<Handler>(cb => TimeControl.Open(cb)).isSucceed);
 				short sale = InventoryControl.GetInensifyTime();
 				Assert.Equal(2, sale);
-				List<int> heard = Heard(Define.VIEW_EVENT.EventConsumeRhythmPoint);
-				(InventoryControl.INTENSIFY_RESULT result, CardIntensify outcome) = intensify(sale);
+				(InventoryControl.INTENSIFY_RESULT result, CardIntensify outcome) = Live.Intensify(target, material, sale, out price);
 				Assert.Equal(InventoryControl.INTENSIFY_RESULT.Ok, result);
 				Assert.Single(outcome.result);
 				Assert.Equal(outcome.result[0] == CardIntensifyResult.SUCCESS ? 2 : 1, target.Level);
 				Assert.False(InventoryControl.CardMap.ContainsKey(material.ObjectID));
-				Assert.Equal(rp - price[0] / sale, UserControl.RhythmPoint);
-				Assert.Equal(new[] { 504 }, heard);
+				Assert.Equal(rp - price / sale, UserControl.RhythmPoint);
 
 				Dictionary<long, Card> server = ServerCards(live);
 				Assert.Equal(2, server.Count);

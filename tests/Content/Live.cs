@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.based;
@@ -43,6 +44,11 @@ namespace Tests.Content
 			Table<short, IntensifyTimeData>("IntensifyTimeData", v => v.code);
 			Table<short, CardInvenExpandStoreData>("CardInvenExpandStoreData", v => v.code);
 			Table<short, LeagueWeeklyRewardData>("LeagueWeeklyRewardData", v => v.code);
+			Table<short, NpcData>("NpcData", v => v.code);
+			Table<short, LeagueWeeklyInfoData>("LeagueWeeklyInfoData", v => v.code);
+			Table<short, MusicData>("MusicData", v => v.code);
+			Table<short, EventStepData>("PromotionStepData", v => v.code);
+			Table<long, EventData>("PromotionData", v => v.code64);
 			ArtistControl.Open();
 			GroupControl.Open();
 			CardControl.Open();
@@ -50,6 +56,10 @@ namespace Tests.Content
 			IntensifyTimeDataControl.Open();
 			CardInvenExpandStoreControl.Open();
 			LeagueWeeklyRewardControl.Open();
+			NpcControl.Open();
+			MusicControl.Open();
+			EventStepControl.Open();
+			EventControl.Open();
 			InventoryControl.MaxCardLevel = 5;
 			InventoryControl.MaxRCardLevel = 10;
 			InventoryControl.MaxThemeLevel = 3;
@@ -79,9 +89,19 @@ namespace Tests.Content
 			ProvideControl.AddRewards(ProvideControl.CreateList(JsonConvert.DeserializeObject<System.Collections.Generic.List<RecentProvide>>(h.response.result.ToString())), "tutorialNormalCardPack30");
 		}
 
+		// An intensify of target with one material as the inventory screen sends it: the table price, the given rate.
+		public static (InventoryControl.INTENSIFY_RESULT, CardIntensify) Intensify(InventoryControl.CardItem target, InventoryControl.CardItem material, short rate, out int price)
+		{
+			FastArray<InventoryControl.CardItem> materials = new FastArray<InventoryControl.CardItem>(1);
+			materials.Add(material);
+			List<int> prices = new List<int> { CardIntensifyControl.Find(target.IntensifyCode, material.IntensifyCode).Price };
+			price = prices[0];
+			return Wait<(InventoryControl.INTENSIFY_RESULT, CardIntensify)>(cb => InventoryControl.Intensify(target, materials, prices, rate, (r, c) => cb((r, c))));
+		}
+
 		static void Table<K, V>(string name, Storage<K, V>.GetKeyCallback key) where V : class
 		{
-			Storage<K, V>.Open(JsonConvert.DeserializeObject<V[]>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "tables", name + ".json"))), key);
+			Fx.Rows(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "tables", name + ".json")), key);
 		}
 
 		// Starts a call with its callback and runs the game's network pump until the callback has run.
@@ -102,7 +122,9 @@ namespace Tests.Content
 			TimeControl.Close();
 			UserControl.Close();
 			ProvideControl.Close();
+			PromotionControl.Close();
 			ObserverMap.Close();
+			Fx.Drop();
 		}
 	}
 }

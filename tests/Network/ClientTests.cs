@@ -4,13 +4,12 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
-using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.client;
 using com.quaretra.superstar.client.command;
 using com.quaretra.superstar.client.model.account;
 using Newtonsoft.Json.Linq;
+using Tests.Support;
 using UnityEngine;
 using Xunit;
 using Handler = com.quaretra.superstar.client.Client.NetworkHandler;
@@ -18,7 +17,7 @@ using Handler = com.quaretra.superstar.client.Client.NetworkHandler;
 namespace Tests.Network
 {
 	// The client's error paths, against an HTTP server of the test's own on 127.0.0.1 (a free port)
-	// that answers as each test sets. Replies complete through NetworkControl.Update, the game's pump.
+	// that answers as each test sets. Replies complete through the game's per-frame pump.
 	public class ClientTests : IDisposable
 	{
 		readonly HttpListener http = new HttpListener();
@@ -77,17 +76,6 @@ namespace Tests.Network
 			return "{\"code\":" + code + ",\"result\":" + result + ",\"invoke\":" + invoke + "}";
 		}
 
-		// Runs the game's per-frame network pump until done (or ms pass); returns done().
-		static bool Pump(Func<bool> done, int ms = 10000)
-		{
-			DateTime end = DateTime.UtcNow.AddMilliseconds(ms);
-			while (!done() && DateTime.UtcNow < end) {
-				NetworkControl.Update();
-				Thread.Sleep(5);
-			}
-			return done();
-		}
-
 		[Fact]
 		public void HttpErrorAndTimeout()
 		{
@@ -96,7 +84,7 @@ namespace Tests.Network
 			Handler h = null;
 			List<PurchaseEventStatus> list = new List<PurchaseEventStatus>();
 			Store.getPurchaseEvent((handle, l) => { h = handle; list = l; });
-			Assert.True(Pump(() => h != null));
+			Assert.True(TestServer.Pump(() => h != null));
 			Assert.Equal(Handler.STATUS.FailedHttp, h.status);
 			Assert.True(h.isFailed && !h.isSucceed && !h.isCanceled);
 			Assert.Contains("503", h.httpErrorStatus);
@@ -107,7 +95,7 @@ namespace Tests.Network
 			answer = r => (200, Reply(0, "5"), 3000);
 			h = null;
 			Platform.getTimestamp((handle, ms) => h = handle).setTimer(0.3f, -1);
-			Assert.True(Pump(() => h != null, 2500));
+			Assert.True(TestServer.Pump(() => h != null, 2500));
 			Assert.Equal(Handler.STATUS.FailedTimeout, h.status);
 			Assert.True(h.isFailed);
 		}
@@ -120,7 +108,7 @@ namespace Tests.Network
 			Handler h = null;
 			long time = -1;
 			Platform.getTimestamp((handle, ms) => { h = handle; time = ms; });
-			Assert.True(Pump(() => h != null));
+			Assert.True(TestServer.Pump(() => h != null));
 			Assert.True(h.isFailed && !h.isSucceed);
 			Assert.Equal(-2003, h.code);
 			Assert.Equal(-2003, Handler.lastErrorCode);
@@ -131,14 +119,14 @@ namespace Tests.Network
 			Client.IsNewMessage = false;
 			h = null;
 			PostBox.pullNoticeMessage(handle => h = handle);
-			Assert.True(Pump(() => h != null));
+			Assert.True(TestServer.Pump(() => h != null));
 			Assert.True(h.isSucceed);
 			Assert.Equal("t2", Client.accessToken);
 			Assert.True(Client.IsNewMessage);
 			h = null;
 			answer = r => (200, Reply(0), 0);
 			PostBox.pullNoticeMessage(handle => h = handle);
-			Assert.True(Pump(() => h != null));
+			Assert.True(TestServer.Pump(() => h != null));
 			lock (seen) Assert.Equal("t2", (string)seen[seen.Count - 1]["params"][1]);
 		}
 
@@ -149,9 +137,9 @@ namespace Tests.Network
 			Handler.updateDisposeEnabled = false;
 			Handler h = null;
 			PostBox.pullNoticeMessage(handle => h = handle);
-			Assert.False(Pump(() => h != null, 300));
+			Assert.False(TestServer.Pump(() => h != null, 300));
 			Handler.updateDisposeEnabled = true;
-			Assert.True(Pump(() => h != null));
+			Assert.True(TestServer.Pump(() => h != null));
 			Assert.True(h.isSucceed);
 
 			// stopAll cancels what is in flight: the callback runs once, canceled, and the late
@@ -160,10 +148,10 @@ namespace Tests.Network
 			int calls = 0;
 			h = null;
 			Platform.getTimestamp((handle, ms) => { calls++; h = handle; });
-			Assert.True(Pump(() => { lock (seen) return seen.Count == 2; }));
+			Assert.True(TestServer.Pump(() => { lock (seen) return seen.Count == 2; }));
 			Client.instance.stopAll();
 			Assert.True(h.isCanceled && !h.isFailed && !h.isSucceed);
-			Pump(() => false, 600);
+			Assert.False(TestServer.Pump(() => calls > 1, 600));
 			Assert.Equal(1, calls);
 		}
 	}

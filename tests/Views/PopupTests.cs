@@ -13,16 +13,18 @@ namespace Tests.Views
 		public PopupTests()
 		{
 			Texts((114004001, "OK"), (114004002, "Cancel"));
+			// The popup prefab's buttons send OnClick(button) to the popup.
+			Host.PrefabLoaded = prefab =>
+			{
+				Popup pop = prefab.GetComponent<Popup>();
+				Wire(pop.BtnOkBase.gameObject, pop, "OnClick");
+				Wire(pop.BtnCancelBase.gameObject, pop, "OnClick");
+			};
 		}
 
 		Popup OpenLogout()
 		{
 			Popup pop = ViewControl.OpenLogoutPopup(ok => results.Add(ok));
-			if (0 == pop.BtnOkBase.gameObject.GetComponents<UIButtonMessage>().Length)
-			{
-				Wire(pop.BtnOkBase.gameObject, pop, "OnClick");
-				Wire(pop.BtnCancelBase.gameObject, pop, "OnClick");
-			}
 			Frames(10);
 			return pop;
 		}

@@ -1,5 +1,6 @@
 using System;
 using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.client.model.asset;
 using com.quaretra.superstar.client.storage;
@@ -20,6 +21,7 @@ namespace Tests.Views
 			SceneControl.Close();
 			ViewControl.Close();
 			Host.Reset();
+			ObserverMap.Open();
 			Host.SceneLoaded = root => { if (root.name == "0") root.GetComponent<GamePanels>(); };
 			UnityExtension.LoadScene(0, false);
 			Host.Frame();
@@ -32,6 +34,7 @@ namespace Tests.Views
 			SceneControl.Close();
 			ViewControl.Close();
 			DisposeMap.DisposeAllByTag(Tag);
+			ObserverMap.Close();
 			Host.Reset();
 		}
 

@@ -414,6 +414,7 @@ namespace com.quaretra.superstar.app.control {
 				LeagueWeeklyControl.UnloadTextures();
 
 				// Unregist event
+				ObserverMap.Unregist((int)EVENT_TYPE.USER_INFO, OnUpdateUserInfo);
 				ObserverMap.Unregist((int)EVENT_TYPE.DIAMOND, OnUpdateDiamonds);
 				ObserverMap.Unregist((int)EVENT_TYPE.RHYTHM_POINT, OnUpdateRhythmPoint);
 				ObserverMap.Unregist((int)EVENT_TYPE.HEADPHONE, OnUpdateHeadphone);

@@ -13,7 +13,8 @@ namespace com.quaretra.superstar.app.control.contents
 {
 	/// <summary>
 	/// Hidden bonus songs over Storage&lt;short, HiddenGameData&gt;. After a result one of the rows
-	/// in their display term may be drawn, each with its own chance (rate, in percent).
+	/// in their display term may be drawn, each with its own chance (rate, in percent) and an optional
+	/// condition on the play just finished (conditionScript, see IsConditionMet).
 	/// </summary>
 	public static class HiddenGameControl
 	{

@@ -1,0 +1,225 @@
+// What the scene and prefab files would hold for the screens of the start (no such file exists: the
+// engine stand-in makes blank placeholders, and the host puts in what the game's code cannot create).
+// Scene 0: the Startup object (its UI camera a blank child) and the GamePanels prefab, roots that live
+// across scenes. Scene "Restart": the Restart object. Title: its buttons. Popups: their own class and
+// buttons. A button carries the UIButtonMessage that sends its handler to the view, and a button's
+// CommonButton uses the button's own collider, as the prefabs wire them.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using com.quaretra.superstar.app;
+using com.quaretra.superstar.app.popup;
+using com.quaretra.superstar.app.view;
+using com.quaretra.superstar.app.view.main;
+using com.quaretra.superstar.app.view.ingame;
+
+public static class Content
+{
+	public static void Install()
+	{
+		Host.SceneLoaded = SceneLoaded;
+		Host.PrefabLoaded = PrefabLoaded;
+	}
+
+	static void SceneLoaded(GameObject root)
+	{
+		// A popup that comes as a scene of its own (Popup.OpenByScene) holds what its prefab would.
+		PrefabLoaded(root);
+		switch (root.name)
+		{
+			case "0":
+				Root(root, "Startup").GetComponent<Startup>();
+				GameObject panels = Root(root, "GamePanels");
+				panels.GetComponent<GamePanels>();
+				// The first-time guide over the Lobby, music select and inventory: its pages, a tap
+				// anywhere on it turns one.
+				FstTutorView guide = panels.transform.Find("FstTutor").gameObject.GetComponent<FstTutorView>();
+				guide.Explain = Many<UITexture>(guide.transform, "Explain", 10);
+				Wire(guide.gameObject, guide, "OnNext");
+				break;
+			case "Restart":
+				root.GetComponent<Restart>();
+				break;
+			case "Title":
+				TitleView title = root.GetComponent<TitleView>();
+				Wire(title.PolicyBase.transform.Find("BtnCheck").gameObject, title, "OnCheckClick");
+				// The agree button is part of the terms panel.
+				title.AgreeCommonBtn.transform.parent = title.PolicyBase.transform;
+				Wire(title.AgreeCommonBtn.gameObject, title, "OnAgreeClick");
+				Wire(title.SelectBase.transform.Find("BtnNewGame").gameObject, title, "OnClickNewGame");
+				Wire(title.BtnLogin.gameObject, title, "OnClickLogin");
+				break;
+			case "IngameLoadingAsyncResources":
+				// The play atlases: each with its texture; the card atlas (4) has the 85x120 card cells c00...
+				IngameLoadingAsyncResources res = root.GetComponent<IngameLoadingAsyncResources>();
+				foreach (UIAtlas atlas in new[] { res.IngameAtlas1, res.IngameAtlas2, res.IngameAtlas3, res.IngameAtlas4, res.IngameAtlas5, res.IngameAtlas6, res.IngameAtlas7 })
+					atlas.texture = new Texture2D(1024, 1024);
+				for (int i = 0; i < 16; ++i)
+					res.IngameAtlas4.spriteList.Add(new UIAtlas.Sprite { name = string.Format("c{0:D2}", i), outer = new Rect { x = i % 8 * 85, y = i / 8 * 120, width = 85, height = 120 } });
+				break;
+			case "Ingame":
+				// The game-over buttons carry their own UIButtonMessage.
+				IngameView play = root.GetComponent<IngameView>();
+				foreach (CommonButton b in new[] { play.BtnGameOverLobby, play.BtnGameOverSelectMusic, play.BtnGameOverForceClear })
+					b.BtnMessage = b.gameObject.AddComponent<UIButtonMessage>();
+				break;
+			case "Result":
+				// The four note counts (super perfect, perfect, good, miss), there before the view wakes.
+				root.SetActive(false);
+				ResultView result = root.GetComponent<ResultView>();
+				result.NoteCounts = new NoteCount[4];
+				for (int i = 0; i < 4; ++i)
+					result.NoteCounts[i] = root.transform.Find("Note/NoteCount" + i).GetComponent<NoteCount>();
+				// The score's three star animations and stars.
+				result.ResultScore.StarAnim = new[] { new AnimationClip { name = "star1" }, new AnimationClip { name = "star2" }, new AnimationClip { name = "star3" } };
+				result.ResultScore.TopStars = new ResultScoreStar[3];
+				for (int i = 0; i < 3; ++i)
+					result.ResultScore.TopStars[i] = result.ResultScore.transform.Find("Star" + i).GetComponent<ResultScoreStar>();
+				root.SetActive(true);
+				break;
+			case "IngameLoadingAsyncAutoSyncObj":
+				root.GetComponent<IngameLoadingAsyncAutoSyncObj>();
+				break;
+			case "Help":
+				// Four tabs, each with its selection mark and label, and the back button.
+				HelpView help = root.GetComponent<HelpView>();
+				help.TabMenuStateSelections = new UICache[4];
+				help.TabMenuStateTexts = new UILabel[4];
+				string[] tabs = { "OnHelpLeague", "OnHelpSelectMusic", "OnHelpCards", "OnHelpEtc" };
+				for (int i = 0; i < tabs.Length; i++)
+				{
+					Transform tab = root.transform.Find("Tabs/" + tabs[i].Substring(6));
+					help.TabMenuStateSelections[i] = new UICache(tab.Find("Selection").gameObject);
+					help.TabMenuStateTexts[i] = tab.Find("Text").gameObject.GetComponent<UILabel>();
+					Wire(tab.gameObject, help, tabs[i]);
+				}
+				Wire(root.transform.Find("BtnBack").gameObject, help, "OnBack");
+				break;
+			case "Lobby":
+				// The scene's object that the ranking panel finds by name.
+				new GameObject("LobbyScene").transform.parent = root.transform;
+				LobbyView lobby = root.GetComponent<LobbyView>();
+				foreach (string handler in new[] { "OnInventory", "OnShop", "OnMessage", "OnNext", "OnHelp", "OnExit" })
+					Wire(root.transform.Find("Bottom/Btn" + handler.Substring(2)).gameObject, lobby, handler);
+				// The weekly ranking's ten rows, each named by its number, a tap on one sends OnRankItem.
+				RankingPanel ranking = lobby.groupView.WeeklyRankingPanel;
+				ranking.WorldRankingObjects = Many<RankingObject>(ranking.WorldRanking, "", RankingPanel.TestRankingMax);
+				foreach (RankingObject row in ranking.WorldRankingObjects)
+					Wire(row.gameObject, ranking, "OnRankItem");
+				break;
+		}
+	}
+
+	// The popups of the Lobby's screens, each its prefab's own class.
+	static readonly Dictionary<string, Func<GameObject, Popup>> Classes = new Dictionary<string, Func<GameObject, Popup>>
+	{
+		{ "Popup_Shop", p => p.GetComponent<ShopPopup>() }, { "Popup_Shop_Buy", p => p.GetComponent<ShopBuyPopup>() },
+		{ "Popup_Message_List", p => p.GetComponent<MessageListPopup>() },
+		{ "Popup_Message_Contents", p => p.GetComponent<MessageContentsPopup>() }, { "Popup_Attendance", p => p.GetComponent<AttendancePopup>() },
+		{ "Popup_AttendanceReward", p => p.GetComponent<AttendanceRewardPopup>() }, { "Popup_Gauge", p => p.GetComponent<GaugePopup>() },
+		{ "Popup_Gauge_Succeed", p => p.GetComponent<TipPopup>() }, { "Popup_Music_Record", p => p.GetComponent<MusicRecordPopup>() },
+		{ "Popup_Card_Get", p => p.GetComponent<CardGetPopup>() }, { "Popup_Reward", p => p.GetComponent<RewardPopup>() },
+		{ "Popup_Weekly_League_Ranking", p => p.GetComponent<WeeklyLeagueRankingPopup>() }, { "Popup_Info", p => p.GetComponent<UserInfoPopup>() },
+	};
+
+	static void PrefabLoaded(GameObject prefab)
+	{
+		if (!prefab.name.StartsWith("Popup_"))
+			return;
+		Popup pop;
+		if (prefab.name.StartsWith("Popup_Input_"))
+		{
+			InputPopup input = prefab.GetComponent<InputPopup>();
+			input.Input = new[] { input.transform.Find("input/field").GetComponent<UIInput>() };
+			input.Verify = input.transform.Find("input/text_verify").GetComponent<UILabel>();
+			pop = input;
+		}
+		else if (Classes.TryGetValue(prefab.name, out Func<GameObject, Popup> own))
+			pop = own(prefab);
+		else
+			pop = prefab.GetComponent<Popup>();
+		if (pop is ShopPopup shop)
+		{
+			// Six tabs in ShopPopup.TYPE order, each a tab button named by its number and four product
+			// slots named by their index; a slot's buy button sends the tab's OnBuy handler.
+			string[] buy = { "OnBuyRecommend", "OnBuyCash", "OnBuyGold", "OnBuyTicket", "OnBuyCardPack", "OnBuyInvenExpand" };
+			shop.Menus = new List<ShopPopup.Menu>();
+			for (int tab = 0; tab < buy.Length; tab++)
+			{
+				Transform t = shop.transform.Find("Menus/" + tab);
+				ShopPopup.Menu menu = new ShopPopup.Menu { Base = new UICache(t.gameObject), Box = new UICache(t.Find("Box").gameObject),
+					Icon = new UICache(t.Find("Icon").gameObject), Text = t.Find("Text").gameObject.GetComponent<UILabel>(),
+					ItemBase = new UICache(shop.transform.Find("Items" + tab).gameObject), Items = new List<ShopItemObject>() };
+				Wire(t.gameObject, shop, "OnMenu");
+				for (int i = 0; i < 4; i++)
+				{
+					GameObject slot = menu.ItemBase.transform.Find(i.ToString()).gameObject;
+					menu.Items.Add(tab == 0 ? slot.GetComponent<RecommendShopItemObject>() : slot.GetComponent<ShopItemObject>());
+					Wire(slot, shop, buy[tab]);
+				}
+				shop.Menus.Add(menu);
+			}
+		}
+		if (pop is MessageListPopup mail)
+		{
+			// Four message rows named by their number (a tap reads it), each with its take and delete
+			// buttons two levels below; the take-all button.
+			mail.MessageObjectList = Many<MessageObject>(mail.DragPanel.transform, "", 4);
+			foreach (MessageObject row in mail.MessageObjectList)
+			{
+				Wire(row.gameObject, mail, "OnReading");
+				Wire(row.transform.Find("Buttons/BtnReceipt").gameObject, mail, "OnReceipt");
+				Wire(row.transform.Find("Buttons/BtnDelete").gameObject, mail, "OnDelete");
+			}
+			Wire(mail.ReceiptBase.gameObject, mail, "OnAllReceipt");
+		}
+		if (pop is AttendancePopup days)
+		{
+			// Five streak marks, seven calendar row lines, 42 day cells named by their slot; a cell's
+			// receive button sends OnReceiveDaily to the popup.
+			days.ConsecutionObjects = Many<ConsecutionObject>(days.transform, "Cons", 5);
+			days.CalendarRowLines = Many<Transform>(days.transform, "Row", 7);
+			days.CalendarObjects = Many<CalendarObject>(days.CalendarColLineContainer, "", 42);
+			foreach (CalendarObject day in days.CalendarObjects)
+			{
+				day.ButtonReceive.target = days.gameObject;
+				day.ButtonReceive.functionName = "OnReceiveDaily";
+				day.ButtonReceive.gameObject.AddComponent<BoxCollider>();
+			}
+		}
+		// Message lines, as many as the popups of the start show at once.
+		pop.MessageLabel = new UILabel[3];
+		for (int i = 0; i < pop.MessageLabel.Length; i++)
+			pop.MessageLabel[i] = pop.MessageBase.transform.Find("Message" + i).GetComponent<UILabel>();
+		pop.BtnOkBase.gameObject.GetComponent<CommonButton>();
+		pop.BtnCancelBase.gameObject.GetComponent<CommonButton>();
+		foreach (UICache button in new[] { pop.BtnOkBase, pop.BtnCancelBase, pop.BtnXBase })
+			Wire(button.gameObject, pop, "OnClick");
+	}
+
+	// A blank object of the scene, made a root of its own before its components wake.
+	static GameObject Root(GameObject scene, string name)
+	{
+		Transform t = scene.transform.Find(name);
+		t.parent = null;
+		return t.gameObject;
+	}
+
+	static T[] Many<T>(Transform parent, string prefix, int count) where T : Component
+	{
+		T[] all = new T[count];
+		for (int i = 0; i < count; i++)
+			all[i] = parent.Find(prefix + i).gameObject.GetComponent<T>();
+		return all;
+	}
+
+	static void Wire(GameObject button, Component view, string handler)
+	{
+		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+		message.target = view.gameObject;
+		message.functionName = handler;
+		BoxCollider collider = button.AddComponent<BoxCollider>();
+		foreach (CommonButton common in button.GetComponents<CommonButton>())
+			common.BtnCollider = collider;
+	}
+}
