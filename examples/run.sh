@@ -2,7 +2,8 @@
 # Starts the game: the game server stand-in on 127.0.0.1:$GAME_SERVER_PORT (default 8765) in the
 # background, unless one already answers there (it keeps its accounts in memory, so it is left
 # running for the next start), then the player against it. The player taps through the first
-# start (language, terms, new game) and types NICKNAME; a later start logs in by itself. The log
+# start (language, terms, new game, the tutorial song's start) and types NICKNAME; a later start
+# logs in by itself. The log
 # (the game's, and the server's marked "server:") goes to standard output.
 # The player stops once the Lobby is open, or after two minutes.
 #   examples/run.sh [NICKNAME] [player options: --frames N, --until TEXT, --tap PATH, --type PATH=TEXT]
@@ -31,4 +32,4 @@ dotnet examples/Player/bin/Debug/net10.0/Player.dll --until "SceneControl: Lobby
 	--tap Title/PolicyBase/BtnCheck --tap Title/PolicyBase/AgreeCommonBtn \
 	--tap Title/SelectBase/BtnNewGame --tap "$P/Popup_Welcome_1Btn(Clone)/BtnOkBase" \
 	--type "$P/Popup_Input_1Btn(Clone)/input/field=$nickname" --tap "$P/Popup_Input_1Btn(Clone)/BtnOkBase" \
-	--tap "$P/Popup_Notice_2Btn_3Msg(Clone)/BtnOkBase" "$@"
+	--tap "$P/Popup_Notice_2Btn_3Msg(Clone)/BtnOkBase" --tap Ingame/BtnTutorialNext "$@"

@@ -1,7 +1,8 @@
 // What the scene and prefab files would hold for the screens of the start (no such file exists: the
 // engine stand-in makes blank placeholders, and the host puts in what the game's code cannot create).
 // Scene 0: the Startup object (its UI camera a blank child) and the GamePanels prefab, roots that live
-// across scenes. Scene "Restart": the Restart object. Title: its buttons. Popups: their own class and
+// across scenes. Scene "Restart": the Restart object. Title, Lobby, Help, Inventory, SelectMusic: their
+// buttons and rows. Popups (prefabs, or scenes of their own): their own class, rows and
 // buttons. A button carries the UIButtonMessage that sends its handler to the view, and a button's
 // CommonButton uses the button's own collider, as the prefabs wire them.
 using System;
@@ -94,6 +95,21 @@ public static class Content
 					Wire(tab.gameObject, help, tabs[i]);
 				}
 				Wire(root.transform.Find("BtnBack").gameObject, help, "OnBack");
+				break;
+			case "Inventory":
+				// The group and card rows, named by their number, and the card actions' buttons.
+				InventoryView inventory = root.GetComponent<InventoryView>();
+				inventory.GroupObjectList = Many<GroupObject>(inventory.GroupListTrans, "", 5);
+				foreach (GroupObject group in inventory.GroupObjectList)
+					Wire(group.gameObject, inventory, "OnGroupCard");
+				inventory.CardObjectList = Many<CardObject>(inventory.CardListTrans, "", 12);
+				foreach (CardObject card in inventory.CardObjectList)
+					Wire(card.gameObject, inventory, "OnCard");
+				foreach (string handler in new[] { "OnSell", "OnEquip", "OnUnequip", "OnExecuteEquip", "OnIntensify", "OnIntensifyTry" })
+					Wire(root.transform.Find("Buttons/Btn" + handler.Substring(2)).gameObject, inventory, handler);
+				break;
+			case "SelectMusic":
+				Wire(root.transform.Find("BtnNext").gameObject, root.GetComponent<SelectMusicView>(), "OnNext");
 				break;
 			case "Lobby":
 				// The scene's object that the ranking panel finds by name.

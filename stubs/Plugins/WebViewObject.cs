@@ -1,7 +1,9 @@
 // Stand-in for the web view plugin's component WebViewObject (a native browser laid over the game).
 // It renders nothing: it records what it was asked to load, keeps a back history, and sends the
 // page messages its callers handle ("startLoad", then "canGoBackTrue"/"canGoBackFalse", then
-// "finishLoad"), one message a frame from Update, as a page loading would.
+// "finishLoad"), one message a frame from Update, as a page loading would. A load of the page on
+// show again is a reload (no new history entry). FromPage is the host's: what the page (its script)
+// or the native side sends the game besides, e.g. "reload" or "failLoad".
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,7 +32,8 @@ public class WebViewObject : MonoBehaviour
 	public void LoadURL(string url)
 	{
 		LoadedUrls.Add(url);
-		History.Add(url);
+		if (History.Count == 0 || History[History.Count - 1] != url)
+			History.Add(url);
 		QueueLoad();
 	}
 
@@ -39,6 +42,11 @@ public class WebViewObject : MonoBehaviour
 		messages.Enqueue("startLoad");
 		messages.Enqueue(History.Count > 1 ? "canGoBackTrue" : "canGoBackFalse");
 		messages.Enqueue("finishLoad");
+	}
+
+	public void FromPage(string message)
+	{
+		messages.Enqueue(message);
 	}
 
 	public void SetVisibility(bool visibility)

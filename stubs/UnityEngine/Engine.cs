@@ -163,8 +163,8 @@ namespace UnityEngine
 				else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
 				else if (IsList(ft) || (ft.IsClass && !typeof(Object).IsAssignableFrom(ft)))
 				{
-					if (ft.IsAbstract || ft.GetConstructor(Type.EmptyTypes) == null) continue;
-					object value = Activator.CreateInstance(ft);
+					if (ft.IsAbstract) continue;
+					object value = ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(ft);
 					f.SetValue(target, value);
 					if (!IsList(ft) && depth < 2) Fill(value, c, name, depth + 1);
 				}

@@ -22,10 +22,13 @@ namespace Tests.Lobby
 			Assert.True(lobby.MainView.IsReady);
 			Assert.True(lobby.MainView.groupView.WeeklyRankingPanel.IsEnabled);
 			Assert.True(lobby.MainView.topBase.gameObject.activeSelf);
+			// A ranking row opens that player's profile popup (built on what PROFILE's content gives it).
+			Assert.True(UICamera.Click(lobby.MainView.groupView.WeeklyRankingPanel.WorldRankingObjects[0].gameObject));
+			Assert.True(Until(() => null != GameObject.Find(Popups + "Popup_Info(Clone)")));
 		}
 
 		[Fact]
-		public void LobbyButtonsOpenTheExitPopupShopMailAndTheInventory()
+		public void LobbyButtonsOpenShopAndMailAndTheExitPopupQuitsOnlyOnOk()
 		{
 			Attend();
 			Press("Lobby/Bottom/BtnExit");
@@ -36,8 +39,9 @@ namespace Tests.Lobby
 			Press("Lobby/Bottom/BtnMessage");
 			Assert.Equal(2, MessageControl.DisplayList.Count);
 			Press(Popups + "Popup_Message_List(Clone)/BtnXBase");
-			Press("Lobby/Bottom/BtnInventory");
-			Assert.True(Until(() => Opened(SCENE.Inventory)));
+			Press("Lobby/Bottom/BtnExit");
+			Press(Popups + "Popup_Exit(Clone)/BtnOkBase");
+			Assert.True(Host.QuitRequested);
 		}
 
 		[Fact]
@@ -109,6 +113,7 @@ namespace Tests.Lobby
 			string list = Popups + "Popup_Message_List(Clone)/";
 			Assert.Equal(2, MessageControl.DisplayList.Count);
 			Assert.True(MessageControl.DisplayList[1].IsReceipt);
+			Assert.NotNull(Shown(list + "ReceiptBase"));
 			Press(list + "DragPanel/1/Buttons/BtnReceipt");
 			Press(Popups + "Popup_Reward(Clone)/BtnOkBase");
 			Assert.True(Until(() => MessageControl.DisplayList.Count == 1));
@@ -117,6 +122,38 @@ namespace Tests.Lobby
 			Assert.True(Until(() => MessageControl.DisplayList.Count == 0));
 			Assert.False(MessageControl.HasReceipt());
 			Assert.True(Until(() => null == GameObject.Find(list + "ReceiptBase")));
+		}
+
+		[Fact]
+		public void InventoryEquipsUnequipsAndSellsTheSelectedCard()
+		{
+			Attend();
+			Press("Lobby/Bottom/BtnInventory");
+			Assert.True(Until(() => Opened(SCENE.Inventory)));
+			int cards = InventoryControl.CardMap.Count, points = UserControl.RhythmPoint;
+			Assert.True(cards > 0);
+			Assert.Equal("", Equipped());
+			Press("Inventory/CardListTrans/0");
+			Assert.Equal((int)InventoryScene.STATE.MainInfo, SceneControl.SceneInstance.State);
+			Press("Inventory/Buttons/BtnEquip");
+			Press("Inventory/Buttons/BtnExecuteEquip");
+			Assert.True(Until(() => Equipped().Length > 0));
+			Press("Inventory/CardListTrans/0");
+			Press("Inventory/Buttons/BtnUnequip");
+			Assert.True(Until(() => Equipped() == ""));
+			Press("Inventory/CardListTrans/0");
+			Press("Inventory/Buttons/BtnSell");
+			Press(Popups + "Popup_Card_Sell(Clone)/BtnOkBase");
+			Assert.True(Until(() => InventoryControl.CardMap.Count == cards - 1));
+			Assert.True(Until(() => UserControl.RhythmPoint > points));
+		}
+		// The equipped cards' ids, as the inventory holds them.
+		static string Equipped()
+		{
+			System.Collections.Generic.List<long> ids = new System.Collections.Generic.List<long>();
+			foreach (var kv in InventoryControl.CardMap) if (kv.Value.IsEquip) ids.Add(kv.Key);
+			ids.Sort();
+			return string.Join(",", ids);
 		}
 	}
 }

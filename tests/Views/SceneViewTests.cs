@@ -22,10 +22,11 @@ namespace Tests.Views
 		{
 			HelpControl.Open();
 			HelpScene scene = OpenHelp();
-			Assert.Same(HelpControl.LeagueUrlList, scene.arr);
+			bool korean = LocaleControl.LanguageCode == 0;
+			Assert.Same(korean ? HelpControl.LeagueUrlList : HelpControl.LeagueEnUrlList, scene.arr);
 			HelpView view = scene.MainView;
 			Assert.True(UICamera.Click(Wire(view.transform.Find("BtnCards").gameObject, view, "OnHelpCards")));
-			Assert.Same(HelpControl.CardUrlList, scene.arr);
+			Assert.Same(korean ? HelpControl.CardUrlList : HelpControl.CardEnUrlList, scene.arr);
 			// MainView.EVENT.BACK is the event Scene.Open wires to Back: HelpScene.OnBack locks for the next scene.
 			Assert.False(LoadingIndicator.IsActive);
 			Assert.True(UICamera.Click(Wire(view.transform.Find("BtnBack").gameObject, view, "OnBack")));
