@@ -27,7 +27,7 @@ tail --pid=$$ -n 0 -F "$log" 2>/dev/null | sed -u 's/^/server: /' &
 
 P=GamePanels/Popups
 dotnet examples/Player/bin/Debug/net10.0/Player.dll --until "SceneControl: Lobby opened" \
-	--tap "$P/Popup_Select_Language(Clone)/BtnOkBase" \
+	--tap "$P/Popup_Select_Language(Clone)/EnglishBase" --tap "$P/Popup_Select_Language(Clone)/BtnOkBase" \
 	--tap Title/PolicyBase/BtnCheck --tap Title/PolicyBase/AgreeCommonBtn \
 	--tap Title/PolicyBase/BtnCheck --tap Title/PolicyBase/AgreeCommonBtn \
 	--tap Title/SelectBase/BtnNewGame --tap "$P/Popup_Welcome_1Btn(Clone)/BtnOkBase" \

@@ -29,6 +29,7 @@ public static class Content
 		switch (root.name)
 		{
 			case "0":
+				ProfileContent.Scene0(root);
 				Root(root, "Startup").GetComponent<Startup>();
 				GameObject panels = Root(root, "GamePanels");
 				panels.GetComponent<GamePanels>();
@@ -135,12 +136,12 @@ public static class Content
 		{ "Popup_AttendanceReward", p => p.GetComponent<AttendanceRewardPopup>() }, { "Popup_Gauge", p => p.GetComponent<GaugePopup>() },
 		{ "Popup_Gauge_Succeed", p => p.GetComponent<TipPopup>() }, { "Popup_Music_Record", p => p.GetComponent<MusicRecordPopup>() },
 		{ "Popup_Card_Get", p => p.GetComponent<CardGetPopup>() }, { "Popup_Reward", p => p.GetComponent<RewardPopup>() },
-		{ "Popup_Weekly_League_Ranking", p => p.GetComponent<WeeklyLeagueRankingPopup>() }, { "Popup_Info", p => p.GetComponent<UserInfoPopup>() },
+		{ "Popup_Weekly_League_Ranking", p => p.GetComponent<WeeklyLeagueRankingPopup>() },
 	};
 
 	static void PrefabLoaded(GameObject prefab)
 	{
-		if (!prefab.name.StartsWith("Popup_"))
+		if (!prefab.name.StartsWith("Popup_") || ProfileContent.Fill(prefab))
 			return;
 		Popup pop;
 		if (prefab.name.StartsWith("Popup_Input_"))
@@ -229,7 +230,7 @@ public static class Content
 		return all;
 	}
 
-	static void Wire(GameObject button, Component view, string handler)
+	internal static void Wire(GameObject button, Component view, string handler)
 	{
 		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
 		message.target = view.gameObject;

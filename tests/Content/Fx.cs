@@ -23,8 +23,13 @@ namespace Tests.Content
 			Storage<K, V>.Open(JsonConvert.DeserializeObject<V[]>(json), key, Tag);
 		}
 
+		// Also closes the catalogue's controls and drops the images they queued with AssetControl.
 		public static void Drop()
 		{
+			CardControl.Close();
+			GroupControl.Close();
+			ArtistControl.Close();
+			AssetControl.ClearDownloadPaths();
 			DisposeMap.DisposeAllByTag(Tag);
 		}
 

@@ -86,7 +86,9 @@ namespace Tests.Support
 		public static GameObject Shown(string path)
 		{
 			int seen = 0;
-			return Until(() => (seen = OnScreen(GameObject.Find(path)) ? seen + 1 : 0) > 30) ? GameObject.Find(path) : null;
+			if (Until(() => (seen = OnScreen(GameObject.Find(path)) ? seen + 1 : 0) > 30)) return GameObject.Find(path);
+			Console.WriteLine("not on screen: " + path + " (scene " + SceneControl.SceneId + ")");
+			return null;
 		}
 
 		static bool OnScreen(GameObject go)
@@ -103,10 +105,10 @@ namespace Tests.Support
 			return go != null && UICamera.Click(go);
 		}
 
-		/// <summary>A first start up to the nickname popup: language, both terms pages, new game, welcome.</summary>
+		/// <summary>A first start up to the nickname popup: language (English, OK), both terms pages, new game, welcome.</summary>
 		public static bool ToNickname()
 		{
-			bool ok = Tap(Popups + "Popup_Select_Language(Clone)/BtnOkBase");
+			bool ok = Tap(Popups + "Popup_Select_Language(Clone)/EnglishBase") && Tap(Popups + "Popup_Select_Language(Clone)/BtnOkBase");
 			for (int page = 0; page < 2; ++page)
 				ok = ok && Tap("Title/PolicyBase/BtnCheck") && Tap("Title/PolicyBase/AgreeCommonBtn");
 			return ok && Tap("Title/SelectBase/BtnNewGame") && Tap(Popups + "Popup_Welcome_1Btn(Clone)/BtnOkBase") && Shown(Input + "input/field");
@@ -119,11 +121,12 @@ namespace Tests.Support
 			return field && UICamera.Type(field, nickname) && Tap(Input + "BtnOkBase") && Tap(Popups + "Popup_Notice_2Btn_3Msg(Clone)/BtnOkBase");
 		}
 
-		/// <summary>Boots and makes a new account, up to the open Lobby (a TestServer must run).</summary>
+		/// <summary>Boots and makes a new account, through the tutorial song up to the open Lobby (a
+		/// TestServer must run).</summary>
 		public static bool ToLobby(string nickname)
 		{
 			Boot();
-			return ToNickname() && Nickname(nickname) && Until(() => Opened(SceneControl.SCENE_TYPE.Lobby));
+			return ToNickname() && Nickname(nickname) && Tap("Ingame/BtnTutorialNext") && Until(() => Opened(SceneControl.SCENE_TYPE.Lobby));
 		}
 	}
 }

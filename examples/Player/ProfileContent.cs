@@ -1,0 +1,140 @@
+// What the prefab files of the profile, account and coupon popups hold (tests/Profile runs them), and in
+// scene 0 the status bar's profile button and the web view bar's buttons; Content calls Fill first for
+// each prefab and Scene0 first for scene 0. A button carries the UIButtonMessage that sends its handler
+// to the popup; a checkbox its receiver and radio group.
+using com.quaretra.superstar.app.popup;
+using com.quaretra.superstar.app.view;
+using UnityEngine;
+
+public static class ProfileContent
+{
+	static void Wire(GameObject button, Component target, string handler) { Content.Wire(button, target, handler); }
+
+	// The status bar comes before the Startup object, so it starts (and hides itself) on the first frame.
+	public static void Scene0(GameObject root)
+	{
+		Transform panels = root.transform.Find("GamePanels");
+		Wire(panels.Find("User/Profile").gameObject, panels.Find("User"), "OnProfile");
+		Wire(panels.Find("WVBar/barBack").gameObject, panels.Find("WVBar"), "OnClick");
+		Wire(panels.Find("WVBar/barExit").gameObject, panels.Find("WVBar"), "OnClick");
+	}
+
+	public static bool Fill(GameObject p)
+	{
+		switch (p.name)
+		{
+			case "Popup_Info": Info(Base<UserInfoPopup>(p)); break;
+			case "Popup_Info_Edit":
+				EditPopup edit = Base<EditPopup>(p);
+				Wire(edit.NameBase.gameObject, edit, "OnNameClick");
+				Wire(edit.ProfileBase.gameObject, edit, "OnProfileClick");
+				break;
+			case "Popup_Select_Star_2Btn":
+			case "Popup_Select_Star_Force":
+				SelectPopup select = Base<SelectPopup>(p);
+				Wire(select.ItemType, select, "OnSelect");
+				Wire(select.ItemRestore.gameObject, select, "OnRestore");
+				// the OK button sits on the draggable list
+				select.BtnOkBase.transform.parent = p.transform.Find("drag");
+				select.BtnOkBase.gameObject.name = "btn_ok";
+				break;
+			case "Popup_Select_Language":
+				LanguagePopup language = Base<LanguagePopup>(p);
+				Wire(language.EnglishBase.gameObject, language, "OnSelect");
+				Wire(language.KoreanBase.gameObject, language, "OnSelect");
+				break;
+			case "Popup_Sign_Up":
+				SignUpPopup sign = Base<SignUpPopup>(p);
+				Wire(sign.BtnOk.gameObject, sign, "OnRegister1");
+				Wire(sign.BtnSkip.gameObject, sign, "OnSkip");
+				Wire(sign.BtnNext.gameObject, sign, "OnNext");
+				Wire(sign.BtnYes.gameObject, sign, "OnYes");
+				Wire(sign.BtnNo.gameObject, sign, "OnNo");
+				break;
+			case "Popup_Info_Login":
+				LoginPopup login = Base<LoginPopup>(p);
+				Wire(login.BtnLogin.gameObject, login, "OnLogin");
+				break;
+			case "Popup_Info_ChangeEmail":
+				ChangeEmailPopup email = Base<ChangeEmailPopup>(p);
+				Wire(email.BtnChange.gameObject, email, "OnChange");
+				break;
+			case "Popup_Info_ChangePassword":
+				ChangePasswordPopup password = Base<ChangePasswordPopup>(p);
+				Wire(password.BtnChange.gameObject, password, "OnChange");
+				break;
+			case "Popup_DeleteAccount":
+				DeleteAccountPopup delete = Base<DeleteAccountPopup>(p);
+				Wire(delete.WarningBtnOk.gameObject, delete, "OnDeleteStep1");
+				Wire(delete.WarningBtnCancel.gameObject, delete, "OnCancel");
+				Wire(delete.InputBtnOk.gameObject, delete, "OnDeleteStep2");
+				Wire(delete.InputBtnCancel.gameObject, delete, "OnCancel");
+				break;
+			case "Popup_MemberLeave":
+				LeaveMemberPopup leave = Base<LeaveMemberPopup>(p);
+				leave.NicknameInput.label = leave.NicknameLabel;
+				leave.BtnDeleteBase.gameObject.GetComponent<CommonButton>();
+				Wire(leave.BtnDeleteBase.gameObject, leave, "OnDelete");
+				break;
+			case "Popup_Coupon":
+				CouponPopup coupon = Base<CouponPopup>(p);
+				Transform step1 = coupon.Step1.transform;
+				coupon.Step1_Msg = new[] { Get<UILabel>(step1, "Msg0"), Get<UILabel>(step1, "Msg1"), Get<UILabel>(step1, "Msg2") };
+				coupon.Step1_Input = new[] { Get<UIInput>(step1, "Input0"), Get<UIInput>(step1, "Input1") };
+				coupon.Step1_InputDummy = new[] { Get<UILabel>(step1, "Input0/Dummy"), Get<UILabel>(step1, "Input1/Dummy") };
+				Wire(coupon.Step1_BtnOk.gameObject, coupon, "OnOk_Step1");
+				Wire(coupon.Step1_BtnCancel.gameObject, coupon, "OnCancel_Step1");
+				Wire(coupon.Step2_BtnOk.gameObject, coupon, "OnOk_Step2");
+				break;
+			default: return false;
+		}
+		return true;
+	}
+
+	// The profile card: its buttons; the five note-sync checkboxes and the two quality ones, each a radio group.
+	static void Info(UserInfoPopup info)
+	{
+		Wire(info.BtnGuestLogin.gameObject, info, "OnLogin");
+		Wire(info.BtnGuestSignUp.gameObject, info, "OnSignUp");
+		Wire(info.BtnGuestWithLogoutLogout.gameObject, info, "OnLogout");
+		Wire(info.BtnLoginChangeEmail.gameObject, info, "OnChangeEmail");
+		Wire(info.BtnLoginChangePassword.gameObject, info, "OnChangePassword");
+		Wire(info.BtnLoginAnotherLogin.gameObject, info, "OnAnotherLogin");
+		Wire(info.BtnCoupon.gameObject, info, "OnCoupon");
+		Wire(info.BtnTouchSync.gameObject, info, "OnTouchSync");
+		Wire(info.My.transform.Find("BtnModify").gameObject, info, "OnModify");
+		Wire(info.My.transform.Find("BtnLanguage").gameObject, info, "OnLanguage");
+		Wire(info.Login.transform.Find("BtnLeave").gameObject, info, "OnRegularLeave");
+		Wire(info.Guest.transform.Find("BtnLeave").gameObject, info, "OnMemberLeave");
+		info.BgmSync = new UICheckbox[5];
+		for (int i = 0; i < 5; ++i)
+			info.BgmSync[i] = Check(info.SyncLayout.transform, "BgmSync" + i, info, "OnBGMSync" + i);
+		info.PerformanceHigh = Check(info.transform.Find("Performance"), "High", info, "OnHighQ");
+		info.PerformanceLow = Check(info.transform.Find("Performance"), "Low", info, "OnLowQ");
+	}
+
+	static UICheckbox Check(Transform group, string name, Component receiver, string handler)
+	{
+		UICheckbox box = Get<UICheckbox>(group, name);
+		box.eventReceiver = receiver.gameObject;
+		box.functionName = handler;
+		box.radioButtonRoot = group;
+		return box;
+	}
+
+	static T Get<T>(Transform parent, string path) where T : Component
+	{
+		return parent.Find(path).GetComponent<T>();
+	}
+
+	// The popup's own class, with the base buttons as the player's Content wires them.
+	static T Base<T>(GameObject prefab) where T : Popup
+	{
+		T pop = prefab.GetComponent<T>();
+		pop.BtnOkBase.gameObject.GetComponent<CommonButton>();
+		pop.BtnCancelBase.gameObject.GetComponent<CommonButton>();
+		foreach (UICache button in new[] { pop.BtnOkBase, pop.BtnCancelBase, pop.BtnXBase })
+			Wire(button.gameObject, pop, "OnClick");
+		return pop;
+	}
+}
