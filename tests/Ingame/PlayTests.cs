@@ -152,7 +152,7 @@ namespace Tests.Ingame
 		}
 
 		[Fact]
-		public void WithoutTouchesTheMissesDrainTheLifeToGameOverAndLeavingMidSongGoesToTheLobby()
+		public void WithoutTouchesTheMissesDrainTheLifeToGameOverTheThirdOffersTheForceClearAndLeavingMidSongGoesToTheLobby()
 		{
 			using (TestServer server = TestServer.Start())
 			{
@@ -167,17 +167,31 @@ namespace Tests.Ingame
 				Assert.Equal(0, view.Life);
 				Assert.Equal((view.LifeMax + 29) / 30, view.JudgementCount[0]);
 				Assert.False(IngameLoadingScene.Datas.LoadedAudio.IsPlaying);
+				Assert.False(View.BtnGameOverForceClear.gameObject.activeInHierarchy);
 				Assert.True(Tap("Ingame/BtnGameOverLobby"));
 				Assert.True(Until(() => Opened(SCENE.Lobby)));
 
+				// The third game over of that song and difficulty offers the force clear: one star, and the stage counts as cleared.
+				for (int fail = 2; fail <= 3; ++fail)
+				{
+					PlaySong(101, Difficult.HARD);
+					Play(t => new Touch[0]);
+					Assert.Equal(fail == 3, View.BtnGameOverForceClear.gameObject.activeInHierarchy);
+				}
+				Assert.True(Tap("Ingame/BtnGameOverForceClear"));
+				Assert.True(Until(() => Opened(SCENE.Result)));
+				Assert.Equal(1, GameControl.ResultsInstance.StarCount);
+				SceneControl.OpenScene(SCENE.Lobby);
+				Assert.True(Until(() => Opened(SCENE.Lobby)));
+
 				// Leaving: a touch on the pause corner, then the pause menu's leave button; the stage is not completed.
-				PlaySong(101, Difficult.EASY);
+				PlaySong(102, Difficult.EASY);
 				view = View;
 				Play(t => t < 0.5f ? new Touch[0] : new[] { new Touch { position = new Vector2(Screen.width - 1, Screen.height - 1), phase = TouchPhase.Began } });
 				Assert.Equal(IngameView.STATE.Paused, view.State);
 				Assert.True(Tap("Ingame/BtnLeave"));
 				Assert.True(Until(() => Opened(SCENE.Lobby)));
-				Assert.Null(GameControl.GetRecord(101));
+				Assert.Null(GameControl.GetRecord(102));
 			}
 		}
 }

@@ -135,8 +135,8 @@ namespace com.quaretra.superstar.app.scene
             MainView.BtnLeaveText.text = LocaleControl.GetString(10800002);
             MainView.BtnResumeText.text = LocaleControl.GetString(10800003);
 
-            // Ids 0 to 6 bind the view's events to clear, leave, game over, lobby, retry,
-            // tutorial-next and tutorial-clear. Changing an id changes which handler runs.
+            // Ids 0 to 7 bind the view's events to clear, leave, game over, lobby, retry,
+            // tutorial-next, tutorial-clear and force clear. Changing an id changes which handler runs.
             MainView.AddEvent(0, delegate
             {
                 SetStateStageClear();
@@ -223,6 +223,11 @@ namespace com.quaretra.superstar.app.scene
             {
                 SetState((int)STATE.DeprecatedInterface_TutorialClear);
                 NextScene(DeprecatedInterface_AutoSyncPrevScene);
+            });
+
+            MainView.AddEvent(7, delegate
+            {
+                SetStateForceClear();
             });
 
 
