@@ -13,6 +13,7 @@ using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.view.main;
 using com.quaretra.superstar.app.view.ingame;
+using com.quaretra.superstar.app.view.selectmusic;
 
 public static class Content
 {
@@ -77,6 +78,10 @@ public static class Content
 				result.ResultScore.TopStars = new ResultScoreStar[3];
 				for (int i = 0; i < 3; ++i)
 					result.ResultScore.TopStars[i] = result.ResultScore.transform.Find("Star" + i).GetComponent<ResultScoreStar>();
+				// Five card score rows (named by their entry); the card/note tabs, lobby and next buttons.
+				result.ResultObjectList = Many<ResultObject>(result.ResultListPanel.transform, "", 5);
+				foreach (string handler in new[] { "OnCard", "OnNote", "OnMenu", "OnNext" })
+					Wire(root.transform.Find("Btn" + handler.Substring(2)).gameObject, result, handler);
 				root.SetActive(true);
 				break;
 			case "IngameLoadingAsyncAutoSyncObj":
@@ -102,7 +107,44 @@ public static class Content
 				InventoryView inventory = root.GetComponent<InventoryView>();
 				inventory.GroupObjectList = Many<GroupObject>(inventory.GroupListTrans, "", 5);
 				foreach (GroupObject group in inventory.GroupObjectList)
-					Wire(group.gameObject, inventory, "OnGroupCard");
+				{
+					// A group row's twelve member slots, named by their index (a tap sends OnGroupCard).
+					group.CardObjectList = Many<CardObject>(group.transform, "", 12);
+					group.CardBaseList = Array.ConvertAll(group.CardObjectList, c => new UICache(c.gameObject));
+					foreach (CardObject card in group.CardObjectList)
+						Wire(card.gameObject, inventory, "OnGroupCard");
+				}
+				// The group page arrows; the sort menu's header, group switch and three orders; the
+				// five material slots named by their index and the recommend button.
+				Wire(inventory.GroupPageArrow.transform.Find("Left").gameObject, inventory, "OnGroupArrowLeft");
+				Wire(inventory.GroupPageArrow.transform.Find("Right").gameObject, inventory, "OnGroupArrowRight");
+				InvenCardSort sort = inventory.Sort;
+				foreach (UICache option in new[] { sort.GroupBase, sort.NewestBase, sort.HighGradeBase, sort.LowGradeBase })
+					option.transform.parent = sort.OpenBase.transform;
+				Wire(sort.FixedBase.gameObject, inventory, "OnSortSwitch");
+				Wire(sort.GroupBase.gameObject, inventory, "OnSortGroup");
+				Wire(sort.NewestBase.gameObject, inventory, "OnSortNewest");
+				Wire(sort.HighGradeBase.gameObject, inventory, "OnSortHighGrade");
+				Wire(sort.LowGradeBase.gameObject, inventory, "OnSortLowGrade");
+				Wire(inventory.Block.gameObject, inventory, "OnBlock");
+				Wire(inventory.BtnBack.gameObject, inventory, "OnBack");
+				InvenCardIntensify intensify = inventory.CardIntensify;
+				intensify.CardList = Many<MaterialObject>(intensify.CardListBase.transform, "", 5);
+				foreach (MaterialObject material in intensify.CardList)
+					Wire(material.gameObject, inventory, "OnMaterialCard");
+				Wire(intensify.BtnRecommand.gameObject, inventory, "OnRecommend");
+				foreach (InvenCardInfo info in new[] { inventory.SelectedCard, inventory.CardEquip })
+				{
+					Palette(info.Ability);
+					// The theme's three levels, each with its frame, equip and rave marks.
+					info.Theme.ThemeLevels = new CardInfoTheme.Level[3];
+					for (int i = 0; i < 3; i++)
+					{
+						Transform lv = info.Theme.ThemeLevelBase.transform.Find("Level" + i);
+						info.Theme.ThemeLevels[i] = new CardInfoTheme.Level(new UICache(lv.Find("Selected").gameObject), new UICache(lv.Find("EquipIcon").gameObject),
+							lv.Find("EquipText").GetComponent<UILabel>(), new UICache(lv.Find("RaveIcon").gameObject), lv.Find("RaveText").GetComponent<UILabel>());
+					}
+				}
 				inventory.CardObjectList = Many<CardObject>(inventory.CardListTrans, "", 12);
 				foreach (CardObject card in inventory.CardObjectList)
 					Wire(card.gameObject, inventory, "OnCard");
@@ -110,7 +152,21 @@ public static class Content
 					Wire(root.transform.Find("Buttons/Btn" + handler.Substring(2)).gameObject, inventory, handler);
 				break;
 			case "SelectMusic":
-				Wire(root.transform.Find("BtnNext").gameObject, root.GetComponent<SelectMusicView>(), "OnNext");
+				SelectMusicView music = root.GetComponent<SelectMusicView>();
+				Wire(root.transform.Find("BtnNext").gameObject, music, "OnNext");
+				// Twelve song rows in the list panel (named by their entry), the three difficulty
+				// tabs named by their index, the sort, ranking and team info buttons; five member cards.
+				music.MusicListPanel.ViewSize = 5 * music.MusicListPanel.ItemSize;
+				music.Slots = Many<SelectMusicSlot>(music.MusicListPanel.transform, "", 12);
+				foreach (var slot in music.Slots)
+					Wire(slot.gameObject, music, "OnSelect");
+				music.Difficult = Many<SelectMusicDifficult>(root.transform.Find("Difficult"), "", 3);
+				foreach (var tab in music.Difficult)
+					Wire(tab.gameObject, music, "OnDifficult");
+				Wire(music.Sort.gameObject, music, "OnSort");
+				Wire(music.MusicRecord.Button.gameObject, music, "OnMusicRecord");
+				Wire(music.MusicInfo.Button.gameObject, music, "OnInfo");
+				music.MusicInfo.CardList = Many<CardObject>(music.MusicInfo.CardListBase.transform, "", 5);
 				break;
 			case "Lobby":
 				// The scene's object that the ranking panel finds by name.
@@ -123,6 +179,10 @@ public static class Content
 				ranking.WorldRankingObjects = Many<RankingObject>(ranking.WorldRanking, "", RankingPanel.TestRankingMax);
 				foreach (RankingObject row in ranking.WorldRankingObjects)
 					Wire(row.gameObject, ranking, "OnRankItem");
+				// The news banner's three rows in its list panel, named by their entry; a tap sends OnGameNews.
+				lobby.newsView.NewsObjectList = Many<GameNewsObject>(lobby.newsView.NewsListPanel.transform, "", 3);
+				foreach (GameNewsObject row in lobby.newsView.NewsObjectList)
+					Wire(row.gameObject, lobby, "OnGameNews");
 				break;
 		}
 	}
@@ -137,11 +197,14 @@ public static class Content
 		{ "Popup_Gauge_Succeed", p => p.GetComponent<TipPopup>() }, { "Popup_Music_Record", p => p.GetComponent<MusicRecordPopup>() },
 		{ "Popup_Card_Get", p => p.GetComponent<CardGetPopup>() }, { "Popup_Reward", p => p.GetComponent<RewardPopup>() },
 		{ "Popup_Weekly_League_Ranking", p => p.GetComponent<WeeklyLeagueRankingPopup>() },
+		{ "Popup_New_Record", p => p.GetComponent<NewRecordPopup>() }, { "Popup_Ranking_LeaderCard", p => p.GetComponent<RankingLeaderCardPopup>() },
+		{ "Popup_Ranking_Reversal", p => p.GetComponent<RankingReversalPopup>() }, { "Popup_Result_WeeklyReward", p => p.GetComponent<WeeklyRewardPopup>() },
+		{ "Popup_Card_Intensify", p => p.GetComponent<CardIntensifyPopup>() }, { "Popup_Card_Intensify_R", p => p.GetComponent<CardIntensifyPopup>() }, { "CKPopupLeagueResult", p => p.GetComponent<CKLeagueResultPopup>() },
 	};
 
 	static void PrefabLoaded(GameObject prefab)
 	{
-		if (!prefab.name.StartsWith("Popup_") || ProfileContent.Fill(prefab))
+		if (!prefab.name.StartsWith("Popup_") && prefab.name != "CKPopupLeagueResult" || ProfileContent.Fill(prefab))
 			return;
 		Popup pop;
 		if (prefab.name.StartsWith("Popup_Input_"))
@@ -204,14 +267,45 @@ public static class Content
 				day.ButtonReceive.gameObject.AddComponent<BoxCollider>();
 			}
 		}
+		if (pop is CardGetPopup get)
+		{
+			// The face-down card and the two packs (the second premium) take a touch; the pages of 1,
+			// 5 and 10 new cards hold their cards and next, OK and equip buttons.
+			get.CardGet.TouchCardCollider = Touch(get.CardGet.TouchCard, get.CardGet.Base, get.CardGet);
+			get.CardPackOpenPremium.PackType = CardPackOpenObject.TYPE.Premium;
+			foreach (CardPackOpenObject pack in new[] { get.CardPackOpenNormal, get.CardPackOpenPremium })
+				pack.TouchPackCollider = Touch(pack.TouchPack, pack.Base, pack);
+			foreach (CardNewPageObject page in new[] { get.CardNew1X, get.CardNew5X, get.CardNew10X })
+			{
+				page.NewCards = Many<CardNewObject>(page.Base.transform, "Card", page == get.CardNew1X ? 1 : page == get.CardNew5X ? 5 : 10);
+				foreach (CommonButton b in new[] { page.BtnNext, page.BtnOk, page.BtnEquip })
+				{
+					b.transform.parent = page.Base.transform;
+					Wire(b.gameObject, page, b == page.BtnEquip ? "OnEquip" : "OnClick");
+				}
+			}
+		}
+		if (pop is WeeklyLeagueRankingPopup league)
+		{
+			// The table's rows named by their number; five promotion and five relegation marks.
+			league.RankingObjectList = Many<RankingObject>(league.transform.Find("Rows"), "", league.RankingCount);
+			league.PromoteIcon = Array.ConvertAll(Many<Transform>(league.transform, "Promote", 5), t => new UICache(t.gameObject));
+			league.DegradeIcon = Array.ConvertAll(Many<Transform>(league.transform, "Degrade", 5), t => new UICache(t.gameObject));
+		}
 		// Message lines, as many as the popups of the start show at once.
 		pop.MessageLabel = new UILabel[3];
 		for (int i = 0; i < pop.MessageLabel.Length; i++)
 			pop.MessageLabel[i] = pop.MessageBase.transform.Find("Message" + i).GetComponent<UILabel>();
 		pop.BtnOkBase.gameObject.GetComponent<CommonButton>();
 		pop.BtnCancelBase.gameObject.GetComponent<CommonButton>();
+		// The intensify popup's try button; its OK shows the next material's result, then closes.
+		if (pop is CardIntensifyPopup intensify)
+		{
+			Wire(intensify.BtnTry.gameObject, intensify, "OnTry");
+			Palette(intensify.Ability);
+		}
 		foreach (UICache button in new[] { pop.BtnOkBase, pop.BtnCancelBase, pop.BtnXBase })
-			Wire(button.gameObject, pop, "OnClick");
+			Wire(button.gameObject, pop, pop is CardIntensifyPopup && button == pop.BtnOkBase ? "OnNext" : "OnClick");
 	}
 
 	// A blank object of the scene, made a root of its own before its components wake.
@@ -220,6 +314,23 @@ public static class Content
 		Transform t = scene.transform.Find(name);
 		t.parent = null;
 		return t.gameObject;
+	}
+
+	// A touch area of a view: its message sends OnTouch, its collider is on the same object, under base.
+	static BoxCollider Touch(UIButtonMessage touch, UICache under, Component view)
+	{
+		touch.transform.parent = under.transform;
+		touch.target = view.gameObject;
+		touch.functionName = "OnTouch";
+		return touch.gameObject.AddComponent<BoxCollider>();
+	}
+
+	// A card ability view's gauge colours: normal, rise, and the R card's score tiers.
+	static void Palette(CardInfoAbility ability)
+	{
+		ability.GaugeColorPalette = new CardInfoAbility.GaugeColor[6];
+		for (int i = 0; i < 6; i++)
+			ability.GaugeColorPalette[i] = new CardInfoAbility.GaugeColor();
 	}
 
 	static T[] Many<T>(Transform parent, string prefix, int count) where T : Component

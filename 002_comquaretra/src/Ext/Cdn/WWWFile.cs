@@ -51,7 +51,8 @@ public static partial class WWWFile
 
 		public bool IsDone { get; internal set; }
 		public bool IsSucceed { get; internal set; }
-		public float Progress { get { return IsDone ? 1f : www != null ? www.progress : 0f; } }
+		// Below 1 until done: a gauge at 1 closes (and cancels) before the file is written.
+		public float Progress { get { return IsDone ? 1f : www != null ? Math.Min(www.progress, 0.99f) : 0f; } }
 		public byte[] Bytes { get { return bytes; } }
 		public string Utf8 { get { return bytes == null ? null : utf8 ?? (utf8 = new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF')); } }
 		public string Ascii { get { return bytes == null ? null : ascii ?? (ascii = Encoding.ASCII.GetString(bytes)); } }

@@ -618,9 +618,10 @@ namespace com.quaretra.superstar.app.scene
             {
                 if (this.SortState == SelectMusicControl.OPTION.None)
                 {
-                    // With sorting off, a display index is stored directly as the music code; the
-                    // scan below may then replace it.
-                    GameControl.SelectedMusicCode = (short)UnityEngine.Random.Range(0, SelectMusicControl.DisplayList.Count);
+                    // With sorting off, the song of a random display slot; the scan below may then
+                    // replace it.
+                    md = 0 < SelectMusicControl.DisplayList.Count ? SelectMusicControl.DisplayList[UnityEngine.Random.Range(0, SelectMusicControl.DisplayList.Count)].Music : null;
+                    if (null != md) GameControl.SelectedMusicCode = md.Code;
                 }
                 else
                 {
