@@ -292,6 +292,13 @@ public static class Content
 			league.PromoteIcon = Array.ConvertAll(Many<Transform>(league.transform, "Promote", 5), t => new UICache(t.gameObject));
 			league.DegradeIcon = Array.ConvertAll(Many<Transform>(league.transform, "Degrade", 5), t => new UICache(t.gameObject));
 		}
+		if (pop is WeeklyRewardPopup passed)
+		{
+			// The table's rows named by their number, each with its status mark and reward mark.
+			passed.RankingObjectList = Many<RankingObject>(passed.transform.Find("Rows"), "", passed.RankingCount);
+			passed.Status = Array.ConvertAll(Many<Transform>(passed.transform, "Status", passed.RankingCount), t => new UICache(t.gameObject));
+			passed.Reward = Array.ConvertAll(Many<Transform>(passed.transform, "Reward", passed.RankingCount), t => new UICache(t.gameObject));
+		}
 		// Message lines, as many as the popups of the start show at once.
 		pop.MessageLabel = new UILabel[3];
 		for (int i = 0; i < pop.MessageLabel.Length; i++)

@@ -22,14 +22,14 @@ namespace Tests.Lobby
 
 		static SelectMusicView View { get { return GameObject.Find("SelectMusic").GetComponent<SelectMusicView>(); } }
 
-		static void ToSelectMusic()
+		internal static void ToSelectMusic()
 		{
 			Press("Lobby/Bottom/BtnNext");
 			Assert.True(Until(() => Opened(SCENE.SelectMusic) && SceneControl.SceneInstance.State == (int)SelectMusicScene.STATE.WaitDone));
 		}
 
 		// The chosen row's song, then next: its download (gauge, then the success popup's OK) and the song loading scene.
-		static void Start(int row)
+		internal static void Start(int row)
 		{
 			Press(Select + "MusicListPanel/" + row);
 			Press(Select + "BtnNext");
@@ -101,7 +101,7 @@ namespace Tests.Lobby
 		}
 
 		// Touches every play note on its frame (long notes held to their end), until the play ends.
-		static void PlayAllOnTime()
+		internal static void PlayAllOnTime()
 		{
 			Assert.True(Until(() => Opened(SCENE.Ingame)));
 			IngameView view = GameObject.Find("Ingame").GetComponent<IngameView>();
