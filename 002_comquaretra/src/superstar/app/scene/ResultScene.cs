@@ -856,7 +856,7 @@ namespace com.quaretra.superstar.app.scene
 				} );
 			} else {
 				// 次の画面へ
-				SetStateNextScene( sceneType );
+				SetStateCheckHidden( sceneType );
 			}
 		}
 
@@ -910,10 +910,10 @@ namespace com.quaretra.superstar.app.scene
 						} else {
 							UserControl.Headphone += param.ticket;
 						}
-						SetStateNextScene( sceneType );
+						SetStateCheckHidden( sceneType );
 					});
 				} else {
-					SetStateNextScene( sceneType );
+					SetStateCheckHidden( sceneType );
 				}
 			} );
 		}
