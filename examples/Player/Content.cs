@@ -303,14 +303,20 @@ public static class Content
 		pop.MessageLabel = new UILabel[3];
 		for (int i = 0; i < pop.MessageLabel.Length; i++)
 			pop.MessageLabel[i] = pop.MessageBase.transform.Find("Message" + i).GetComponent<UILabel>();
-		pop.BtnOkBase.gameObject.GetComponent<CommonButton>();
-		pop.BtnCancelBase.gameObject.GetComponent<CommonButton>();
 		// The intensify popup's try button; its OK shows the next material's result, then closes.
 		if (pop is CardIntensifyPopup intensify)
 		{
 			Wire(intensify.BtnTry.gameObject, intensify, "OnTry");
 			Palette(intensify.Ability);
 		}
+		Buttons(pop);
+	}
+
+	// A popup's OK, cancel and X buttons: OK and cancel CommonButtons, each sending OnClick to the popup.
+	internal static void Buttons(Popup pop)
+	{
+		pop.BtnOkBase.gameObject.GetComponent<CommonButton>();
+		pop.BtnCancelBase.gameObject.GetComponent<CommonButton>();
 		foreach (UICache button in new[] { pop.BtnOkBase, pop.BtnCancelBase, pop.BtnXBase })
 			Wire(button.gameObject, pop, pop is CardIntensifyPopup && button == pop.BtnOkBase ? "OnNext" : "OnClick");
 	}

@@ -131,10 +131,7 @@ public static class ProfileContent
 	static T Base<T>(GameObject prefab) where T : Popup
 	{
 		T pop = prefab.GetComponent<T>();
-		pop.BtnOkBase.gameObject.GetComponent<CommonButton>();
-		pop.BtnCancelBase.gameObject.GetComponent<CommonButton>();
-		foreach (UICache button in new[] { pop.BtnOkBase, pop.BtnCancelBase, pop.BtnXBase })
-			Wire(button.gameObject, pop, "OnClick");
+		Content.Buttons(pop);
 		return pop;
 	}
 }

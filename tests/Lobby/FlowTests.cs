@@ -6,7 +6,6 @@ using com.quaretra.superstar.client.command;
 using UnityEngine;
 using Xunit;
 using static Tests.Support.GameBoot;
-using Handler = com.quaretra.superstar.client.Client.NetworkHandler;
 using SCENE = com.quaretra.superstar.app.control.SceneControl.SCENE_TYPE;
 
 namespace Tests.Lobby
@@ -17,17 +16,6 @@ namespace Tests.Lobby
 		const long WEEK_MS = 7L * 86400000;
 
 		LobbyScene Scene { get { return (LobbyScene)SceneControl.SceneInstance; } }
-
-		// A song's score this league week, reported as a finished stage does.
-		static void Score(int score)
-		{
-			bool ok = false, done = false;
-			Game.stageStart((Handler h, com.quaretra.superstar.client.model.account.Challenge c) => { ok = h.isSucceed; done = true; }, 0, 0);
-			Assert.True(Until(() => done) && ok);
-			done = false;
-			Game.stageComplete((h, list) => { ok = h.isSucceed; done = true; }, score, 0, 0, 10, 10, 20, 0, false);
-			Assert.True(Until(() => done) && ok);
-		}
 
 		// Closes the program, moves the server's clock a week on, starts again up to the Lobby.
 		void NextWeek()
@@ -42,7 +30,7 @@ namespace Tests.Lobby
 		public void AfterAScoredWeekTheLobbyShowsTheRankingThePromotionAndTheReward()
 		{
 			Attend();
-			Score(50000);
+			Score(0, 50000);
 			NextWeek();
 			int diamonds = UserControl.Diamond;
 			// The week's table: the player first, among the five promoted rows.
@@ -77,7 +65,7 @@ namespace Tests.Lobby
 			Assert.Null(GameObject.Find(Popups + "Popup_Weekly_League_Ranking(Clone)"));
 
 			// The reward is taken on another device between the login and the Lobby's request.
-			Score(50000);
+			Score(0, 50000);
 			Shutdown();
 			Server.Server.ClockOffsetMs += WEEK_MS;
 			Boot();

@@ -23,14 +23,7 @@ namespace Tests.Lobby
 			Clean();
 			Server = TestServer.Start();
 			Boot();
-			Assert.True(ToNickname() && Nickname("Mira"));
-			Assert.True(Until(() => SceneControl.SceneId != SCENE.Title));
-			for (short step = 0; step < 2; ++step)
-			{
-				bool ok = false, done = false;
-				Game.tutorialStepComplete((Handler h) => { ok = h.isSucceed; done = true; }, step);
-				Assert.True(Until(() => done) && ok);
-			}
+			Assert.True(NewAccount("Mira") && TutorialDone());
 			Shutdown();
 			Boot();
 			Assert.True(Until(() => Opened(SCENE.Lobby)), "no Lobby");
@@ -47,6 +40,17 @@ namespace Tests.Lobby
 			Press(Popups + "Popup_AttendanceReward(Clone)/BtnOkBase");
 			Press(Popups + "Popup_Attendance(Clone)/BtnOkBase");
 			Assert.True(Until(() => ((LobbyScene)SceneControl.SceneInstance).State == (int)LobbyScene.STATE.LeagueDone));
+		}
+
+		// A song's score this league week, reported by the stage start and completion a finished play sends.
+		protected static void Score(short music, int score)
+		{
+			bool ok = false, done = false;
+			Game.stageStart((Handler h, com.quaretra.superstar.client.model.account.Challenge c) => { ok = h.isSucceed; done = true; }, music, 0);
+			Assert.True(Until(() => done) && ok);
+			done = false;
+			Game.stageComplete((h, list) => { ok = h.isSucceed; done = true; }, score, 0, 0, 10, 10, 20, 0, false);
+			Assert.True(Until(() => done) && ok);
 		}
 
 		public void Dispose()

@@ -3,7 +3,6 @@ using com.quaretra.superstar.app.control;
 using Tests.Support;
 using UnityEngine;
 using com.quaretra.superstar.app.popup;
-using com.quaretra.superstar.client.command;
 using Xunit;
 
 namespace Tests.Profile
@@ -20,15 +19,7 @@ namespace Tests.Profile
 			GameBoot.Clean();
 			Server = TestServer.Start();
 			Start();
-			Assert.True(GameBoot.ToNickname() && GameBoot.Nickname("Mira"));
-			Assert.True(GameBoot.Until(() => SceneControl.SceneId != SceneControl.SCENE_TYPE.Title));
-			// past the tutorial, as its steps report it (Tests.Lobby does the same)
-			for (short step = 0; step < 2; ++step)
-			{
-				bool done = false;
-				Game.tutorialStepComplete(h => done = h.isSucceed, step);
-				Assert.True(GameBoot.Until(() => done));
-			}
+			Assert.True(GameBoot.NewAccount("Mira") && GameBoot.TutorialDone());
 			Restart();
 		}
 

@@ -23,12 +23,6 @@ namespace Tests.Start
 			Environment.SetEnvironmentVariable(TestServer.ENV_URL, null);
 		}
 
-		protected static void Boot() { GameBoot.Boot(); }
-		protected static void Shutdown() { GameBoot.Shutdown(); }
-		protected static void NoServer() { GameBoot.NoServer(); }
-		protected static bool Until(Func<bool> done) { return GameBoot.Until(done); }
-		protected static bool Opened(com.quaretra.superstar.app.control.SceneControl.SCENE_TYPE type) { return GameBoot.Opened(type); }
-
 		protected static GameObject Shown(string path)
 		{
 			GameObject go = GameBoot.Shown(path);

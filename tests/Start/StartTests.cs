@@ -5,6 +5,7 @@ using com.quaretra.superstar.app.control.contents;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
+using static Tests.Support.GameBoot;
 using SCENE = com.quaretra.superstar.app.control.SceneControl.SCENE_TYPE;
 
 namespace Tests.Start

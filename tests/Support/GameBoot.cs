@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.client.command;
 using UnityEngine;
 
 namespace Tests.Support
@@ -119,6 +120,25 @@ namespace Tests.Support
 		{
 			GameObject field = Shown(Input + "input/field");
 			return field && UICamera.Type(field, nickname) && Tap(Input + "BtnOkBase") && Tap(Popups + "Popup_Notice_2Btn_3Msg(Clone)/BtnOkBase");
+		}
+
+		/// <summary>After Boot, a new account through the Title, up to the scene it opens (the tutorial song).</summary>
+		public static bool NewAccount(string nickname)
+		{
+			return ToNickname() && Nickname(nickname) && Until(() => SceneControl.SceneId != SceneControl.SCENE_TYPE.Title);
+		}
+
+		/// <summary>The tutorial's two steps reported done on the account's session, as the tutorial reports them.</summary>
+		public static bool TutorialDone()
+		{
+			bool ok = true;
+			for (short step = 0; ok && step < 2; ++step)
+			{
+				bool done = false;
+				Game.tutorialStepComplete(h => { ok = h.isSucceed; done = true; }, step);
+				ok = Until(() => done) && ok;
+			}
+			return ok;
 		}
 
 		/// <summary>Boots and makes a new account, through the tutorial song up to the open Lobby (a
