@@ -109,6 +109,8 @@ namespace Tests.Content
 				// a league of two (config LEAGUE_WEEKLY_MAX_MEMBER_COUNT): no slot for a made-up player
 				int size = LeagueWeeklyControl.MaxCount;
 				LeagueWeeklyControl.MaxCount = 2;
+				// an earlier test's table would let the gift reply come before this ranking
+				LeagueWeeklyControl.Close();
 				LeagueWeeklyControl.GetRank(null);
 				Assert.True(TestServer.Pump(() => LeagueWeeklyControl.IsOpened));
 
