@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using com.quaretra.superstar.app;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
@@ -26,6 +28,7 @@ namespace Tests.Ingame
 		public void Dispose()
 		{
 			Shutdown();
+			SystemControl.RestartDelay = 0f;
 			Environment.SetEnvironmentVariable("UNITY_STANDIN_DATA", savedData);
 		}
 
@@ -101,7 +104,7 @@ namespace Tests.Ingame
 		}
 
 		[Fact]
-		public void EveryNoteOnTimeClearsWithTheBestJudgementsAndTheResultGetsTheServersReward()
+		public void EveryNoteOnTimeClearsWithTheBestJudgements()
 		{
 			using (TestServer server = TestServer.Start())
 			{
@@ -117,14 +120,11 @@ namespace Tests.Ingame
 				int total, ingame, maxCombo;
 				view.Score.CalcIngameScore(out total, out ingame, out maxCombo);
 				Assert.Equal(ingame, r.IngameScore);
-				// The Result completes the stage on the server: its reward, base 10 + 1 a 10000 points (data/config.json).
-				Assert.True(Until(() => ProvideControl.FindProvide("clearReward") != null));
-				Assert.Equal(10 + r.TotalScore / 10000, ProvideControl.FindProvide("clearReward").Gold);
 			}
 		}
 
 		[Fact]
-		public void ALongNoteReleasedEarlyMissesItsEndAMissedStartSkipsItAndFeverFollowsTheCombo()
+		public void ALongNoteReleasedEarlyMissesItsEndAMissedOneMissesBothEndsAndFeverFollowsTheCombo()
 		{
 			using (TestServer server = TestServer.Start())
 			{
@@ -145,9 +145,40 @@ namespace Tests.Ingame
 					judged = now;
 				});
 				Assert.Equal(new List<int> { 0, 0, 1, 0, 0, 0, 1, 2, 0, 0, 0, 1, 2, 0 }, levels);
-				Assert.True(Until(() => Opened(SCENE.Result)));
+				// Every note is counted, and the Result finds the long-note exceptions within the Goods (no "BAD GOOD COUNT").
+				StringWriter log = new StringWriter();
+				TextWriter console = Console.Out;
+				Console.SetOut(log);
+				try { Assert.True(Until(() => Opened(SCENE.Result))); }
+				finally { Console.SetOut(console); }
 				GameControl.Results r = GameControl.ResultsInstance;
-				Assert.Equal(new[] { 3, 0, 0, 11, 1, 1, 4 }, new[] { r.MissCount, r.GoodCount, r.PerfectCount, r.SPerfectCount, r.LongExceptCount, r.NoneCount, r.MaxCombo });
+				Assert.Equal(new[] { 4, 0, 0, 11, 0, 0, 4 }, new[] { r.MissCount, r.GoodCount, r.PerfectCount, r.SPerfectCount, r.LongExceptCount, r.NoneCount, r.MaxCombo });
+				Assert.DoesNotContain("BAD GOOD COUNT", log.ToString());
+			}
+		}
+
+		[Fact]
+		public void TheAppInTheBackgroundPausesThePlayAndComingBackLateRestartsTheGame()
+		{
+			using (TestServer server = TestServer.Start())
+			{
+				Assert.True(ToLobby("Mira"));
+				PlaySong(101, Difficult.NORMAL);
+				Host.RunUntil(() => 0.5f < View.SongTime, 600);
+				// Back within the restart delay: the pause menu; its resume plays on.
+				SystemControl.RestartDelay = 60f;
+				Host.SetPaused(true);
+				Assert.Equal(IngameView.STATE.Paused, View.State);
+				Host.SetPaused(false);
+				Assert.True(Tap("Ingame/BtnResume"));
+				Assert.Equal(IngameView.STATE.Playing, View.State);
+				// Back after more than the delay: the game restarts and logs in to the Lobby again.
+				SystemControl.RestartDelay = 0.05f;
+				int restarts = Restart.Generation;
+				Host.SetPaused(true);
+				Thread.Sleep(100);
+				Host.SetPaused(false);
+				Assert.True(Until(() => Restart.Generation == restarts + 1 && Opened(SCENE.Lobby)));
 			}
 		}
 

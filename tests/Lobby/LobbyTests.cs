@@ -1,7 +1,10 @@
+using System.Text;
+using com.quaretra.superstar.app;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.scene;
+using com.quaretra.superstar.app.view;
 using UnityEngine;
 using Xunit;
 using static Tests.Support.GameBoot;
@@ -45,7 +48,7 @@ namespace Tests.Lobby
 		}
 
 		[Fact]
-		public void PlayGoesToMusicSelectAndHelpShowsEachPageThenGoesBack()
+		public void PlayGoesToMusicSelectAndHelpShowsEachPageThenGoesBackWhereTheBackKeyStillWorks()
 		{
 			Attend();
 			Press("Lobby/Bottom/BtnNext");
@@ -64,23 +67,27 @@ namespace Tests.Lobby
 			}
 			Press("Help/BtnBack");
 			Assert.True(Until(() => Opened(SCENE.Lobby)));
+			// The back key (read by Startup) goes to the scene: the Lobby's exit popup; on a popup it goes to the
+			// popup, the exit popup's being its OK.
+			Assert.True(Until(() => !LoadingIndicator.IsActive));
+			BackKey();
+			Assert.NotNull(Shown(Popups + "Popup_Exit(Clone)"));
+			BackKey();
+			Assert.True(Until(() => Host.QuitRequested));
 		}
 
 		[Fact]
-		public void TheShopSellsRhythmPointsForDiamondsAndARealMoneyPurchaseEndsUnpaid()
+		public void TheShopSellsRhythmPointsForDiamondsAndDiamondsForAPaidReceiptOnce()
 		{
 			Attend();
 			int diamonds = UserControl.Diamond, points = UserControl.RhythmPoint;
 			Press("Lobby/Bottom/BtnShop");
+			string notice = Popups + "Popup_Notice_1Btn(Clone)";
 			Press(Popups + "Popup_Shop/Menus/2");
-			void BuyPoints(bool paid)
-			{
-				Press(Popups + "Popup_Shop/Items2/0");
-				Press(Popups + "Popup_Shop_Buy(Clone)/BtnOkBase");
-				if (paid) Press(Popups + "Popup_Reward(Clone)/BtnOkBase");
-				Press(Popups + "Popup_Notice_1Btn(Clone)/BtnOkBase");
-			}
-			BuyPoints(true);
+			Press(Popups + "Popup_Shop/Items2/0");
+			Press(Popups + "Popup_Shop_Buy(Clone)/BtnOkBase");
+			Press(Popups + "Popup_Reward(Clone)/BtnOkBase");
+			Press(notice + "/BtnOkBase");
 			Assert.Equal(diamonds - 10, UserControl.Diamond);
 			Assert.Equal(points + 1100, UserControl.RhythmPoint);
 
@@ -88,20 +95,42 @@ namespace Tests.Lobby
 			Press(Popups + "Popup_Shop/Items1/0");
 			Press(Popups + "Popup_Shop_Buy(Clone)/BtnOkBase");
 			// The store stand-in answers unpaid: the game's own cancelled-purchase notice, nothing given.
-			Popup notice = Shown(Popups + "Popup_Notice_1Btn(Clone)").GetComponent<Popup>();
-			Assert.Equal("The purchase was not completed.", notice.MessageLabel[0].text);
-			Press(Popups + "Popup_Notice_1Btn(Clone)/BtnOkBase");
+			Assert.Equal("The purchase was not completed.", Shown(notice).GetComponent<Popup>().MessageLabel[0].text);
+			Press(notice + "/BtnOkBase");
 			Assert.Equal(diamonds - 10, UserControl.Diamond);
 			Shown(Popups + "Popup_Shop");
 
-			// Not enough diamonds: the shortage notice, then the shop on its diamond tab.
-			Press(Popups + "Popup_Shop/Menus/2");
-			while (UserControl.Diamond >= 10) BuyPoints(true);
-			int left = UserControl.RhythmPoint;
-			BuyPoints(false);
-			Assert.Equal(left, UserControl.RhythmPoint);
-			Assert.True(Shown(Popups + "Popup_Shop/Items1"));
-			Assert.Null(GameObject.Find(Popups + "Popup_Shop/Items2"));
+			// Paid (this test's own call sets the store's answer): the server checks the receipt, the diamonds come.
+			string sku = DiamondStoreControl.DisplayList[0].Sku;
+			byte[] receipt = Encoding.UTF8.GetBytes("{\"sku\":\"" + sku + "\",\"orderId\":\"order-1\"}");
+			void BuyDiamonds()
+			{
+				SSIAPCS.SetPaidResult(sku, receipt);
+				Press(Popups + "Popup_Shop/Items1/0");
+				Press(Popups + "Popup_Shop_Buy(Clone)/BtnOkBase");
+			}
+			BuyDiamonds();
+			Press(Popups + "Popup_Reward(Clone)/BtnOkBase");
+			Assert.Equal("The purchase is complete.", Shown(notice).GetComponent<Popup>().MessageLabel[0].text);
+			Press(notice + "/BtnOkBase");
+			Assert.Equal(diamonds, UserControl.Diamond);
+			// A guest who paid is offered the sign-up.
+			Press(Popups + "Popup_Sign_Up(Clone)/BtnSkip");
+			// The same order again: the server refuses the used order id, nothing is given, the notice restarts the game.
+			int restarts = Restart.Generation;
+			BuyDiamonds();
+			Press(notice + "/BtnOkBase");
+			Assert.True(Until(() => Restart.Generation == restarts + 1 && Opened(SCENE.Lobby)));
+			Assert.Equal(diamonds, UserControl.Diamond);
+		}
+
+		// The back key as the device sends it, for one frame.
+		static void BackKey()
+		{
+			Host.SetKey(KeyCode.Escape, true);
+			Host.Frame();
+			Host.SetKey(KeyCode.Escape, false);
+			Host.Frame();
 		}
 
 		[Fact]

@@ -88,14 +88,23 @@ namespace Tests.Lobby
 		}
 
 		[Fact]
-		public void InventorySortsOpensAGroupsCardAndIntensifiesUntilRhythmPointsRunShort()
+		public void InventorySortsByGroupAndOrderOpensAGroupsCardAndIntensifiesUntilRhythmPointsRunShort()
 		{
 			Attend();
 			Press("Lobby/Bottom/BtnInventory");
 			Assert.True(Until(() => Opened(SCENE.Inventory)));
 			InventoryScene scene = (InventoryScene)SceneControl.SceneInstance;
-			// The sort menu opens on its header; an order closes it and names itself there.
+			// The sort menu opens on its header. By group, from the start: the cards of the group the page shows.
 			Press("Inventory/Sort/FixedBase");
+			Press("Inventory/Sort/OpenBase/GroupBase");
+			Assert.True(scene.IsSortGroup);
+			Assert.Equal(InventoryControl.DisplayGroupList[0].Group.Code, InventoryControl.SelectedGroupCode);
+			Press("Inventory/CardListTrans/0");
+			Assert.Equal((int)InventoryScene.STATE.MainInfo, scene.State);
+			Press("Inventory/BtnBack");
+			Press("Inventory/Sort/OpenBase/GroupBase");
+			Assert.False(scene.IsSortGroup);
+			// An order closes the menu and names itself there.
 			Press("Inventory/Sort/OpenBase/HighGradeBase");
 			Assert.Equal(InventoryScene.CARD_SORT.HighGrade, scene.Sort);
 			Assert.Equal("Highest grade", scene.MainView.Sort.FixedText.text);

@@ -5,8 +5,8 @@ using com.quaretra.superstar.app.control;
 namespace com.quaretra.superstar.app.view
 {
     /**
-     * 通信中インジケーター: Active/Complete と ActiveTwo/CompleteTwo の二つの参照カウント
-     * どちらかが 1 以上の間は表示して EVENT_TYPE.SCREEN_LOCK_LOADING_INDICATOR を true で通知する
+     * 通信中インジケーター: Active/Complete と ActiveTwo/CompleteTwo の二つのオン/オフ (回数は数えない: Complete 一回でオフ)
+     * どちらかがオンの間は表示して EVENT_TYPE.SCREEN_LOCK_LOADING_INDICATOR を true で通知する
      * ActiveWithSmooth は SmoothDelay 秒経ってから表示する (ロックはすぐ)
      */
     public class LoadingIndicator : View
@@ -19,8 +19,8 @@ namespace com.quaretra.superstar.app.view
         public float SmoothDelay = 0.5f;
         // OnLoadEmblems (global::LoadingIndicator) が読み込むエンブレム
         protected static List<Texture> Emblems = new List<Texture>();
-        static int Count;
-        static int CountTwo;
+        static bool On;
+        static bool OnTwo;
         static float ShowAt;
         static int EmblemIndex;
         static LoadingIndicator Instance;
@@ -29,7 +29,7 @@ namespace com.quaretra.superstar.app.view
         //=======================================================================
         public static bool IsActive
         {
-            get { return 0 < Count || 0 < CountTwo; }
+            get { return On || OnTwo; }
         }
         //=======================================================================
         // メソッド
@@ -41,37 +41,36 @@ namespace com.quaretra.superstar.app.view
         }
         public static void Active()
         {
-            Change(ref Count, 1, 0f);
+            Change(ref On, true, 0f);
         }
         public static void ActiveWithSmooth()
         {
-            Change(ref Count, 1, Instance ? Instance.SmoothDelay : 0f);
+            Change(ref On, true, Instance ? Instance.SmoothDelay : 0f);
         }
         public static void Complete()
         {
-            Change(ref Count, -1, 0f);
+            Change(ref On, false, 0f);
         }
         public static void ActiveTwo()
         {
-            Change(ref CountTwo, 1, 0f);
+            Change(ref OnTwo, true, 0f);
         }
         public static void CompleteTwo()
         {
-            Change(ref CountTwo, -1, 0f);
+            Change(ref OnTwo, false, 0f);
         }
-        // シングルトン破棄 (カウントも消す)
+        // シングルトン破棄 (オンも消す)
         public static void Purge()
         {
             bool was = IsActive;
-            Count = CountTwo = 0;
+            On = OnTwo = false;
             if (was) BroadcastTunnel<int, bool>.Notify((int)EVENT_TYPE.SCREEN_LOCK_LOADING_INDICATOR, false);
             Instance = null;
         }
-        static void Change(ref int counter, int delta, float delay)
+        static void Change(ref bool flag, bool on, float delay)
         {
             bool was = IsActive;
-            // 余分な Complete は 0 で止める
-            counter = Mathf.Max(0, counter + delta);
+            flag = on;
             if (was == IsActive) return;
             if (IsActive) ShowAt = Time.time + delay;
             BroadcastTunnel<int, bool>.Notify((int)EVENT_TYPE.SCREEN_LOCK_LOADING_INDICATOR, IsActive);

@@ -175,7 +175,7 @@ namespace com.quaretra.superstar.app.control.contents
 
 		/// <summary>
 		/// Keeps the groups whose display term holds now, in GroupControl's order, and numbers
-		/// them; other groups get DisplayIndex -1.
+		/// them; other groups get DisplayIndex -1. SelectedGroupCode then names a shown group.
 		/// </summary>
 		public static void UpdateDisplayGroupList()
 		{
@@ -196,6 +196,8 @@ namespace com.quaretra.superstar.app.control.contents
 					DisplayGroupList.Add(item);
 				}
 			}
+			// The group page shows SelectedGroupIndex (the first group when the chosen one is not shown): the code names it.
+			SelectedGroupIndex = SelectedGroupIndex;
 		}
 
 		/// <summary>

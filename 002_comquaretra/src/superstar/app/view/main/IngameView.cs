@@ -13,7 +13,7 @@ namespace com.quaretra.superstar.app.view.main
 	/// The play screen. It plays the notes loaded into IngameLoadingDatas against the song (clock:
 	/// the song's MiniAudioCS position), judges touches (or the mouse) by lane and drives score,
 	/// combo, fever, life gauge and card bonuses. IngameScene binds the events: 0 stage clear,
-	/// 1 leave, 2 game over, 3 lobby, 4 retry, 5 tutorial next, 6 tutorial clear.
+	/// 1 leave, 2 game over, 3 lobby, 4 retry, 5 tutorial next, 6 tutorial clear, 7 force clear.
 	/// </summary>
 	public class IngameView : MainView
 	{
@@ -26,8 +26,6 @@ namespace com.quaretra.superstar.app.view.main
 
 		/// <summary>Index into JudgementCount.</summary>
 		public const int MISS = 0, GOOD = 1, PERFECT = 2, SUPER_PERFECT = 3;
-		/// <summary>Note.Judgement of a long note's end skipped because its start was missed (counted in LongExceptCount only).</summary>
-		public const int EXCEPTED = 4;
 
 		// No config key holds the judgement windows: plain windows, in seconds either side of a note.
 		public const float WindowSuperPerfect = 0.04f, WindowPerfect = 0.08f, WindowGood = 0.13f;
@@ -147,7 +145,7 @@ namespace com.quaretra.superstar.app.view.main
 		public int PlayNoteCount { get; private set; }
 		public int ComboCount { get { return null != Score ? Score.Combo : 0; } }
 		public int ComboCountMax { get { return null != Score ? Score.MaxCombo : 0; } }
-		/// <summary>Long-note ends left unjudged because their start was missed.</summary>
+		/// <summary>Long-note ends let go after their Good window (a long frame), judged Good by exception: part of the Good count.</summary>
 		public int LongExceptCount { get; private set; }
 		public int GemNormalTouch { get; private set; }
 		public int GemSpecialTouch { get; private set; }
@@ -296,7 +294,7 @@ namespace com.quaretra.superstar.app.view.main
 		void OnLeave(GameObject go) { DoEvent(1, go); }
 		void OnGameOverLobby(GameObject go) { DoEvent(3, go); }
 		void OnGameOverSelectMusic(GameObject go) { DoEvent(4, go); }
-		// IngameScene binds no event 7 (its force-clear state has no caller), so this click is dropped there.
+		// IngameScene's event 7 is the force clear.
 		void OnGameOverForceClear(GameObject go) { DoEvent(7, go); }
 		void OnTutorialNext(GameObject go) { DoEvent(5, go); }
 
@@ -402,7 +400,7 @@ namespace com.quaretra.superstar.app.view.main
 				Judge(info.End, SUPER_PERFECT);
 			}
 
-			// Notes passed by without a touch are missed; the end of a missed long note is skipped.
+			// Notes passed by without a touch are missed; a missed long note's end is missed with it.
 			for (int i = 0; null != active && i < active.Count && State == STATE.Playing; )
 			{
 				Note n = active[i];
@@ -490,13 +488,14 @@ namespace com.quaretra.superstar.app.view.main
 			if (best.IsLongStart && null != best.Long && State == STATE.Playing) holds[finger] = best.Long;
 		}
 
-		/// <summary>Letting go of a held long note: before its end's Good window it is a Miss, within it judged by the timing.</summary>
+		/// <summary>Letting go of a held long note: before its end's Good window it is a Miss, within it judged by the timing, after it a Good by exception.</summary>
 		void Release(int finger)
 		{
 			LongNoteInfo info;
 			if (!holds.TryGetValue(finger, out info)) return;
 			holds.Remove(finger);
 			float offset = SongTime - info.End.Time;
+			if (WindowGood < offset) ++LongExceptCount;
 			Judge(info.End, offset < -WindowGood ? MISS : Mathf.Max(GOOD, JudgementOf(offset)));
 		}
 
@@ -533,10 +532,10 @@ namespace com.quaretra.superstar.app.view.main
 				Life -= penalty;
 				if (n.IsLongStart && null != n.Long && n.Long.End.Judgement < 0)
 				{
-					n.Long.End.Judgement = EXCEPTED;
+					n.Long.End.Judgement = MISS;
 					Datas.LoadedBottomNotes.Remove(n.Long.End);
 					--remaining;
-					++LongExceptCount;
+					++JudgementCount[MISS];
 				}
 			}
 			else
@@ -658,7 +657,7 @@ namespace com.quaretra.superstar.app.view.main
 			public LongNoteInfo Long;
 			/// <summary>0 none; 1 normal, 2 special, 3 event 1, 4 event 2.</summary>
 			public int Gem;
-			/// <summary>-1 until judged, then Miss, Good, Perfect, Super Perfect or EXCEPTED.</summary>
+			/// <summary>-1 until judged, then Miss, Good, Perfect or Super Perfect.</summary>
 			public int Judgement = -1;
 		}
 
