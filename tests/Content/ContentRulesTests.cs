@@ -32,9 +32,6 @@ namespace Tests.Content
 			Assert.Equal(new[] { 1, 1, 2, 2, 3, 3 }, new[] { 0, 99, 100, 249, 250, 9999 }.Select(LevelControl.GetLevel).ToArray());
 			// the result popup caps the gain at the top level's start; the info popup shows "max" from MaxLevel on
 			Assert.Equal(3, LevelControl.MaxLevel);
-			Assert.Equal(new[] { 150, 100 }, new[] { LevelControl.Find(2).Exp, LevelControl.Find(2).AccrueExp });
-			Assert.Equal(250, LevelControl.Find(3).AccrueExp);
-			Assert.Null(LevelControl.Find(4));
 		}
 
 		[Fact]

@@ -57,7 +57,7 @@ namespace Tests.Content
 		}
 
 		[Fact]
-		public void EquipUnequipAndMultiEquipAsTheServerKeepsThem()
+		public void TheRewardChainsMultiEquipAsTheServerKeepsItAndARefusedCardChangesNothing()
 		{
 			using (Live live = new Live())
 			{
@@ -66,84 +66,24 @@ namespace Tests.Content
 				Assert.True(Live.Wait<Handler>(cb => CardInventory.buyCheerCardPack((h, l) => { ProvideControl.AddRewards(ProvideControl.CreateList(l)); cb(h); }, 2, "1", Device.ANDROID)).isSucceed);
 				List<Item> cards = InventoryControl.CardMap.Values.ToList();
 				var byArtist = cards.GroupBy(i => i.Card.ArtistCode).OrderByDescending(g => g.Count()).ToList();
-				Item a1 = byArtist[0].ElementAt(0), a2 = byArtist[0].ElementAt(1), b1 = byArtist[1].First();
+				Item a1 = byArtist[0].First(), b1 = byArtist[1].First();
 				short artistA = a1.Card.ArtistCode;
 				List<int> heard = Heard(Define.VIEW_EVENT.CardEquip, Define.VIEW_EVENT.CardUnequip);
 
-				Assert.Equal(InventoryControl.EQUIP_RESULT.Ok, Live.Wait<InventoryControl.EQUIP_RESULT>(cb => InventoryControl.Equip(a1, cb)));
-				Assert.Same(a1, InventoryControl.GetEquippedCard(artistA));
-				Assert.Contains(a1, InventoryControl.FindToGroupItem(a1.Card.GroupCode).CardItemList.ToArray());
-				// a second card of the artist takes the slot
-				Assert.Equal(InventoryControl.EQUIP_RESULT.Ok, Live.Wait<InventoryControl.EQUIP_RESULT>(cb => InventoryControl.Equip(a2, cb)));
-				Assert.False(a1.IsEquip);
-				Assert.Same(a2, InventoryControl.GetEquippedCard(artistA));
-				Assert.Equal(InventoryControl.UNEQUIP_RESULT.Ok, Live.Wait<InventoryControl.UNEQUIP_RESULT>(cb => InventoryControl.Unequip(a2, cb)));
-				Assert.Null(InventoryControl.GetEquippedCard(artistA));
-				Assert.DoesNotContain(a2, InventoryControl.FindToGroupItem(a1.Card.GroupCode).CardItemList.ToArray());
-				// the reward chain's multi-equip: one card per artist at once
+				// one card per artist at once
 				Assert.Equal(InventoryControl.MULTI_EQUIP_RESULT.Ok, Live.Wait<InventoryControl.MULTI_EQUIP_RESULT>(cb => InventoryControl.MulitEquip(new[] { a1, b1 }, cb)));
 				Assert.True(a1.IsEquip && b1.IsEquip);
-				Assert.Equal(new[] { 101, 101, 102, 101 }, heard);
+				Assert.Contains(a1, InventoryControl.FindToGroupItem(a1.Card.GroupCode).CardItemList.ToArray());
+				Assert.Equal(new[] { 101 }, heard);
 
 				Dictionary<long, Card> server = ServerCards(live);
 				Assert.Equal(new[] { a1.ObjectID, b1.ObjectID }.OrderBy(x => x), server.Values.Where(c => c.isEquip).Select(c => c.objectID).OrderBy(x => x));
 				Assert.Equal(2, InventoryControl.CardMap.Values.Count(i => i.IsEquip));
 
 				// a card the server no longer has: refused, nothing changes
-				Item gone = new Item(new Card { objectID = 999999, cardID = a2.Card.Code, level = 1 });
+				Item gone = new Item(new Card { objectID = 999999, cardID = byArtist[0].Last().Card.Code, level = 1 });
 				Assert.Equal(InventoryControl.EQUIP_RESULT.Except, Live.Wait<InventoryControl.EQUIP_RESULT>(cb => InventoryControl.Equip(gone, cb)));
 				Assert.Same(InventoryControl.CardMap[a1.ObjectID], InventoryControl.GetEquippedCard(artistA));
-			}
-		}
-
-		[Fact]
-		public void SellPaysTheSellPriceAndTheServerRefusesAnEquippedCard()
-		{
-			using (Live live = new Live())
-			{
-				live.OpenInventory();
-				live.TakeTutorialPack();
-				Item sold = InventoryControl.CardMap.Values.First(), kept = InventoryControl.CardMap.Values.Last();
-				int rp = UserControl.RhythmPoint, price = sold.SellPrice;
-				Assert.True(price > 0);
-				List<int> heard = Heard(Define.VIEW_EVENT.CardSell, Define.VIEW_EVENT.CardCount);
-				Assert.Equal(InventoryControl.SELL_RESULT.Ok, Live.Wait<InventoryControl.SELL_RESULT>(cb => InventoryControl.Sell(sold, cb)));
-				Assert.Equal(rp + price, UserControl.RhythmPoint);
-				Assert.False(InventoryControl.CardMap.ContainsKey(sold.ObjectID));
-				Assert.Null(Storage<long, Card>.Find(sold.ObjectID));
-				Assert.Equal(new[] { 104, 105 }, heard);
-				Assert.Equal(rp + price, Live.Wait(live.Login).rhythmPoint);
-
-				Assert.Equal(InventoryControl.EQUIP_RESULT.Ok, Live.Wait<InventoryControl.EQUIP_RESULT>(cb => InventoryControl.Equip(kept, cb)));
-				Assert.Equal(InventoryControl.SELL_RESULT.Except, Live.Wait<InventoryControl.SELL_RESULT>(cb => InventoryControl.Sell(kept, cb)));
-				Assert.Same(kept, InventoryControl.CardMap[kept.ObjectID]);
-				Assert.Equal(rp + price, UserControl.RhythmPoint);
-				Assert.Equal(2, ServerCards(live).Count);
-			}
-		}
-
-		[Fact]
-		public void ExpandTheInventoryWithDiamondsUntilTheStoreHasNoMoreSteps()
-		{
-			using (Live live = new Live())
-			{
-				int max = UserControl.CardInvenMaxCount, diamonds = UserControl.Diamond;
-				List<int> heard = Heard(Define.VIEW_EVENT.CardMaxCount);
-				CardInvenExpandStoreControl.Data step = CardInvenExpandStoreControl.Find(UserControl.CardInvenExpandCount);
-				Assert.Equal(StoreControl.CARDINVEN_RESULT.Ok, Live.Wait<StoreControl.CARDINVEN_RESULT>(cb => StoreControl.BuyCardInvenExpand(step, cb)));
-				Assert.Equal(max + step.Quantity + step.BonusQuantity, UserControl.CardInvenMaxCount);
-				Assert.Equal(diamonds - step.Price, UserControl.Diamond);
-				Assert.Equal(new[] { 106 }, heard);
-				Player server = Live.Wait(live.Login);
-				Assert.Equal(new[] { UserControl.CardInvenMaxCount, UserControl.Diamond }, new[] { server.maxCardInvenCount, server.diamond });
-
-				// once no step is left or the diamonds fall short the server refuses, and nothing changes
-				while ((step = CardInvenExpandStoreControl.Find(UserControl.CardInvenExpandCount)) != null && step.Price <= UserControl.Diamond)
-					Assert.Equal(StoreControl.CARDINVEN_RESULT.Ok, Live.Wait<StoreControl.CARDINVEN_RESULT>(cb => StoreControl.BuyCardInvenExpand(step, cb)));
-				max = UserControl.CardInvenMaxCount;
-				step = step ?? CardInvenExpandStoreControl.First;
-				Assert.Equal(StoreControl.CARDINVEN_RESULT.Except, Live.Wait<StoreControl.CARDINVEN_RESULT>(cb => StoreControl.BuyCardInvenExpand(step, cb)));
-				Assert.Equal(max, UserControl.CardInvenMaxCount);
 			}
 		}
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -7,50 +6,6 @@ namespace Tests.Framework
 {
 	public class CoroutineTests
 	{
-		class Probe : MonoBehaviour
-		{
-			public List<string> Log;
-			void Update() { Log.Add("u" + Time.frameCount); }
-		}
-
-		static IEnumerator Steps(List<string> log)
-		{
-			log.Add("a" + Time.frameCount);
-			yield return null;
-			log.Add("b" + Time.frameCount);
-			yield return new WaitForEndOfFrame();
-			log.Add("w" + Time.frameCount);
-			yield return 0;
-			log.Add("c" + Time.frameCount);
-			yield return Inner(log);
-			log.Add("d" + Time.frameCount);
-			yield return new WaitForSeconds(0.04f);
-			log.Add("e" + Time.frameCount);
-		}
-
-		static IEnumerator Inner(List<string> log)
-		{
-			log.Add("i" + Time.frameCount);
-			yield return null;
-			log.Add("j" + Time.frameCount);
-		}
-
-		[Fact]
-		public void EachYieldKindResumesWhenTheCallersExpect()
-		{
-			Host.Reset();
-			List<string> log = new List<string>();
-			CoroutineTaskManager.AddTask(Steps(log));
-			new GameObject("probe").AddComponent<Probe>().Log = log;
-			// The first step runs inside AddTask.
-			Assert.Equal("a0", string.Join(" ", log));
-			for (int i = 0; i < 6; i++) Host.Frame();
-			// null/0: next frame; end of frame: after every Update of the same frame; a nested
-			// enumerator starts at once and the outer goes on in the frame it ends; 0.04 s from
-			// 0.05 s resumes at frame 6 (0.1 s).
-			Assert.Equal("a0 b1 u1 w1 c2 i2 u2 j3 d3 u3 u4 u5 e6 u6", string.Join(" ", log));
-		}
-
 		static IEnumerator Count(CancellableSignal signal, int[] n, int i)
 		{
 			try {

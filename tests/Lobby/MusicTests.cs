@@ -72,6 +72,29 @@ namespace Tests.Lobby
 			Assert.Equal(Difficult.HARD, GameControl.SelectedDifficult);
 		}
 
+		[Fact]
+		public void WithSortingOffMusicSelectPicksOneOfItsSongs()
+		{
+			Attend();
+			// A new account has no song unlocked: each opening picks a random slot's song.
+			for (int i = 0; i < 8; i++)
+			{
+				ToSelectMusic();
+				Assert.Contains(GameControl.SelectedMusicCode, Codes());
+				SceneControl.OpenScene(SCENE.Lobby);
+				Assert.True(Until(() => Opened(SCENE.Lobby) && SceneControl.SceneInstance.State == (int)LobbyScene.STATE.LeagueDone));
+			}
+		}
+
+		// The songs of the list's slots.
+		static List<short> Codes()
+		{
+			List<short> codes = new List<short>();
+			for (int i = 0; i < SelectMusicControl.DisplayList.Count; i++)
+				if (SelectMusicControl.DisplayList[i].Music != null) codes.Add(SelectMusicControl.DisplayList[i].Music.Code);
+			return codes;
+		}
+
 		static int[] Types()
 		{
 			List<int> types = new List<int>();

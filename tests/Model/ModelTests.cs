@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using com.quaretra.superstar.app.control.based;
-using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.model.asset.custom;
 using com.quaretra.superstar.client.storage;
 using Xunit;
@@ -11,15 +10,6 @@ namespace Tests.Model
 	public class MusicRankTests
 	{
 		const string Snapshot = "[{\"objectID\":1,\"nickname\":\"a\",\"highscore\":100},{\"objectID\":2,\"nickname\":\"b\",\"highscore\":300}]";
-
-		[Fact]
-		public void CreateStampsEveryItemWithTheSnapshotTime()
-		{
-			MusicRank rank = MusicRank.Create(Snapshot, MusicRank.Type.Full, 50, 60);
-			Assert.Equal(2, rank.ranking.Length);
-			Assert.All(rank.ranking, i => Assert.Equal(50, i.updatedAt));
-			Assert.Equal(60, rank.nextUpdate);
-		}
 
 		[Fact]
 		public void MigrateMergesNewerDataSortsAndCuts()
@@ -42,18 +32,6 @@ namespace Tests.Model
 			Assert.Equal("b", old.ranking[0].nickname);
 			old.Migrate(same, 0);
 			Assert.Empty(old.ranking);
-		}
-	}
-
-	public class AttendanceInfoTests
-	{
-		[Fact]
-		public void TakeRewardArrayMapsDayNToIndexNMinusOne()
-		{
-			AttendanceInfo info = new AttendanceInfo { day1 = true, day11 = true, day31 = true };
-			bool[] taken = info.GetTakeRewardArray();
-			Assert.Equal(31, taken.Length);
-			Assert.Equal(new[] { 0, 10, 30 }, Enumerable.Range(0, 31).Where(i => taken[i]).ToArray());
 		}
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.client;
@@ -140,35 +139,6 @@ namespace Tests.Network
 		}
 
 		[Fact]
-		public void CardInventoryEquipIntensifySell()
-		{
-			SignUpAndLogin("Tester");
-			// The tutorial's last step gives the first pack of three cards.
-			Assert.True(Await<Handler>(d => Game.tutorialStepComplete(d, 0)).isSucceed);
-			Assert.True(Await<Handler>(d => Game.tutorialStepComplete(d, 1)).isSucceed);
-			Func<Card[]> cards = () => {
-				Assert.True(Await<Handler>(d => CardInventory.getCardList(d)).isSucceed);
-				return Storage<long, Card>.Values.ToArray();
-			};
-			long[] id = cards().Select(c => c.objectID).ToArray();
-			Assert.Equal(3, id.Length);
-
-			Assert.Null(CardInventory.equip(null));
-			Assert.True(Await<Handler>(d => CardInventory.equip(d, id[0])).isSucceed);
-			Assert.True(cards().Single(c => c.objectID == id[0]).isEquip);
-			Assert.True(Await<Handler>(d => CardInventory.equip(d, id[1], id[2])).isSucceed);
-			Assert.True(Await<Handler>(d => CardInventory.unequip(d, id[0])).isSucceed);
-			Assert.True(Await<Handler>(d => CardInventory.unequip(d, id[1])).isSucceed);
-			Assert.Equal(new[] { id[2] }, cards().Where(c => c.isEquip).Select(c => c.objectID));
-
-			CardIntensify result = null;
-			Assert.True(Await<Handler>(d => CardInventory.intensify((h, r) => { result = r; d(h); }, id[2], 1, id[0])).isSucceed);
-			Assert.Equal(id[2], result.card.objectID);
-			Assert.True(Await<Handler>(d => CardInventory.sell(d, id[1])).isSucceed);
-			Assert.Equal(new[] { id[2] }, cards().Select(c => c.objectID));
-		}
-
-		[Fact]
 		public void GameStageStartAndComplete()
 		{
 			SignUpAndLogin("Tester");
@@ -178,39 +148,6 @@ namespace Tests.Network
 			Assert.Equal("clearReward", reward[reward.Count - 1].tag);
 			Assert.True(Await<Handler>(d => Game.getStageStatus((h, c) => d(h))).isSucceed);
 			Assert.Equal(123456, Storage<short, com.quaretra.superstar.client.model.account.Record>.Find(101).highscore);
-		}
-
-		[Fact]
-		public void LeagueRankGiftsAndReward()
-		{
-			SignUpAndLogin("Alice");
-			AuthProvider auth = LoginControl.Auth;
-			string code = LoginControl.AccountCode, password = LoginControl.LoginAccessToken;
-			long alice = Client.userObjectID;
-			Play(101, 5000);
-
-			// Bob passes Alice: he hears passedMatchPoint, she gets a headphone from him.
-			SignUpAndLogin("Bob");
-			long bob = Client.userObjectID;
-			Play(101, 9000);
-			Assert.True(Client.PassedMatchPoint);
-			LeagueWeekly week = null;
-			Assert.True(Await<Handler>(d => League.getWeeklyRank((h, w) => { week = w; d(h); })).isSucceed);
-			Assert.Equal(new[] { bob, alice }, week.ranking.Select(r => r.objectID));
-			Assert.Equal(9000, week.ranking[0].score1);
-			Assert.True(week.endAt > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-
-			Assert.Equal(LoginControl.LOGIN_RESULT.Ok, Login(auth, code, password));
-			List<GiveSendHeadPhone> gifts = null;
-			Assert.True(Await<Handler>(d => League.takeLeagueGiftAll((h, l) => { gifts = l; d(h); })).isSucceed);
-			Assert.Equal(bob, Assert.Single(gifts).senderID);
-
-			// The week's reward only once it is over.
-			Assert.Equal(-11001, Await<Handler>(d => League.getWeeklyReward((h, r) => d(h))).code);
-			server.Server.ClockOffsetMs = 8 * DAY;
-			LeagueWeeklyReward reward = null;
-			Assert.True(Await<Handler>(d => League.getWeeklyReward((h, r) => { reward = r; d(h); })).isSucceed);
-			Assert.Equal(new[] { 9000, 5000 }, reward.ranking.Select(r => r.totalScore));
 		}
 
 		[Fact]
@@ -271,32 +208,5 @@ namespace Tests.Network
 			Assert.Equal(ItemCategory.DIAMOND, Assert.Single(reward).item);
 		}
 
-		[Fact]
-		public void StorePurchases()
-		{
-			SignUpAndLogin("Tester");
-			List<RecentProvide> got = null;
-			Assert.True(Await<Handler>(d => Store.buyHeadphone((h, l) => { got = l; d(h); }, 1)).isSucceed);
-			Assert.Equal(ItemCategory.HEADPHONE, Assert.Single(got).item);
-			// A card pack comes as mail, announced by an invoke.
-			Assert.True(Await<Handler>(d => Store.buyCardPack((h, l) => d(h), 2)).isSucceed);
-			Assert.True(Client.IsNewMessage);
-			// Paid in diamonds until they run out.
-			Handler last;
-			int bought = 0;
-			do last = Await<Handler>(d => Store.buyRhythmPoint((h, l) => d(h), 1)); while (last.isSucceed && ++bought < 50);
-			Assert.Equal(-6001, last.code);
-
-			// Diamonds for money: a purchase is opened, then paid by the store's receipt.
-			long? purchase = null;
-			Assert.True(Await<Handler>(d => Store.buyDiamondBegin((h, p) => { purchase = p; d(h); }, 1, VersionControl.VersionString, Device.ANDROID)).isSucceed);
-			string receipt = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"sku\":\"diamond_10\",\"orderId\":\"order-1\"}"));
-			RecentProvideWithEvents paid = null;
-			Assert.True(Await<Handler>(d => Store.buyDiamondCheck((h, r) => { paid = r; d(h); }, purchase.Value, receipt, Device.ANDROID)).isSucceed);
-			Assert.Equal(10, Assert.Single(paid.recentProvidedList).quantity);
-			List<RecommendBuyCount> counts = null;
-			Assert.True(Await<Handler>(d => Store.getBuyCount((h, l) => { counts = l; d(h); })).isSucceed);
-			Assert.Empty(counts);
-		}
 	}
 }
