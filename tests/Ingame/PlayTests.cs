@@ -196,7 +196,12 @@ namespace Tests.Ingame
 				Play(t => new Touch[0]);
 				Assert.Equal(IngameView.STATE.GameOver, view.State);
 				Assert.Equal(0, view.Life);
-				Assert.Equal((view.LifeMax + 29) / 30, view.JudgementCount[0]);
+				// Each missed note costs a penalty; a missed long note's end, a Miss as well, goes with its start.
+				int penalties = 0;
+				FastArray<IngameView.Note> notes = IngameLoadingScene.Datas.LoadedNotes;
+				for (int i = 0; i < notes.Count; ++i)
+					if (notes[i].Judgement == IngameView.MISS && !notes[i].IsLongEnd) ++penalties;
+				Assert.Equal((view.LifeMax + 29) / 30, penalties);
 				Assert.False(IngameLoadingScene.Datas.LoadedAudio.IsPlaying);
 				Assert.False(View.BtnGameOverForceClear.gameObject.activeInHierarchy);
 				Assert.True(Tap("Ingame/BtnGameOverLobby"));

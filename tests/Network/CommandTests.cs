@@ -17,8 +17,9 @@ using Handler = com.quaretra.superstar.client.Client.NetworkHandler;
 
 namespace Tests.Network
 {
-	// One test per command class, against the game server stand-in on a free loopback port, through
-	// the game's controls where they need no asset tables; replies complete through the game's pump.
+	// One test per command class that the screen tests leave, against the game server stand-in on a free
+	// loopback port, through the game's controls where they need no asset tables; replies complete through
+	// the game's pump.
 	public class CommandTests : IDisposable
 	{
 		const long DAY = 86400000L;
