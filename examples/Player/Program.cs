@@ -1,13 +1,23 @@
 // The host's part: what the engine and the device do for the game. It loads scene 0 with what the
 // scene files hold (Content), runs frames at 60 a second with the log on standard output, and stops at
-// Application.Quit, after the frame budget, or a second after a log line holding the --until text.
-// Taps and typing, given by object path, are done in order, each once its object has been on screen
-// for half a second, as a user would. There is no display: each popup that comes on screen is
-// printed with its texts.
-//   Player [--frames N] [--until TEXT] [--tap PATH] [--type PATH=TEXT] ...
+// Application.Quit, after the frame budget, or a second after a log line holding the --until text (or,
+// if steps are left then, a second after the last one). There is no display: each popup that comes on
+// screen is printed with its texts. The steps are done in order, as a user would, each once its object
+// has been on screen for half a second (a key or pause: half a second after the step before). In a path,
+// #N is the child at index N among its siblings (for a name that holds "/").
+//   --tap PATH           a tap on the object
+//   --type PATH=TEXT     typing into the object's input field
+//   --touch X,Y,AT,HOLD  a finger on the screen at X,Y (pixels from the bottom left of the 1136x640 screen),
+//                        AT seconds after the play screen (Ingame) came on screen, lifted HOLD seconds later;
+//                        done at its time, not after the half second, and the next step may come while it is held
+//   --key NAME           a key pressed and let go (a KeyCode name: escape is the back key)
+//   --pause SECONDS      the device goes to the background for SECONDS of real time, then comes back
+//   --show PATH          prints the texts under the object: labels, numbers and named sprites, by their path
+//   Player [--frames N] [--until TEXT] [step] ...
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -16,23 +26,35 @@ using UnityEngine;
 static class Program
 {
 	const int ReactionFrames = 30;
+	const string PlayScreen = "Ingame";
+
+	sealed class Step
+	{
+		public string Kind, Path, Value;
+		public float[] Numbers;
+		public KeyCode Key;
+	}
+
+	sealed class Finger
+	{
+		public Touch Touch;
+		public int Down, Up;
+	}
 
 	static int Main(string[] args)
 	{
 		int frames = 60 * 120;
 		string until = null;
-		Queue<KeyValuePair<string, string>> steps = new Queue<KeyValuePair<string, string>>();
+		Queue<Step> steps = new Queue<Step>();
 		for (int i = 0; i < args.Length; i += 2)
 		{
-			string value = i + 1 < args.Length ? args[i + 1] : null;
-			int eq = value == null ? -1 : value.IndexOf('=');
-			if (args[i] == "--frames" && int.TryParse(value, out frames)) continue;
-			if (args[i] == "--until" && value != null) until = value;
-			else if (args[i] == "--tap" && value != null) steps.Enqueue(new KeyValuePair<string, string>(value, null));
-			else if (args[i] == "--type" && eq > 0) steps.Enqueue(new KeyValuePair<string, string>(value.Substring(0, eq), value.Substring(eq + 1)));
+			Step step = i + 1 < args.Length ? Parse(args[i].Substring(Math.Min(2, args[i].Length)), args[i + 1]) : null;
+			if (args[i] == "--frames" && i + 1 < args.Length && int.TryParse(args[i + 1], out frames)) continue;
+			if (args[i] == "--until" && i + 1 < args.Length) until = args[i + 1];
+			else if (args[i].StartsWith("--") && step != null) steps.Enqueue(step);
 			else
 			{
-				Console.Error.WriteLine("usage: Player [--frames N] [--until TEXT] [--tap PATH] [--type PATH=TEXT] ...");
+				Console.Error.WriteLine("usage: Player [--frames N] [--until TEXT] [--tap PATH] [--type PATH=TEXT] [--touch X,Y,AT,HOLD] [--key NAME] [--pause SECONDS] [--show PATH] ...");
 				return 2;
 			}
 		}
@@ -42,30 +64,82 @@ static class Program
 		Content.Install();
 		Application.LoadLevel(0);
 		Stopwatch clock = Stopwatch.StartNew();
-		int frame = 0, seen = 0;
+		long away = 0;
+		int frame = 0, seen = 0, playOpened = -1;
+		List<Finger> fingers = new List<Finger>();
 		for (; frame < frames && !Host.QuitRequested && log.FramesLeft != 0; frame++)
 		{
-			if (log.FramesLeft > 0) log.FramesLeft--;
-			if (steps.Count > 0)
+			if (log.FramesLeft > 0 && steps.Count == 0) log.FramesLeft--;
+			bool playing = OnScreen(GameObject.Find(PlayScreen));
+			playOpened = !playing ? -1 : playOpened < 0 ? frame : playOpened;
+			for (bool ready = true; ready && steps.Count > 0; )
 			{
-				GameObject go = GameObject.Find(steps.Peek().Key);
-				seen = OnScreen(go) ? seen + 1 : 0;
-				if (seen > ReactionFrames && Act(go, steps.Peek()))
+				Step step = steps.Peek();
+				if (step.Kind == "touch")
+				{
+					ready = playing && frame >= playOpened + (int)Math.Round(step.Numbers[2] * 60);
+					if (ready) fingers.Add(Press(step, frame));
+				}
+				else
+				{
+					seen = step.Path == null || OnScreen(Find(step.Path)) ? seen + 1 : 0;
+					ready = seen > ReactionFrames && Act(step, Find(step.Path), ref away);
+				}
+				if (ready)
 				{
 					steps.Dequeue();
 					seen = 0;
 				}
 			}
+			Touches(fingers, frame);
 			Host.Frame();
 			ShowPopups();
-			int wait = (int)((frame + 1) * 1000L / 60 - clock.ElapsedMilliseconds);
+			foreach (KeyCode key in held) Host.SetKey(key, false);
+			held.Clear();
+			int wait = (int)((frame + 1) * 1000L / 60 + away - clock.ElapsedMilliseconds);
 			if (wait > 0) Thread.Sleep(wait);
 		}
 		// The engine writes the preferences when the program closes (Application.Quit has done so).
 		PlayerPrefs.Save();
 		Console.WriteLine(Host.QuitRequested ? "Player: the game quit at frame " + frame : "Player: stopped at frame " + frame);
-		if (steps.Count > 0) Console.WriteLine("Player: " + steps.Count + " taps/typing not done (not on screen), the first: " + steps.Peek().Key);
+		if (steps.Count > 0)
+		{
+			Step first = steps.Peek();
+			string path = first.Kind == "touch" ? PlayScreen : first.Path;
+			string why = path == null ? "" : OnScreen(Find(path)) ? " (" + path + " is on screen but disabled)" : " (" + path + " not on screen)";
+			Console.WriteLine("Player: " + steps.Count + " steps not done, the first: --" + first.Kind + " " + first.Value + why);
+		}
 		return 0;
+	}
+
+	// A step of the command line, or null if its value does not fit its kind.
+	static Step Parse(string kind, string value)
+	{
+		Step step = new Step { Kind = kind, Value = value };
+		int eq = value.IndexOf('=');
+		string[] parts = value.Split(',');
+		switch (kind)
+		{
+			case "tap":
+			case "show":
+				step.Path = value;
+				return step;
+			case "type":
+				if (eq <= 0) return null;
+				step.Path = value.Substring(0, eq);
+				return step;
+			case "touch":
+				step.Numbers = new float[4];
+				for (int i = 0; i < 4; i++)
+					if (parts.Length != 4 || !float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out step.Numbers[i])) return null;
+				return step;
+			case "key":
+				return Enum.TryParse(value, true, out step.Key) ? step : null;
+			case "pause":
+				step.Numbers = new float[1];
+				return float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out step.Numbers[0]) && step.Numbers[0] >= 0 ? step : null;
+		}
+		return null;
 	}
 
 	// Standard output, watched for the --until text.
@@ -86,6 +160,8 @@ static class Program
 	}
 
 	static readonly HashSet<GameObject> shown = new HashSet<GameObject>();
+	static readonly List<KeyCode> held = new List<KeyCode>();
+	static int fingerIds;
 
 	static void ShowPopups()
 	{
@@ -97,11 +173,45 @@ static class Program
 			else if (shown.Add(pop))
 			{
 				List<string> texts = new List<string>();
-				foreach (UILabel label in pop.GetComponentsInChildren<UILabel>())
-					if (!string.IsNullOrEmpty(label.text)) texts.Add(label.text);
+				Texts(pop.transform, null, texts);
 				Console.WriteLine("Player: on screen: " + pop.name + ": " + string.Join(" | ", texts));
 			}
 		}
+	}
+
+	// What the screen shows under t: each active label's text, number's value and named sprite, with
+	// its path below the first object when a path is asked for.
+	static void Texts(Transform t, string path, List<string> texts)
+	{
+		string at = path == null ? "" : path + ": ";
+		foreach (Component c in t.gameObject.GetComponents<Component>())
+		{
+			string text = c is UILabel label && label.enabled ? label.text : c is UINumber number ? number.Value.ToString() :
+				c is UISprite sprite && sprite.enabled && sprite.spriteName.Length > 0 ? "[" + sprite.spriteName + "]" : null;
+			if (!string.IsNullOrEmpty(text)) texts.Add(at + text);
+		}
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform child = t.GetChild(i);
+			if (child.gameObject.activeSelf && !Hidden(child)) Texts(child, path == null ? null : path.Length == 0 ? child.name : path + "/" + child.name, texts);
+		}
+	}
+
+	// The object at a path; #N names the child at index N (GameObject.Find splits names at "/").
+	static GameObject Find(string path)
+	{
+		if (path == null) return null;
+		int hash = path.IndexOf("/#", StringComparison.Ordinal);
+		if (hash < 0) return GameObject.Find(path);
+		GameObject go = GameObject.Find(path.Substring(0, hash));
+		foreach (string part in path.Substring(hash + 1).Split('/'))
+		{
+			Transform t = go ? go.transform : null, next = null;
+			for (int i = 0; t != null && next == null && i < t.childCount; i++)
+				if (part == "#" + i || part == t.GetChild(i).name) next = t.GetChild(i);
+			go = next ? next.gameObject : null;
+		}
+		return go;
 	}
 
 	// Active, and not hidden by a zero scale on the way up (the game hides popups so).
@@ -109,14 +219,61 @@ static class Program
 	{
 		if (go == null || !go.activeInHierarchy) return false;
 		for (Transform t = go.transform; t != null; t = t.parent)
-			if (t.localScale.x == 0f && t.localScale.y == 0f) return false;
+			if (Hidden(t)) return false;
 		return true;
 	}
 
-	static bool Act(GameObject go, KeyValuePair<string, string> step)
+	static bool Hidden(Transform t) { return t.localScale.x == 0f && t.localScale.y == 0f; }
+
+	static bool Act(Step step, GameObject go, ref long away)
 	{
-		bool done = step.Value == null ? UICamera.Click(go) : UICamera.Type(go, step.Value);
-		if (done) Console.WriteLine("Player: " + (step.Value == null ? "tap " : "type '" + step.Value + "' into ") + step.Key);
+		bool done = true;
+		switch (step.Kind)
+		{
+			case "tap": done = UICamera.Click(go); break;
+			case "type": done = UICamera.Type(go, step.Value.Substring(step.Path.Length + 1)); break;
+			case "key":
+				Host.SetKey(step.Key, true);
+				held.Add(step.Key);
+				break;
+			case "pause":
+				// No frame runs while the app is in the background.
+				Console.WriteLine("Player: to the background for " + step.Value + " s");
+				Host.SetPaused(true);
+				long ms = (long)(step.Numbers[0] * 1000);
+				Thread.Sleep((int)ms);
+				away += ms;
+				Host.SetPaused(false);
+				break;
+			case "show":
+				List<string> texts = new List<string>();
+				Texts(go.transform, "", texts);
+				Console.WriteLine("Player: show " + step.Path + ": " + string.Join(" | ", texts));
+				return true;
+		}
+		if (done) Console.WriteLine("Player: " + step.Kind + " " + step.Value);
 		return done;
+	}
+
+	// A finger put down by a --touch step.
+	static Finger Press(Step step, int frame)
+	{
+		Console.WriteLine("Player: touch " + step.Value);
+		Vector2 at = new Vector2(step.Numbers[0], step.Numbers[1]);
+		return new Finger { Touch = new Touch { fingerId = fingerIds++, position = at, tapCount = 1 }, Down = frame, Up = frame + Math.Max(1, (int)Math.Round(step.Numbers[3] * 60)) };
+	}
+
+	// The fingers on the screen this frame: one put down now begins, one whose time is up ends (and goes).
+	static void Touches(List<Finger> fingers, int frame)
+	{
+		if (fingers.Count == 0) return;
+		Touch[] touches = new Touch[fingers.Count];
+		for (int i = 0; i < fingers.Count; i++)
+		{
+			touches[i] = fingers[i].Touch;
+			touches[i].phase = frame == fingers[i].Down ? TouchPhase.Began : frame >= fingers[i].Up ? TouchPhase.Ended : TouchPhase.Stationary;
+		}
+		fingers.RemoveAll(f => frame >= f.Up);
+		Host.SetTouches(touches);
 	}
 }

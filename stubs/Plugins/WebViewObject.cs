@@ -1,9 +1,9 @@
 // Stand-in for the web view plugin's component WebViewObject (a native browser laid over the game).
 // It renders nothing: it records what it was asked to load, keeps a back history, and sends the
 // page messages its callers handle ("startLoad", then "canGoBackTrue"/"canGoBackFalse", then
-// "finishLoad"), one message a frame from Update, as a page loading would. A load of the page on
-// show again is a reload (no new history entry). FromPage is the host's: what the page (its script)
-// or the native side sends the game besides, e.g. "reload" or "failLoad".
+// "finishLoad"), one message a frame from Update, as a page loading would, and logs each address it
+// loads. A load of the page on show again is a reload (no new history entry). FromPage is the host's:
+// what the page (its script) or the native side sends the game besides, e.g. "reload" or "failLoad".
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,6 +39,7 @@ public class WebViewObject : MonoBehaviour
 
 	void QueueLoad()
 	{
+		Debug.Log("WebViewObject: load " + History[History.Count - 1]);
 		messages.Enqueue("startLoad");
 		messages.Enqueue(History.Count > 1 ? "canGoBackTrue" : "canGoBackFalse");
 		messages.Enqueue("finishLoad");
