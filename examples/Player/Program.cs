@@ -2,17 +2,18 @@
 // scene files hold (Content), runs frames at 60 a second with the log on standard output, and stops at
 // Application.Quit, after the frame budget, or a second after a log line holding the --until text (or,
 // if steps are left then, a second after the last one). There is no display: each popup that comes on
-// screen is printed with its texts. The steps are done in order, as a user would, each once its object
-// has been on screen for half a second (a key or pause: half a second after the step before). In a path,
-// #N is the child at index N among its siblings (for a name that holds "/").
+// screen is printed with its texts, and a line says when it goes. The steps are done in order, as a
+// user would, each once its object has been on screen for half a second (a key or pause: half a second
+// after the step before). In a path, #N is the child at index N among its siblings (for a name that
+// holds "/").
 //   --tap PATH           a tap on the object
 //   --type PATH=TEXT     typing into the object's input field
-//   --touch X,Y,AT,HOLD  a finger on the screen at X,Y (pixels from the bottom left of the 1136x640 screen),
-//                        AT seconds after the play screen (Ingame) came on screen, lifted HOLD seconds later;
-//                        done at its time, not after the half second, and the next step may come while it is held
+//   --touch X,Y,AT,HOLD  a finger on the screen at X,Y (pixels from the bottom left of the 1136x640
+//                        screen) AT seconds after the play screen (Ingame) came on screen, lifted HOLD
+//                        seconds later; done at its time, and the next step may come while it is held
 //   --key NAME           a key pressed and let go (a KeyCode name: escape is the back key)
 //   --pause SECONDS      the device goes to the background for SECONDS of real time, then comes back
-//   --show PATH          prints the texts under the object: labels, numbers and named sprites, by their path
+//   --show PATH          prints the texts under the object (labels, numbers, named sprites) by their path
 //   Player [--frames N] [--until TEXT] [step] ...
 using System;
 using System.Collections.Generic;
@@ -33,6 +34,7 @@ static class Program
 		public string Kind, Path, Value;
 		public float[] Numbers;
 		public KeyCode Key;
+		public bool Refused;
 	}
 
 	sealed class Finger
@@ -48,10 +50,11 @@ static class Program
 		Queue<Step> steps = new Queue<Step>();
 		for (int i = 0; i < args.Length; i += 2)
 		{
-			Step step = i + 1 < args.Length ? Parse(args[i].Substring(Math.Min(2, args[i].Length)), args[i + 1]) : null;
-			if (args[i] == "--frames" && i + 1 < args.Length && int.TryParse(args[i + 1], out frames)) continue;
-			if (args[i] == "--until" && i + 1 < args.Length) until = args[i + 1];
-			else if (args[i].StartsWith("--") && step != null) steps.Enqueue(step);
+			string value = i + 1 < args.Length ? args[i + 1] : null;
+			Step step = value != null && args[i].StartsWith("--") ? Parse(args[i].Substring(2), value) : null;
+			if (args[i] == "--frames" && int.TryParse(value, out frames)) continue;
+			if (args[i] == "--until" && value != null) until = value;
+			else if (step != null) steps.Enqueue(step);
 			else
 			{
 				Console.Error.WriteLine("usage: Player [--frames N] [--until TEXT] [--tap PATH] [--type PATH=TEXT] [--touch X,Y,AT,HOLD] [--key NAME] [--pause SECONDS] [--show PATH] ...");
@@ -106,7 +109,7 @@ static class Program
 		{
 			Step first = steps.Peek();
 			string path = first.Kind == "touch" ? PlayScreen : first.Path;
-			string why = path == null ? "" : OnScreen(Find(path)) ? " (" + path + " is on screen but disabled)" : " (" + path + " not on screen)";
+			string why = path == null ? "" : !OnScreen(Find(path)) ? " (" + path + " not on screen)" : first.Refused ? " (" + path + " is on screen but disabled)" : "";
 			Console.WriteLine("Player: " + steps.Count + " steps not done, the first: --" + first.Kind + " " + first.Value + why);
 		}
 		return 0;
@@ -159,19 +162,22 @@ static class Program
 		}
 	}
 
-	static readonly HashSet<GameObject> shown = new HashSet<GameObject>();
+	// The popups on screen, by their name.
+	static readonly Dictionary<GameObject, string> shown = new Dictionary<GameObject, string>();
 	static readonly List<KeyCode> held = new List<KeyCode>();
 	static int fingerIds;
 
 	static void ShowPopups()
 	{
+		foreach (KeyValuePair<GameObject, string> pop in new List<KeyValuePair<GameObject, string>>(shown))
+			if (!OnScreen(pop.Key) && shown.Remove(pop.Key)) Console.WriteLine("Player: off screen: " + pop.Value);
 		GameObject popups = GameObject.Find("GamePanels/Popups");
 		for (int i = 0; popups != null && i < popups.transform.childCount; i++)
 		{
 			GameObject pop = popups.transform.GetChild(i).gameObject;
-			if (!OnScreen(pop)) shown.Remove(pop);
-			else if (shown.Add(pop))
+			if (OnScreen(pop) && !shown.ContainsKey(pop))
 			{
+				shown.Add(pop, pop.name);
 				List<string> texts = new List<string>();
 				Texts(pop.transform, null, texts);
 				Console.WriteLine("Player: on screen: " + pop.name + ": " + string.Join(" | ", texts));
@@ -238,13 +244,13 @@ static class Program
 				break;
 			case "pause":
 				// No frame runs while the app is in the background.
-				Console.WriteLine("Player: to the background for " + step.Value + " s");
+				Console.WriteLine("Player: pause " + step.Value + " (to the background and back)");
 				Host.SetPaused(true);
 				long ms = (long)(step.Numbers[0] * 1000);
 				Thread.Sleep((int)ms);
 				away += ms;
 				Host.SetPaused(false);
-				break;
+				return true;
 			case "show":
 				List<string> texts = new List<string>();
 				Texts(go.transform, "", texts);
@@ -252,6 +258,7 @@ static class Program
 				return true;
 		}
 		if (done) Console.WriteLine("Player: " + step.Kind + " " + step.Value);
+		step.Refused = !done;
 		return done;
 	}
 
