@@ -4,13 +4,11 @@
 // if steps are left then, a second after the last one). There is no display: each popup that comes on
 // screen is printed with its texts, and a line says when it goes. The steps are done in order, as a
 // user would, each once its object has been on screen for half a second (a key or pause: half a second
-// after the step before). In a path, #N is the child at index N among its siblings (for a name that
-// holds "/").
+// after the step before; a touch: at its time, and the next step may come while it is held). In a
+// path, #N is the child at index N among its siblings (for a name that holds "/").
 //   --tap PATH           a tap on the object
 //   --type PATH=TEXT     typing into the object's input field
-//   --touch X,Y,AT,HOLD  a finger on the screen at X,Y (pixels from the bottom left of the 1136x640
-//                        screen) AT seconds after the play screen (Ingame) came on screen, lifted HOLD
-//                        seconds later; done at its time, and the next step may come while it is held
+//   --touch X,Y,AT,HOLD  a finger at pixel X,Y (of 1136x640, from the bottom left) AT s after Ingame opens, HOLD s
 //   --key NAME           a key pressed and let go (a KeyCode name: escape is the back key)
 //   --pause SECONDS      the device goes to the background for SECONDS of real time, then comes back
 //   --show PATH          prints the texts under the object (labels, numbers, named sprites) by their path
