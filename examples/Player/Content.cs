@@ -49,6 +49,9 @@ public static class Content
 				// The agree button is part of the terms panel.
 				title.AgreeCommonBtn.transform.parent = title.PolicyBase.transform;
 				Wire(title.AgreeCommonBtn.gameObject, title, "OnAgreeClick");
+				// The terms' link text, in the terms panel.
+				title.LinkTextSprite.transform.parent = title.PolicyBase.transform;
+				Wire(title.LinkTextSprite.gameObject, title, "OnLinkClick");
 				Wire(title.SelectBase.transform.Find("BtnNewGame").gameObject, title, "OnClickNewGame");
 				Wire(title.BtnLogin.gameObject, title, "OnClickLogin");
 				break;
@@ -61,10 +64,19 @@ public static class Content
 					res.IngameAtlas4.spriteList.Add(new UIAtlas.Sprite { name = string.Format("c{0:D2}", i), outer = new Rect { x = i % 8 * 85, y = i / 8 * 120, width = 85, height = 120 } });
 				break;
 			case "Ingame":
-				// The game-over buttons carry their own UIButtonMessage.
+				// The pause panel's leave and resume buttons and the game-over panel's three (which carry their
+				// own UIButtonMessage) are inside their panels, so hidden during play; each has its collider.
 				IngameView play = root.GetComponent<IngameView>();
+				foreach (UIButtonMessage b in new[] { play.BtnLeave, play.BtnResume })
+				{
+					b.transform.parent = play.PausePanel.transform;
+					b.gameObject.AddComponent<BoxCollider>();
+				}
 				foreach (CommonButton b in new[] { play.BtnGameOverLobby, play.BtnGameOverSelectMusic, play.BtnGameOverForceClear })
-					b.BtnMessage = b.gameObject.AddComponent<UIButtonMessage>();
+				{
+					b.transform.parent = play.GameOverPanel.transform;
+					Touchable(b.gameObject, b.gameObject.AddComponent<UIButtonMessage>());
+				}
 				break;
 			case "Result":
 				// The four note counts (super perfect, perfect, good, miss), there before the view wakes.
@@ -101,15 +113,27 @@ public static class Content
 					Wire(tab.gameObject, help, tabs[i]);
 				}
 				Wire(root.transform.Find("BtnBack").gameObject, help, "OnBack");
+				// Three pages in the drag panel, named by their entry, each with its image as first child; a
+				// page is one screen wide and the panel settles on a page when a drag on it ends.
+				help.DragPanel.IsPaging = true;
+				help.DragPanel.ItemSize = help.DragPanel.ViewSize = 1136f;
+				for (int i = 0; i < 3; i++)
+					help.DragPanel.transform.Find(i + "/Image").GetComponent<UITexture>();
+				help.DragPanel.gameObject.AddComponent<BoxCollider>();
 				break;
 			case "Inventory":
-				// The group and card rows, named by their number, and the card actions' buttons.
+				// The group and card rows inside their list panels (each panel is the object the scene moves),
+				// which name a row by its entry and hide one past the list's end; the card actions' buttons.
 				InventoryView inventory = root.GetComponent<InventoryView>();
+				inventory.GroupListPanel = inventory.GroupListTrans.gameObject.GetComponent<UIDraggableCircularPanel>();
+				inventory.CardListPanel = inventory.CardListTrans.gameObject.GetComponent<UIDraggableCircularPanel>();
 				inventory.GroupObjectList = Many<GroupObject>(inventory.GroupListTrans, "", 5);
 				foreach (GroupObject group in inventory.GroupObjectList)
 				{
-					// A group row's twelve member slots, named by their index (a tap sends OnGroupCard).
+					// A group row's twelve member slots, named by their index (a tap sends OnGroupCard), and
+					// its three summary lines.
 					group.CardObjectList = Many<CardObject>(group.transform, "", 12);
+					group.Summary = Many<UILabel>(group.transform, "Summary", 3);
 					group.CardBaseList = Array.ConvertAll(group.CardObjectList, c => new UICache(c.gameObject));
 					foreach (CardObject card in group.CardObjectList)
 						Wire(card.gameObject, inventory, "OnGroupCard");
@@ -128,11 +152,13 @@ public static class Content
 				Wire(sort.LowGradeBase.gameObject, inventory, "OnSortLowGrade");
 				Wire(inventory.Block.gameObject, inventory, "OnBlock");
 				Wire(inventory.BtnBack.gameObject, inventory, "OnBack");
+				Wire(inventory.BtnShop.gameObject, inventory, "OnShop");
 				InvenCardIntensify intensify = inventory.CardIntensify;
 				intensify.CardList = Many<MaterialObject>(intensify.CardListBase.transform, "", 5);
 				foreach (MaterialObject material in intensify.CardList)
 					Wire(material.gameObject, inventory, "OnMaterialCard");
 				Wire(intensify.BtnRecommand.gameObject, inventory, "OnRecommend");
+				Wire(intensify.BtnTry.gameObject, inventory, "OnIntensifyTry");
 				foreach (InvenCardInfo info in new[] { inventory.SelectedCard, inventory.CardEquip })
 				{
 					Palette(info.Ability);
@@ -148,12 +174,20 @@ public static class Content
 				inventory.CardObjectList = Many<CardObject>(inventory.CardListTrans, "", 12);
 				foreach (CardObject card in inventory.CardObjectList)
 					Wire(card.gameObject, inventory, "OnCard");
-				foreach (string handler in new[] { "OnSell", "OnEquip", "OnUnequip", "OnExecuteEquip", "OnIntensify", "OnIntensifyTry" })
-					Wire(root.transform.Find("Buttons/Btn" + handler.Substring(2)).gameObject, inventory, handler);
+				// The card's own buttons: sell on the selected card (its mark hidden for an equipped card),
+				// equip, unequip and intensify on the card's main panel, and the equip step's equip and
+				// cancel (the back of the scene).
+				Wire(inventory.SelectedCard.SellIcon.gameObject, inventory, "OnSell");
+				Wire(inventory.CardMain.BtnEquip.gameObject, inventory, "OnEquip");
+				Wire(inventory.CardMain.BtnUnequip.gameObject, inventory, "OnUnequip");
+				Wire(inventory.CardMain.BtnIntensify.gameObject, inventory, "OnIntensify");
+				Wire(inventory.CardEquip.BtnEquip.gameObject, inventory, "OnExecuteEquip");
+				Wire(inventory.CardEquip.BtnCancel.gameObject, inventory, "OnBack");
 				break;
 			case "SelectMusic":
 				SelectMusicView music = root.GetComponent<SelectMusicView>();
 				Wire(root.transform.Find("BtnNext").gameObject, music, "OnNext");
+				Wire(music.BtnBack.gameObject, music, "OnBack");
 				// Twelve song rows in the list panel (named by their entry), the three difficulty
 				// tabs named by their index, the sort, ranking and team info buttons; five member cards.
 				music.MusicListPanel.ViewSize = 5 * music.MusicListPanel.ItemSize;
@@ -179,10 +213,13 @@ public static class Content
 				ranking.WorldRankingObjects = Many<RankingObject>(ranking.WorldRanking, "", RankingPanel.TestRankingMax);
 				foreach (RankingObject row in ranking.WorldRankingObjects)
 					Wire(row.gameObject, ranking, "OnRankItem");
-				// The news banner's three rows in its list panel, named by their entry; a tap sends OnGameNews.
+				// The news banner's three rows in its list panel, which names them by their entry and turns to
+				// each entry in time or when a drag on it ends; a tap on a row sends OnGameNews.
 				lobby.newsView.NewsObjectList = Many<GameNewsObject>(lobby.newsView.NewsListPanel.transform, "", 3);
 				foreach (GameNewsObject row in lobby.newsView.NewsObjectList)
 					Wire(row.gameObject, lobby, "OnGameNews");
+				lobby.newsView.NewsListPanel.IsPaging = true;
+				lobby.newsView.NewsListPanel.gameObject.AddComponent<BoxCollider>();
 				break;
 		}
 	}
@@ -200,6 +237,7 @@ public static class Content
 		{ "Popup_New_Record", p => p.GetComponent<NewRecordPopup>() }, { "Popup_Ranking_LeaderCard", p => p.GetComponent<RankingLeaderCardPopup>() },
 		{ "Popup_Ranking_Reversal", p => p.GetComponent<RankingReversalPopup>() }, { "Popup_Result_WeeklyReward", p => p.GetComponent<WeeklyRewardPopup>() },
 		{ "Popup_Card_Intensify", p => p.GetComponent<CardIntensifyPopup>() }, { "Popup_Card_Intensify_R", p => p.GetComponent<CardIntensifyPopup>() }, { "CKPopupLeagueResult", p => p.GetComponent<CKLeagueResultPopup>() },
+		{ "Popup_Card_Sell", p => Internal(p, "CardSellPopup") }, { "Popup_Gift_Ticket", p => p.GetComponent<GiftTicketPopup>() },
 	};
 
 	static void PrefabLoaded(GameObject prefab)
@@ -236,6 +274,9 @@ public static class Content
 					GameObject slot = menu.ItemBase.transform.Find(i.ToString()).gameObject;
 					menu.Items.Add(tab == 0 ? slot.GetComponent<RecommendShopItemObject>() : slot.GetComponent<ShopItemObject>());
 					Wire(slot, shop, buy[tab]);
+					// A recommended item's description button, two levels below its slot.
+					if (tab == 0)
+						Wire(((RecommendShopItemObject)menu.Items[i]).DescriptionBase.transform.Find("BtnDescription").gameObject, shop, "OnRecommendDescription");
 				}
 				shop.Menus.Add(menu);
 			}
@@ -251,13 +292,25 @@ public static class Content
 				Wire(row.transform.Find("Buttons/BtnReceipt").gameObject, mail, "OnReceipt");
 				Wire(row.transform.Find("Buttons/BtnDelete").gameObject, mail, "OnDelete");
 			}
-			Wire(mail.ReceiptBase.gameObject, mail, "OnAllReceipt");
+			mail.ReceiptBaseBoxCollider = Wire(mail.ReceiptBase.gameObject, mail, "OnAllReceipt");
+		}
+		if (pop is MessageContentsPopup contents)
+		{
+			// The take button and the mail's image, each with the collider that the popup turns off or sizes.
+			contents.ReceiptBaseBoxCollider = Wire(contents.ReceiptBase.gameObject, contents, "OnReceipt");
+			contents.ImageBoxCollider = Wire(contents.Image.gameObject, contents, "OnImage");
 		}
 		if (pop is AttendancePopup days)
 		{
 			// Five streak marks, seven calendar row lines, 42 day cells named by their slot; a cell's
-			// receive button sends OnReceiveDaily to the popup.
+			// receive button sends OnReceiveDaily to the popup, its check effect has its two clips. The
+			// streak gauge is as wide as the marks' line (x -434.25 to 368).
+			days.ConsGauge.transform.localScale = new Vector3(368f + 434.25f, days.ConsGauge.transform.localScale.y, 1f);
 			days.ConsecutionObjects = Many<ConsecutionObject>(days.transform, "Cons", 5);
+			// A streak mark's receive and check effects, each its clip, which plays while the gauge passes the mark.
+			foreach (ConsecutionObject mark in days.ConsecutionObjects)
+				foreach (Animation effect in new[] { mark.ReceiveEffect, mark.CheckEffect })
+					effect.clip = new AnimationClip { name = effect.name, length = 0.5f };
 			days.CalendarRowLines = Many<Transform>(days.transform, "Row", 7);
 			days.CalendarObjects = Many<CalendarObject>(days.CalendarColLineContainer, "", 42);
 			foreach (CalendarObject day in days.CalendarObjects)
@@ -265,6 +318,8 @@ public static class Content
 				day.ButtonReceive.target = days.gameObject;
 				day.ButtonReceive.functionName = "OnReceiveDaily";
 				day.ButtonReceive.gameObject.AddComponent<BoxCollider>();
+				foreach (string clip in new[] { "checkEffectDaily", "checkEffectChange" })
+					day.CheckEffect.AddClip(new AnimationClip { name = clip }, clip);
 			}
 		}
 		if (pop is CardGetPopup get)
@@ -354,13 +409,30 @@ public static class Content
 		return all;
 	}
 
-	internal static void Wire(GameObject button, Component view, string handler)
+	// A popup class that the game keeps to its own assembly, as the prefab names its script.
+	static Popup Internal(GameObject prefab, string name)
+	{
+		Type type = typeof(Popup).Assembly.GetType("com.quaretra.superstar.app.popup." + name);
+		return (Popup)typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(type).Invoke(prefab, null);
+	}
+
+	internal static BoxCollider Wire(GameObject button, Component view, string handler)
 	{
 		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
 		message.target = view.gameObject;
 		message.functionName = handler;
+		return Touchable(button, message);
+	}
+
+	// A button's own collider; its SimpleButton (CommonButton ...) uses it and the button's message.
+	static BoxCollider Touchable(GameObject button, UIButtonMessage message)
+	{
 		BoxCollider collider = button.AddComponent<BoxCollider>();
-		foreach (CommonButton common in button.GetComponents<CommonButton>())
-			common.BtnCollider = collider;
+		foreach (SimpleButton simple in button.GetComponents<SimpleButton>())
+		{
+			simple.BtnCollider = collider;
+			simple.BtnMessage = message;
+		}
+		return collider;
 	}
 }

@@ -15,8 +15,13 @@ public static class ProfileContent
 	{
 		Transform panels = root.transform.Find("GamePanels");
 		Wire(panels.Find("User/Profile").gameObject, panels.Find("User"), "OnProfile");
-		Wire(panels.Find("WVBar/barBack").gameObject, panels.Find("WVBar"), "OnClick");
-		Wire(panels.Find("WVBar/barExit").gameObject, panels.Find("WVBar"), "OnClick");
+		// The web view bar's back and close buttons are inside its base, hidden while no page is open.
+		WebViewBar bar = panels.Find("WVBar").GetComponent<WebViewBar>();
+		foreach (UICache button in new[] { bar.barBack, bar.barExit })
+		{
+			button.transform.parent = bar.Base.transform;
+			Wire(button.gameObject, bar, "OnClick");
+		}
 	}
 
 	public static bool Fill(GameObject p)
@@ -101,6 +106,8 @@ public static class ProfileContent
 		Wire(info.BtnLoginChangePassword.gameObject, info, "OnChangePassword");
 		Wire(info.BtnLoginAnotherLogin.gameObject, info, "OnAnotherLogin");
 		Wire(info.BtnCoupon.gameObject, info, "OnCoupon");
+		foreach (CommonButton support in new[] { info.BtnGuestSupport, info.BtnGuestWithLogoutSupport, info.BtnLoginSupport })
+			Wire(support.gameObject, info, "OnSupport");
 		Wire(info.BtnTouchSync.gameObject, info, "OnTouchSync");
 		Wire(info.My.transform.Find("BtnModify").gameObject, info, "OnModify");
 		Wire(info.My.transform.Find("BtnLanguage").gameObject, info, "OnLanguage");

@@ -168,7 +168,7 @@ namespace Tests.Ingame
 				Assert.Equal((view.LifeMax + 29) / 30, view.JudgementCount[0]);
 				Assert.False(IngameLoadingScene.Datas.LoadedAudio.IsPlaying);
 				Assert.False(View.BtnGameOverForceClear.gameObject.activeInHierarchy);
-				Assert.True(Tap("Ingame/BtnGameOverLobby"));
+				Assert.True(Tap("Ingame/GameOverPanel/BtnGameOverLobby"));
 				Assert.True(Until(() => Opened(SCENE.Lobby)));
 
 				// The third game over of that song and difficulty offers the force clear: one star, and the stage counts as cleared.
@@ -178,7 +178,7 @@ namespace Tests.Ingame
 					Play(t => new Touch[0]);
 					Assert.Equal(fail == 3, View.BtnGameOverForceClear.gameObject.activeInHierarchy);
 				}
-				Assert.True(Tap("Ingame/BtnGameOverForceClear"));
+				Assert.True(Tap("Ingame/GameOverPanel/BtnGameOverForceClear"));
 				Assert.True(Until(() => Opened(SCENE.Result)));
 				Assert.Equal(1, GameControl.ResultsInstance.StarCount);
 				SceneControl.OpenScene(SCENE.Lobby);
@@ -189,7 +189,7 @@ namespace Tests.Ingame
 				view = View;
 				Play(t => t < 0.5f ? new Touch[0] : new[] { new Touch { position = new Vector2(Screen.width - 1, Screen.height - 1), phase = TouchPhase.Began } });
 				Assert.Equal(IngameView.STATE.Paused, view.State);
-				Assert.True(Tap("Ingame/BtnLeave"));
+				Assert.True(Tap("Ingame/PausePanel/BtnLeave"));
 				Assert.True(Until(() => Opened(SCENE.Lobby)));
 				Assert.Null(GameControl.GetRecord(102));
 			}

@@ -103,19 +103,19 @@ namespace Tests.Lobby
 			// The arrow turns the group page; a member of the group opens its card, back returns.
 			Press("Inventory/GroupPageArrow/Right");
 			Assert.True(Until(() => InventoryControl.SelectedGroupIndex == 1));
-			Press("Inventory/GroupListTrans/0/0");
+			Press("Inventory/GroupListTrans/1/0");
 			Assert.Equal((int)InventoryScene.STATE.MainInfo, scene.State);
 			Press("Inventory/BtnBack");
 			Assert.Equal((int)InventoryScene.STATE.Default, scene.State);
 			// Intensify a card with one material: the popup's try takes the price and the material.
 			int points = UserControl.RhythmPoint, cards = InventoryControl.CardMap.Count;
 			Press("Inventory/CardListTrans/0");
-			Press("Inventory/Buttons/BtnIntensify");
+			Press("Inventory/CardMain/BtnIntensify");
 			Assert.Equal((int)InventoryScene.STATE.Intensify, scene.State);
 			Press("Inventory/CardListTrans/0");
 			int price = scene.IntensifyPrice;
 			Assert.True(price > 0);
-			Press("Inventory/Buttons/BtnIntensifyTry");
+			Press("Inventory/CardIntensify/BtnTry");
 			Press(Popups + "Popup_Card_Intensify/BtnTry");
 			CardIntensifyPopup popup = GameObject.Find(Popups + "Popup_Card_Intensify").GetComponent<CardIntensifyPopup>();
 			Assert.True(Until(() => popup.canNext()));
@@ -125,7 +125,7 @@ namespace Tests.Lobby
 			// Too few rhythm points for the next: the shortage notice, then the shop on its rhythm point tab.
 			Press("Inventory/CardListTrans/0");
 			Assert.True(scene.IntensifyPrice > UserControl.RhythmPoint);
-			Press("Inventory/Buttons/BtnIntensifyTry");
+			Press("Inventory/CardIntensify/BtnTry");
 			Assert.Equal("Not enough rhythm points.", Shown(Notice).GetComponent<Popup>().MessageLabel[0].text);
 			Press(Notice + "BtnOkBase");
 			Assert.True(Shown(Shop + "Items2"));

@@ -120,7 +120,7 @@ namespace Tests.Profile
 			Ok("Popup_Notice_2Btn");
 			Assert.True(GameBoot.Until(() => WebViewControl.IsShow() && WebViewControl.WebViewObject != view && bar.lbBase.text == "News"));
 
-			Tap("GamePanels/WVBar/barExit");
+			Tap("GamePanels/WVBar/Base/barExit");
 			Assert.False(WebViewControl.IsShow() || WebViewControl.WebViewObject || bar.Base.gameObject.activeSelf || WebViewControl.IsPauseBgm);
 		}
 	}
