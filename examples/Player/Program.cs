@@ -8,6 +8,7 @@
 // path, #N is the child at index N among its siblings (for a name that holds "/").
 //   --tap PATH           a tap on the object
 //   --type PATH=TEXT     typing into the object's input field
+//   --drag PATH=DX,DY    a swipe on the object by DX,DY pixels (a list's page, the news banner)
 //   --touch X,Y,AT,HOLD  a finger at pixel X,Y (of 1136x640, from the bottom left) AT s after Ingame opens, HOLD s
 //   --key NAME           a key pressed and let go (a KeyCode name: escape is the back key)
 //   --pause SECONDS      the device goes to the background for SECONDS of real time, then comes back
@@ -55,7 +56,7 @@ static class Program
 			else if (step != null) steps.Enqueue(step);
 			else
 			{
-				Console.Error.WriteLine("usage: Player [--frames N] [--until TEXT] [--tap PATH] [--type PATH=TEXT] [--touch X,Y,AT,HOLD] [--key NAME] [--pause SECONDS] [--show PATH] ...");
+				Console.Error.WriteLine("usage: Player [--frames N] [--until TEXT] [--tap PATH] [--type PATH=TEXT] [--drag PATH=DX,DY] [--touch X,Y,AT,HOLD] [--key NAME] [--pause SECONDS] [--show PATH] ...");
 				return 2;
 			}
 		}
@@ -128,6 +129,14 @@ static class Program
 			case "type":
 				if (eq <= 0) return null;
 				step.Path = value.Substring(0, eq);
+				return step;
+			case "drag":
+				if (eq <= 0) return null;
+				step.Path = value.Substring(0, eq);
+				string[] delta = value.Substring(eq + 1).Split(',');
+				step.Numbers = new float[2];
+				for (int i = 0; i < 2; i++)
+					if (delta.Length != 2 || !float.TryParse(delta[i], NumberStyles.Float, CultureInfo.InvariantCulture, out step.Numbers[i])) return null;
 				return step;
 			case "touch":
 				step.Numbers = new float[4];
@@ -236,6 +245,7 @@ static class Program
 		{
 			case "tap": done = UICamera.Click(go); break;
 			case "type": done = UICamera.Type(go, step.Value.Substring(step.Path.Length + 1)); break;
+			case "drag": done = UICamera.Drag(go, new Vector2(step.Numbers[0], step.Numbers[1])); break;
 			case "key":
 				Host.SetKey(step.Key, true);
 				held.Add(step.Key);
