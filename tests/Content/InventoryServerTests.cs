@@ -43,8 +43,8 @@ namespace Tests.Content
 				Assert.Empty(InventoryControl.CardMap);
 				List<int> heard = Heard(Define.VIEW_EVENT.CardGet, Define.VIEW_EVENT.CardCount);
 				live.TakeTutorialPack();
-				Item[] got = ProvideControl.FindProvide("tutorialNormalCardPack30").NormalCardSheet.First.Value.CardItems;
-				Assert.Equal(3, got.Length);
+				Item[] got = ProvideControl.FindProvide("tutorialNormalCardPack30").CardPack.First.Value.CardItems;
+				Assert.Equal(30, got.Length);
 				Assert.All(got, i => Assert.True(i.IsNew && InventoryControl.CardMap[i.ObjectID] == i && Storage<long, Card>.Find(i.ObjectID) == i.Raw));
 				Assert.Equal(new[] { (int)Define.VIEW_EVENT.CardGet, (int)Define.VIEW_EVENT.CardCount }, heard);
 				InventoryControl.HideNewMark();
@@ -118,7 +118,7 @@ namespace Tests.Content
 				Assert.Equal(InventoryControl.SELL_RESULT.Except, Live.Wait<InventoryControl.SELL_RESULT>(cb => InventoryControl.Sell(kept, cb)));
 				Assert.Same(kept, InventoryControl.CardMap[kept.ObjectID]);
 				Assert.Equal(rp + price, UserControl.RhythmPoint);
-				Assert.Equal(2, ServerCards(live).Count);
+				Assert.Equal(29, ServerCards(live).Count);
 			}
 		}
 
@@ -161,7 +161,7 @@ namespace Tests.Content
 				// the device clock knows no sale: the server answers that the price changed, and nothing changes
 				Assert.Equal(1, InventoryControl.GetInensifyTime());
 				Assert.Equal(InventoryControl.INTENSIFY_RESULT.MissMatchPrice, Live.Intensify(target, material, 1, out price).Item1);
-				Assert.Equal(3, InventoryControl.CardMap.Count);
+				Assert.Equal(30, InventoryControl.CardMap.Count);
 				Assert.Equal(rp, UserControl.RhythmPoint);
 
 				// with the server's time, as the screen reads the rate again
@@ -176,7 +176,7 @@ namespace Tests.Content
 				Assert.Equal(rp - price / sale, UserControl.RhythmPoint);
 
 				Dictionary<long, Card> server = ServerCards(live);
-				Assert.Equal(2, server.Count);
+				Assert.Equal(29, server.Count);
 				Assert.Equal(target.Level, server[target.ObjectID].level);
 				Assert.Equal(target.Score, server[target.ObjectID].score);
 				Assert.Equal(UserControl.RhythmPoint, Live.Wait(live.Login).rhythmPoint);

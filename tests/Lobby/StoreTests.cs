@@ -71,15 +71,15 @@ namespace Tests.Lobby
 			Assert.Equal("Play fair and have fun.", contents.MessageLabel[0].text);
 			Assert.False(((MessageContentsPopup)contents).ReceiptBase.gameObject.activeSelf);
 			Press(Popups + "Popup_Message_Contents(Clone)/BtnXBase");
-			// Take all: the pack's face-down card opens to the new card, then the rhythm points.
+			// Take all: the pack opens to its five new cards, then the rhythm points.
 			Press(Mail + "ReceiptBase");
 			string get = Popups + "Popup_Card_Get(Clone)/";
-			Press(get + "CardGet/Base/TouchCard");
-			Assert.True(Until(() => GameObject.Find(get + "CardNew1X") && GameObject.Find(get + "CardNew1X").GetComponent<CardNewPageObject>().IsDone));
-			Press(get + "CardNew1X/Base/BtnOk");
+			Press(get + "CardPackOpenNormal/Base/TouchPack");
+			Assert.True(Until(() => GameObject.Find(get + "CardNew5X") && GameObject.Find(get + "CardNew5X").GetComponent<CardNewPageObject>().IsDone));
+			Press(get + "CardNew5X/Base/BtnOk");
 			Press(Popups + "Popup_Reward(Clone)/BtnOkBase");
 			Assert.True(Until(() => MessageControl.DisplayList.Count == 1));
-			Assert.Equal(cards + 1, InventoryControl.CardMap.Count);
+			Assert.Equal(cards + 5, InventoryControl.CardMap.Count);
 			Assert.Equal(points - 300 + 200, UserControl.RhythmPoint);
 			// Nothing left to take: the notice stands where take-all was.
 			Assert.Equal("Nothing to take.", Shown(Mail + "Notify").GetComponent<UILabel>().text);

@@ -143,7 +143,7 @@ namespace Tests.Network
 		public void CardInventoryEquipIntensifySell()
 		{
 			SignUpAndLogin("Tester");
-			// The tutorial's last step gives the first pack of three cards.
+			// The tutorial's last step gives the first pack of thirty cards.
 			Assert.True(Await<Handler>(d => Game.tutorialStepComplete(d, 0)).isSucceed);
 			Assert.True(Await<Handler>(d => Game.tutorialStepComplete(d, 1)).isSucceed);
 			Func<Card[]> cards = () => {
@@ -151,7 +151,7 @@ namespace Tests.Network
 				return Storage<long, Card>.Values.ToArray();
 			};
 			long[] id = cards().Select(c => c.objectID).ToArray();
-			Assert.Equal(3, id.Length);
+			Assert.Equal(30, id.Length);
 
 			Assert.Null(CardInventory.equip(null));
 			Assert.True(Await<Handler>(d => CardInventory.equip(d, id[0])).isSucceed);
@@ -165,7 +165,7 @@ namespace Tests.Network
 			Assert.True(Await<Handler>(d => CardInventory.intensify((h, r) => { result = r; d(h); }, id[2], 1, id[0])).isSucceed);
 			Assert.Equal(id[2], result.card.objectID);
 			Assert.True(Await<Handler>(d => CardInventory.sell(d, id[1])).isSucceed);
-			Assert.Equal(new[] { id[2] }, cards().Select(c => c.objectID));
+			Assert.Equal(id.Skip(2).OrderBy(x => x), cards().Select(c => c.objectID).OrderBy(x => x));
 		}
 
 		[Fact]
