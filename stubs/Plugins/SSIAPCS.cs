@@ -1,12 +1,18 @@
 // Stand-in for the store plugin SSIAPCS (the device's in-app purchase bridge; no store here).
 // It answers unpaid: a purchase ends cancelled unless a test's own call (SetPaidResult) has set a
-// paid result for that sku. Prices exist only for products a test registered with SetProduct.
+// paid result for that sku. The store knows the game's real-money products as the diamond store
+// lists them: the sku and US dollar price of each row of the game server stand-in's
+// DiamondStoreData.json (its data/tables, which the build copies next to this assembly); a test may
+// add or change a product with SetProduct.
 // States, as SSP polls them (IsDone means Idle):
 //   101 reading product infos, 102 read, 103 read failed;
 //   201 purchasing, 202 paid (Receipt holds the receipt), 203 error, 221 store failed, 222 cancelled;
 //   301 looking for an incomplete purchase, 302 found one, 303 error (with nothing pending no flow begins).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
 
 public static class SSIAPCS
 {
@@ -23,6 +29,7 @@ public static class SSIAPCS
 	static string pendingSku;
 	static byte[] pendingReceipt;
 	static string flowSku;
+	static bool catalogRead;
 
 	public static bool IsOpened { get; private set; }
 	public static bool IsAvailable { get { return IsOpened; } }
@@ -75,7 +82,31 @@ public static class SSIAPCS
 	public static void ReadProductInfos(string[] skus)
 	{
 		Begin(101);
+		ReadCatalog();
 		State = 102;
+	}
+
+	// The diamond store's rows, once; a product a test set stays as it is.
+	static void ReadCatalog()
+	{
+		string file = Path.Combine(AppContext.BaseDirectory, "data", "tables", "DiamondStoreData.json");
+		if (catalogRead || !File.Exists(file))
+		{
+			return;
+		}
+		catalogRead = true;
+		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+		{
+			foreach (JsonElement row in doc.RootElement.EnumerateArray())
+			{
+				string sku = row.GetProperty("sku").GetString();
+				double amount = row.GetProperty("price").GetDouble();
+				if (!products.ContainsKey(sku))
+				{
+					SetProduct(sku, "USD", amount, amount.ToString("0.00", CultureInfo.InvariantCulture), "$", "$");
+				}
+			}
+		}
 	}
 
 	public static void CancelReadProductInfos()
