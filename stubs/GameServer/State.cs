@@ -352,7 +352,7 @@ namespace GameServer
 		public List<LeagueEntry> Group(LeagueEntry e)
 		{
 			return League.Where(x => x.Class == e.Class && x.WeekEnd == e.WeekEnd && (x.Best.Count > 0 || x == e))
-				.OrderByDescending(x => x.Total).ThenBy(x => x.UpdatedAt).ToList();
+				.OrderByDescending(x => x.Total).ThenByDescending(x => x.UpdatedAt).ThenByDescending(x => x.Acc.Id).ToList();
 		}
 
 		public JObject Ranking(LeagueEntry e)
