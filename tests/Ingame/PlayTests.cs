@@ -170,7 +170,7 @@ namespace Tests.Ingame
 				Host.SetPaused(true);
 				Assert.Equal(IngameView.STATE.Paused, View.State);
 				Host.SetPaused(false);
-				Assert.True(Tap("Ingame/BtnResume"));
+				Assert.True(Tap("Ingame/PausePanel/BtnResume"));
 				Assert.Equal(IngameView.STATE.Playing, View.State);
 				// Back after more than the delay: the game restarts and logs in to the Lobby again.
 				SystemControl.RestartDelay = 0.05f;
