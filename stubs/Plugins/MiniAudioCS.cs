@@ -21,8 +21,7 @@ public class MiniAudioCS
 	public string Uri { get; private set; }
 	/// <summary>Seconds.</summary>
 	public float Length { get; private set; }
-	public float Volume { get; private set; }
-	public float Pan { get; private set; }
+	float volume;
 	public bool IsLoop { get; private set; }
 
 	bool playing;
@@ -38,8 +37,7 @@ public class MiniAudioCS
 		MiniAudioCS a = new MiniAudioCS();
 		a.Uri = uri;
 		a.Length = ReadLength(ToPath(uri));
-		a.Volume = 1f;
-		a.Pan = 0.5f;
+		a.volume = 1f;
 		lock (sync)
 		{
 			a.Handle = ++lastHandle;
@@ -93,11 +91,10 @@ public class MiniAudioCS
 		throw new InvalidDataException("MiniAudioCS: neither a WAVE file nor a length in seconds: " + path);
 	}
 
-	/// <summary>Starts from startSec seconds; pan 0 is left, 0.5 centre, 1 right.</summary>
+	/// <summary>Starts from startSec seconds; the pan (0 left, 0.5 centre, 1 right) changes nothing, as nothing sounds.</summary>
 	public void Play(float volume, float pan, float startSec, bool loop)
 	{
-		Volume = volume;
-		Pan = pan;
+		this.volume = volume;
 		IsLoop = loop;
 		playing = true;
 		paused = false;
@@ -188,7 +185,7 @@ public class MiniAudioCS
 	public static float GetVolume(int handle)
 	{
 		MiniAudioCS a = Find(handle);
-		return a != null ? a.Volume : 0f;
+		return a != null ? a.volume : 0f;
 	}
 
 	public static void SetVolume(int handle, float volume)
@@ -196,7 +193,7 @@ public class MiniAudioCS
 		MiniAudioCS a = Find(handle);
 		if (a != null)
 		{
-			a.Volume = volume;
+			a.volume = volume;
 		}
 	}
 

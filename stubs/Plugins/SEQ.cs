@@ -265,13 +265,9 @@ namespace SEQ
 		}
 	}
 
-	/// <summary>The player side: opened on a read context, from an event index, with a queue size.</summary>
+	/// <summary>The player side: opened on a read context, from an event index, with a queue size (checked; nothing is queued).</summary>
 	public sealed class SeqSequencer
 	{
-		public SeqContext Context { get; private set; }
-		public int StartEvent { get; private set; }
-		public int QueueSize { get; private set; }
-
 		public unsafe void Open(SeqContext context, int startEvent, int queueSize)
 		{
 			if (context == null || !context.IsOpened)
@@ -282,9 +278,6 @@ namespace SEQ
 			{
 				throw new ArgumentOutOfRangeException("startEvent");
 			}
-			Context = context;
-			StartEvent = startEvent;
-			QueueSize = queueSize;
 		}
 	}
 }

@@ -2,8 +2,7 @@
 // It answers unpaid: a purchase ends cancelled unless a test's own call (SetPaidResult) has set a
 // paid result for that sku. The store knows the game's real-money products as the diamond store
 // lists them: the sku and US dollar price of each row of the game server stand-in's
-// DiamondStoreData.json (its data/tables, which the build copies next to this assembly); a test may
-// add or change a product with SetProduct.
+// DiamondStoreData.json (its data/tables, which the build copies next to this assembly).
 // States, as SSP polls them (IsDone means Idle):
 //   101 reading product infos, 102 read, 103 read failed;
 //   201 purchasing, 202 paid (Receipt holds the receipt), 203 error, 221 store failed, 222 cancelled;
@@ -42,12 +41,13 @@ public static class SSIAPCS
 	public static byte[] Receipt { get; private set; }
 	public static string SkuFromIncompletePurchase { get; private set; }
 
-	// Test hooks (no caller in the game): a product the store knows, and a paid result for a sku.
-	public static void SetProduct(string sku, string currency, double amount, string localized, string symbol, string symbolWithoutCode)
+	// A product the store knows.
+	static void SetProduct(string sku, string currency, double amount, string localized, string symbol, string symbolWithoutCode)
 	{
 		products[sku] = new Product { currency = currency, amount = amount, localized = localized, symbol = symbol, symbolWithoutCode = symbolWithoutCode };
 	}
 
+	// Test hook (no caller in the game): a paid result for a sku.
 	public static void SetPaidResult(string sku, byte[] receipt)
 	{
 		paidResults[sku] = receipt;
@@ -86,7 +86,7 @@ public static class SSIAPCS
 		State = 102;
 	}
 
-	// The diamond store's rows, once; a product a test set stays as it is.
+	// The diamond store's rows, once.
 	static void ReadCatalog()
 	{
 		string file = Path.Combine(AppContext.BaseDirectory, "data", "tables", "DiamondStoreData.json");
@@ -101,10 +101,7 @@ public static class SSIAPCS
 			{
 				string sku = row.GetProperty("sku").GetString();
 				double amount = row.GetProperty("price").GetDouble();
-				if (!products.ContainsKey(sku))
-				{
-					SetProduct(sku, "USD", amount, amount.ToString("0.00", CultureInfo.InvariantCulture), "$", "$");
-				}
+				SetProduct(sku, "USD", amount, amount.ToString("0.00", CultureInfo.InvariantCulture), "$", "$");
 			}
 		}
 	}

@@ -14,19 +14,12 @@ public class WebViewObject : MonoBehaviour
 	readonly Queue<string> messages = new Queue<string>();
 
 	public readonly List<string> LoadedUrls = new List<string>();
-	public readonly List<string> History = new List<string>();
-	public readonly List<string> EtcActions = new List<string>();
-	public bool IsTransparent { get; private set; }
+	readonly List<string> History = new List<string>();
 	public bool IsVisible { get; private set; }
-	public int MarginLeft { get; private set; }
-	public int MarginTop { get; private set; }
-	public int MarginRight { get; private set; }
-	public int MarginBottom { get; private set; }
 
 	public void Init(Action<string> cb, bool transparent)
 	{
 		callback = cb;
-		IsTransparent = transparent;
 	}
 
 	public void LoadURL(string url)
@@ -55,18 +48,14 @@ public class WebViewObject : MonoBehaviour
 		IsVisible = visibility;
 	}
 
+	// Nothing is laid over the game, so the margins change nothing.
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
-		MarginLeft = left;
-		MarginTop = top;
-		MarginRight = right;
-		MarginBottom = bottom;
 	}
 
-	// "back" goes one page back in the history; every action is recorded.
+	// "back" goes one page back in the history; other actions change nothing here.
 	public void SetEtcAction(string action)
 	{
-		EtcActions.Add(action);
 		if (action == "back" && History.Count > 1)
 		{
 			History.RemoveAt(History.Count - 1);

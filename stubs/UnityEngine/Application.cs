@@ -199,7 +199,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
@@ -211,47 +210,42 @@ namespace UnityEngine
 		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
 	}
 
-	// The device is a stand-in: Host.SetTouches, SetMousePosition, SetMouseButton and SetKey feed it.
-	// Down/Up edges last one frame; Began/Moved touches turn Stationary and Ended/Canceled ones go.
+	// The device is a stand-in: Host.SetTouches and SetKey feed it (no mouse: its button stays up).
+	// Down edges last one frame; Began/Moved touches turn Stationary and Ended/Canceled ones go.
 	public static class Input
 	{
 		internal static Touch[] touchList = new Touch[0];
-		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static int touchCount { get { return touchList.Length; } }
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKey { get { return held.Count > 0; } }
 
 		internal static void SetKey(KeyCode key, bool pressed)
 		{
-			if (pressed ? held.Add(key) : held.Remove(key)) (pressed ? down : up).Add(key);
+			if (!pressed) held.Remove(key);
+			else if (held.Add(key)) down.Add(key);
 		}
 
 		internal static void EndFrame()
 		{
 			down.Clear();
-			up.Clear();
 			List<Touch> next = new List<Touch>();
 			foreach (Touch t in touchList)
 			{
 				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
 				Touch s = t;
 				s.phase = TouchPhase.Stationary;
-				s.deltaPosition = Vector2.zero;
 				next.Add(s);
 			}
 			touchList = next.ToArray();
 		}
 
-		internal static void Reset() { touchList = new Touch[0]; held.Clear(); down.Clear(); up.Clear(); mousePosition = Vector3.zero; multiTouchEnabled = true; }
+		internal static void Reset() { touchList = new Touch[0]; held.Clear(); down.Clear(); mousePosition = Vector3.zero; multiTouchEnabled = true; }
 	}
 }

@@ -79,21 +79,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		// To this object and all its descendants.
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!Broadcast(methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		bool Broadcast(string methodName, object value)
-		{
-			bool received = Deliver(methodName, value);
-			foreach (Transform child in m_Transform.children.ToArray())
-				received |= child.gameObject.Broadcast(methodName, value);
-			return received;
-		}
-
 		// As in the engine, messages are not delivered to inactive objects; disabled components get them.
 		bool Deliver(string methodName, object value)
 		{

@@ -74,10 +74,8 @@ namespace UnityEngine
 		public static void SetPaused(bool paused) { Engine.Each(mb => Engine.Message(mb, "OnApplicationPause", paused)); }
 
 		// The input device: touches stay until changed (Began/Moved turn Stationary after a frame,
-		// Ended/Canceled ones go); a key or mouse button stays held until released.
+		// Ended/Canceled ones go); a key stays held until released.
 		public static void SetTouches(params Touch[] touches) { Input.touchList = (Touch[])(touches ?? new Touch[0]).Clone(); }
-		public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
-		public static void SetMouseButton(int button, bool pressed) { Input.SetKey(KeyCode.Mouse0 + button, pressed); }
 		public static void SetKey(KeyCode key, bool pressed) { Input.SetKey(key, pressed); }
 		// The device's connection, as Application.internetReachability reports it (Reset: local network).
 		public static void SetInternetReachability(NetworkReachability value) { Application.internetReachability = value; }
