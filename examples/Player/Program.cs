@@ -12,7 +12,7 @@
 //   --touch X,Y,AT,HOLD  a finger at pixel X,Y (of 1136x640, from the bottom left) AT s after Ingame opens, HOLD s
 //   --key NAME           a key pressed and let go (a KeyCode name: escape is the back key)
 //   --pause SECONDS      the device goes to the background for SECONDS of real time, then comes back
-//   --show PATH          prints the texts under the object (labels, numbers, named sprites) by their path
+//   --show PATH          prints the texts under the object (labels, numbers, named sprites, images) by their path
 //   Player [--frames N] [--until TEXT] [step] ...
 using System;
 using System.Collections.Generic;
@@ -192,15 +192,16 @@ static class Program
 		}
 	}
 
-	// What the screen shows under t: each active label's text, number's value and named sprite, with
-	// its path below the first object when a path is asked for.
+	// What the screen shows under t: each active label's text, number's value and named sprite, with its path
+	// below the first object when a path is asked for (then also each loaded image, by its size).
 	static void Texts(Transform t, string path, List<string> texts)
 	{
 		string at = path == null ? "" : path + ": ";
 		foreach (Component c in t.gameObject.GetComponents<Component>())
 		{
 			string text = c is UILabel label && label.enabled ? label.text : c is UINumber number ? number.Value.ToString() :
-				c is UISprite sprite && sprite.enabled && sprite.spriteName.Length > 0 ? "[" + sprite.spriteName + "]" : null;
+				c is UISprite sprite && sprite.enabled && sprite.spriteName.Length > 0 ? "[" + sprite.spriteName + "]" :
+				c is UITexture image && image.enabled && image.mainTexture != null && path != null ? "[image " + image.mainTexture.width + "x" + image.mainTexture.height + "]" : null;
 			if (!string.IsNullOrEmpty(text)) texts.Add(at + text);
 		}
 		for (int i = 0; i < t.childCount; i++)
