@@ -119,7 +119,6 @@ static class Program
 	{
 		Step step = new Step { Kind = kind, Value = value };
 		int eq = value.IndexOf('=');
-		string[] parts = value.Split(',');
 		switch (kind)
 		{
 			case "tap":
@@ -133,23 +132,28 @@ static class Program
 			case "drag":
 				if (eq <= 0) return null;
 				step.Path = value.Substring(0, eq);
-				string[] delta = value.Substring(eq + 1).Split(',');
-				step.Numbers = new float[2];
-				for (int i = 0; i < 2; i++)
-					if (delta.Length != 2 || !float.TryParse(delta[i], NumberStyles.Float, CultureInfo.InvariantCulture, out step.Numbers[i])) return null;
-				return step;
+				step.Numbers = Numbers(value.Substring(eq + 1), 2);
+				return step.Numbers != null ? step : null;
 			case "touch":
-				step.Numbers = new float[4];
-				for (int i = 0; i < 4; i++)
-					if (parts.Length != 4 || !float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out step.Numbers[i])) return null;
-				return step;
+				step.Numbers = Numbers(value, 4);
+				return step.Numbers != null ? step : null;
 			case "key":
 				return Enum.TryParse(value, true, out step.Key) ? step : null;
 			case "pause":
-				step.Numbers = new float[1];
-				return float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out step.Numbers[0]) && step.Numbers[0] >= 0 ? step : null;
+				step.Numbers = Numbers(value, 1);
+				return step.Numbers != null && step.Numbers[0] >= 0 ? step : null;
 		}
 		return null;
+	}
+
+	// count numbers separated by commas, or null.
+	static float[] Numbers(string text, int count)
+	{
+		string[] parts = text.Split(',');
+		float[] numbers = new float[count];
+		for (int i = 0; i < count; i++)
+			if (parts.Length != count || !float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i])) return null;
+		return numbers;
 	}
 
 	// Standard output, watched for the --until text.
