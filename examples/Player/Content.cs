@@ -64,14 +64,19 @@ public static class Content
 					res.IngameAtlas4.spriteList.Add(new UIAtlas.Sprite { name = string.Format("c{0:D2}", i), outer = new Rect { x = i % 8 * 85, y = i / 8 * 120, width = 85, height = 120 } });
 				break;
 			case "Ingame":
-				// The pause panel's leave and resume buttons and the game-over panel's three (which carry their
-				// own UIButtonMessage) are inside their panels, so hidden during play; each has its collider.
+				// The pause panel's leave and resume buttons with their labels and the game-over panel's three
+				// (which carry their own UIButtonMessage) are inside their panels, so hidden during play; each
+				// button has its collider. The score and combo are part of the HUD.
 				IngameView play = root.GetComponent<IngameView>();
 				foreach (UIButtonMessage b in new[] { play.BtnLeave, play.BtnResume })
 				{
 					b.transform.parent = play.PausePanel.transform;
 					b.gameObject.AddComponent<BoxCollider>();
 				}
+				foreach (UILabel label in new[] { play.BtnLeaveText, play.BtnResumeText })
+					label.transform.parent = play.PausePanel.transform;
+				foreach (UILabel label in new[] { play.ScoreLabel, play.ComboLabel })
+					label.transform.parent = play.Hud.transform;
 				foreach (CommonButton b in new[] { play.BtnGameOverLobby, play.BtnGameOverSelectMusic, play.BtnGameOverForceClear })
 				{
 					b.transform.parent = play.GameOverPanel.transform;
@@ -208,9 +213,10 @@ public static class Content
 				LobbyView lobby = root.GetComponent<LobbyView>();
 				foreach (string handler in new[] { "OnInventory", "OnShop", "OnMessage", "OnNext", "OnHelp", "OnExit" })
 					Wire(root.transform.Find("Bottom/Btn" + handler.Substring(2)).gameObject, lobby, handler);
-				// The weekly ranking's ten rows, each named by its number, a tap on one sends OnRankItem.
+				// The weekly ranking's ten rows in its list panel, which names them by their entry; a tap on one
+				// sends OnRankItem.
 				RankingPanel ranking = lobby.groupView.WeeklyRankingPanel;
-				ranking.WorldRankingObjects = Many<RankingObject>(ranking.WorldRanking, "", RankingPanel.TestRankingMax);
+				ranking.WorldRankingObjects = Many<RankingObject>(ranking.Panel.transform, "", RankingPanel.TestRankingMax);
 				foreach (RankingObject row in ranking.WorldRankingObjects)
 					Wire(row.gameObject, ranking, "OnRankItem");
 				// The news banner's three rows in its list panel, which names them by their entry and turns to
@@ -354,10 +360,7 @@ public static class Content
 			passed.Status = Array.ConvertAll(Many<Transform>(passed.transform, "Status", passed.RankingCount), t => new UICache(t.gameObject));
 			passed.Reward = Array.ConvertAll(Many<Transform>(passed.transform, "Reward", passed.RankingCount), t => new UICache(t.gameObject));
 		}
-		// Message lines, as many as the popups of the start show at once.
-		pop.MessageLabel = new UILabel[3];
-		for (int i = 0; i < pop.MessageLabel.Length; i++)
-			pop.MessageLabel[i] = pop.MessageBase.transform.Find("Message" + i).GetComponent<UILabel>();
+		Messages(pop);
 		// The intensify popup's try button; its OK shows the next material's result, then closes.
 		if (pop is CardIntensifyPopup intensify)
 		{
@@ -365,6 +368,14 @@ public static class Content
 			Palette(intensify.Ability);
 		}
 		Buttons(pop);
+	}
+
+	// A popup's message lines, as many as the popups of the start show at once.
+	internal static void Messages(Popup pop)
+	{
+		pop.MessageLabel = new UILabel[3];
+		for (int i = 0; i < pop.MessageLabel.Length; i++)
+			pop.MessageLabel[i] = pop.MessageBase.transform.Find("Message" + i).GetComponent<UILabel>();
 	}
 
 	// A popup's OK, cancel and X buttons: OK and cancel CommonButtons, each sending OnClick to the popup.

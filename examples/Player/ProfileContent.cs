@@ -50,6 +50,11 @@ public static class ProfileContent
 				break;
 			case "Popup_Sign_Up":
 				SignUpPopup sign = Base<SignUpPopup>(p);
+				// Each step's labels, inputs and buttons inside the step's object, which the popup shows alone.
+				Under(sign.Register1, sign.GiftLabel, sign.SaveLabel, sign.SignUpNewLabel, sign.BtnOk, sign.BtnSkip);
+				Under(sign.Register2, sign.EmailInput, sign.EmailHeader, sign.EmailDummy, sign.PWInput, sign.PWHeader, sign.PWDummy,
+					sign.PWRetypeInput, sign.PWRetypeHeader, sign.PWRetypeDummy, sign.SignUpInputLabel, sign.VerifyLabel, sign.BtnNext);
+				Under(sign.Register3, sign.SignUpConfirmLabel, sign.ConfirmMessage1, sign.ConfirmMessage2, sign.EmailConfirmLabel, sign.BtnYes, sign.BtnNo);
 				Wire(sign.BtnOk.gameObject, sign, "OnRegister1");
 				Wire(sign.BtnSkip.gameObject, sign, "OnSkip");
 				Wire(sign.BtnNext.gameObject, sign, "OnNext");
@@ -96,9 +101,20 @@ public static class ProfileContent
 		return true;
 	}
 
-	// The profile card: its buttons; the five note-sync checkboxes and the two quality ones, each a radio group.
+	// The profile card: inside one's own part (My) the sync settings, the graphics quality, the coupon
+	// (PromotionLayout) and the account sections, each with its headers and buttons; its buttons; the
+	// five note-sync checkboxes and the two quality ones, each a radio group.
 	static void Info(UserInfoPopup info)
 	{
+		foreach (UICache part in new[] { info.SyncLayout, info.PromotionLayout, info.Guest, info.GuestWithLogout, info.Login })
+			part.transform.parent = info.My.transform;
+		Under(info.SyncLayout, info.BgmSyncHeader, info.BgmSyncTextDefault, info.BgmSyncTextSlower, info.TouchSyncHeader, info.BtnTouchSync);
+		Under(info.My, info.PerformanceHeader, info.PerformanceHighText, info.PerformanceLowText);
+		Under(info.PromotionLayout, info.CouponHeader, info.BtnCoupon);
+		Under(info.Guest, info.GuestHeader1, info.GuestHeader2, info.BtnGuestSupport, info.BtnGuestLogin, info.BtnGuestSignUp);
+		Under(info.GuestWithLogout, info.GuestWithLogoutHeader1, info.GuestWithLogoutHeader2, info.GuestWithLogoutHeader3,
+			info.BtnGuestWithLogoutSupport, info.BtnGuestWithLogoutLogout, info.BtnGuestWithLogoutSignUp);
+		Under(info.Login, info.LoginHeader1, info.LoginHeader2, info.BtnLoginSupport, info.BtnLoginChangeEmail, info.BtnLoginChangePassword, info.BtnLoginAnotherLogin);
 		Wire(info.BtnGuestLogin.gameObject, info, "OnLogin");
 		Wire(info.BtnGuestSignUp.gameObject, info, "OnSignUp");
 		Wire(info.BtnGuestWithLogoutLogout.gameObject, info, "OnLogout");
@@ -116,8 +132,15 @@ public static class ProfileContent
 		info.BgmSync = new UICheckbox[5];
 		for (int i = 0; i < 5; ++i)
 			info.BgmSync[i] = Check(info.SyncLayout.transform, "BgmSync" + i, info, "OnBGMSync" + i);
-		info.PerformanceHigh = Check(info.transform.Find("Performance"), "High", info, "OnHighQ");
-		info.PerformanceLow = Check(info.transform.Find("Performance"), "Low", info, "OnLowQ");
+		info.PerformanceHigh = Check(info.My.transform.Find("Performance"), "High", info, "OnHighQ");
+		info.PerformanceLow = Check(info.My.transform.Find("Performance"), "Low", info, "OnLowQ");
+	}
+
+	// Objects of a popup moved inside the section that holds them.
+	static void Under(UICache section, params Component[] parts)
+	{
+		foreach (Component part in parts)
+			part.transform.parent = section.transform;
 	}
 
 	static UICheckbox Check(Transform group, string name, Component receiver, string handler)
@@ -134,10 +157,11 @@ public static class ProfileContent
 		return parent.Find(path).GetComponent<T>();
 	}
 
-	// The popup's own class, with the base buttons as the player's Content wires them.
+	// The popup's own class, with the message lines and base buttons as the player's Content wires them.
 	static T Base<T>(GameObject prefab) where T : Popup
 	{
 		T pop = prefab.GetComponent<T>();
+		Content.Messages(pop);
 		Content.Buttons(pop);
 		return pop;
 	}

@@ -115,7 +115,7 @@ namespace Tests.Lobby
 			Press(notice + "/BtnOkBase");
 			Assert.Equal(diamonds, UserControl.Diamond);
 			// A guest who paid is offered the sign-up.
-			Press(Popups + "Popup_Sign_Up(Clone)/BtnSkip");
+			Press(Popups + "Popup_Sign_Up(Clone)/Register1/BtnSkip");
 			// The same order again: the server refuses the used order id, nothing is given, the notice restarts the game.
 			int restarts = Restart.Generation;
 			BuyDiamonds();

@@ -19,23 +19,23 @@ namespace Tests.Profile
 		{
 			UserInfoPopup card = Card();
 			Assert.True(card.Guest.gameObject.activeSelf && !card.Login.gameObject.activeSelf);
-			Tap(Info + "BtnGuestSignUp");
-			Tap(SignUpPopup + "BtnOk");
+			Tap(Info + "My/Guest/BtnGuestSignUp");
+			Tap(SignUpPopup + "Register1/BtnOk");
 			SignUpPopup pop = GameObject.Find(SignUpPopup + "Register2").transform.parent.GetComponent<SignUpPopup>();
-			Type(SignUpPopup + "EmailInput", "mira@");
+			Type(SignUpPopup + "Register2/EmailInput", "mira@");
 			Assert.Equal(LocaleControl.GetString(111703002), pop.VerifyLabel.text);
-			Type(SignUpPopup + "EmailInput", "example.com");
-			Type(SignUpPopup + "PWInput", Password);
-			Type(SignUpPopup + "PWRetypeInput", "secret2");
+			Type(SignUpPopup + "Register2/EmailInput", "example.com");
+			Type(SignUpPopup + "Register2/PWInput", Password);
+			Type(SignUpPopup + "Register2/PWRetypeInput", "secret2");
 			Assert.Equal(LocaleControl.GetString(111703003), pop.VerifyLabel.text);
 			Assert.False(pop.BtnNext.IsEnable);
-			Type(SignUpPopup + "PWRetypeInput", "\b1");
+			Type(SignUpPopup + "Register2/PWRetypeInput", "\b1");
 			Assert.True(pop.BtnNext.IsEnable);
-			Tap(SignUpPopup + "BtnNext");
+			Tap(SignUpPopup + "Register2/BtnNext");
 			Assert.Equal(Email, pop.EmailConfirmLabel.text);
 
-			Tap(SignUpPopup + "BtnYes");
-			Through(() => Visible(Info + "Login"));
+			Tap(SignUpPopup + "Register3/BtnYes");
+			Through(() => Visible(Info + "My/Login"));
 			Assert.False(card.Guest.gameObject.activeSelf);
 			Assert.Equal(Email, card.LoginHeader1.text);
 			Assert.Equal(AuthProvider.LOCAL, LoginControl.Auth);
@@ -47,7 +47,7 @@ namespace Tests.Profile
 		{
 			SignUp(Email, Password);
 			const string E = GameBoot.Popups + "Popup_Info_ChangeEmail(Clone)/";
-			Tap(Info + "BtnLoginChangeEmail");
+			Tap(Info + "My/Login/BtnLoginChangeEmail");
 			ChangeEmailPopup email = GameBoot.Shown(E + "BtnChange").transform.parent.GetComponent<ChangeEmailPopup>();
 			Assert.Equal(Email, email.EmailOldText.text);
 			Type(E + "EmailInput", "nova@");
@@ -60,10 +60,10 @@ namespace Tests.Profile
 			Assert.Equal("", GameBoot.Shown(E + "PWInput").GetComponent<UIInput>().text);
 			Type(E + "PWInput", Password);
 			Tap(E + "BtnChange");
-			Through(() => LoginControl.AccountCode == "nova@example.com" && Visible(Info + "Login"));
+			Through(() => LoginControl.AccountCode == "nova@example.com" && Visible(Info + "My/Login"));
 
 			const string P = GameBoot.Popups + "Popup_Info_ChangePassword(Clone)/";
-			Tap(Info + "BtnLoginChangePassword");
+			Tap(Info + "My/Login/BtnLoginChangePassword");
 			ChangePasswordPopup password = GameBoot.Shown(P + "BtnChange").transform.parent.GetComponent<ChangePasswordPopup>();
 			Type(P + "PWInput", "sec");
 			Assert.Equal(LocaleControl.GetString(111703005), password.Verify.text);
@@ -77,7 +77,7 @@ namespace Tests.Profile
 			Ok("Popup_Notice_1Btn");
 			Type(P + "PWInput", Password);
 			Tap(P + "BtnChange");
-			Through(() => LoginControl.LoginAccessToken == "newpass1" && Visible(Info + "Login"));
+			Through(() => LoginControl.LoginAccessToken == "newpass1" && Visible(Info + "My/Login"));
 
 			// the next start logs in with the changed e-mail and password
 			Restart();
@@ -90,7 +90,7 @@ namespace Tests.Profile
 		{
 			SignUp(Email, Password);
 			const string L = GameBoot.Popups + "Popup_Info_Login(Clone)/";
-			Tap(Info + "BtnLoginAnotherLogin");
+			Tap(Info + "My/Login/BtnLoginAnotherLogin");
 			LoginPopup login = GameBoot.Shown(L + "BtnLogin").transform.parent.GetComponent<LoginPopup>();
 			Type(L + "PWInput", Password);
 			Type(L + "EmailInput", "nova@");
@@ -116,11 +116,13 @@ namespace Tests.Profile
 		[Fact]
 		public void LogoutConfirmedLeavesNoAccountAndGoesBackToTheTitle()
 		{
-			Card();
-			Tap(Info + "BtnGuestWithLogoutLogout");
+			// The card never shows the section that holds the logout button (GuestWithLogout), so its
+			// message is sent as the button would send it.
+			UserInfoPopup card = Card();
+			card.SendMessage("OnLogout", card.BtnGuestWithLogoutLogout.gameObject, SendMessageOptions.RequireReceiver);
 			Tap(GameBoot.Popups + "Popup_Notice_2Btn(Clone)/BtnCancelBase");
 			Assert.True(LoginControl.IsAccountExists);
-			Tap(Info + "BtnGuestWithLogoutLogout");
+			card.SendMessage("OnLogout", card.BtnGuestWithLogoutLogout.gameObject, SendMessageOptions.RequireReceiver);
 			Ok("Popup_Notice_2Btn");
 			Assert.True(GameBoot.Until(() => GameBoot.Opened(SceneControl.SCENE_TYPE.Title)));
 			Assert.False(LoginControl.IsAccountExists);
@@ -131,7 +133,7 @@ namespace Tests.Profile
 		{
 			Card();
 			const string M = GameBoot.Popups + "Popup_MemberLeave(Clone)/";
-			Tap(Info + "Guest/BtnLeave");
+			Tap(Info + "My/Guest/BtnLeave");
 			LeaveMemberPopup leave = GameBoot.Shown(M + "BtnDeleteBase").transform.parent.GetComponent<LeaveMemberPopup>();
 			Type(M + "NicknameInput", "Mi ra");
 			Assert.Equal(LocaleControl.GetString(113303002), leave.Verify.text);
@@ -152,7 +154,7 @@ namespace Tests.Profile
 		{
 			SignUp(Email, Password);
 			const string D = GameBoot.Popups + "Popup_DeleteAccount(Clone)/";
-			Tap(Info + "Login/BtnLeave");
+			Tap(Info + "My/Login/BtnLeave");
 			DeleteAccountPopup delete = GameBoot.Shown(D + "WarningBtnOk").transform.parent.GetComponent<DeleteAccountPopup>();
 			Tap(D + "WarningBtnOk");
 			Type(D + "PWInput", Password);

@@ -26,7 +26,7 @@ namespace Tests.Profile
 		public void CouponCodeSpreadsOverItsFieldsAndOnlyAnUnusedKnownOneIsTaken()
 		{
 			Card();
-			Tap(Info + "BtnCoupon");
+			Tap(Info + "My/PromotionLayout/BtnCoupon");
 			const string C = GameBoot.Popups + "Popup_Coupon(Clone)/";
 			CouponPopup coupon = GameBoot.Shown(C + "Step1").transform.parent.GetComponent<CouponPopup>();
 			Func<string, CouponPopup.STATE> use = code =>
@@ -67,7 +67,7 @@ namespace Tests.Profile
 			Assert.True(GameBoot.Shown(GameBoot.Popups + "Popup_FullImg(Clone)").GetComponent<Popup>().ImageTexture);
 			Ok("Popup_FullImg");
 			Link("ss://signup");
-			Tap(SignUpPopup + "BtnSkip");
+			Tap(SignUpPopup + "Register1/BtnSkip");
 			Assert.Equal(new[] { URI_RESULT.Ok, URI_RESULT.Ok, URI_RESULT.Cancel }, results);
 
 			Link("ss://postbox");

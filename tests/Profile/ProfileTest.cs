@@ -91,14 +91,14 @@ namespace Tests.Profile
 		protected static void SignUp(string email, string password)
 		{
 			Card();
-			Tap(Info + "BtnGuestSignUp");
-			Tap(SignUpPopup + "BtnOk");
-			Type(SignUpPopup + "EmailInput", email);
-			Type(SignUpPopup + "PWInput", password);
-			Type(SignUpPopup + "PWRetypeInput", password);
-			Tap(SignUpPopup + "BtnNext");
-			Tap(SignUpPopup + "BtnYes");
-			Through(() => Visible(Info + "Login"));
+			Tap(Info + "My/Guest/BtnGuestSignUp");
+			Tap(SignUpPopup + "Register1/BtnOk");
+			Type(SignUpPopup + "Register2/EmailInput", email);
+			Type(SignUpPopup + "Register2/PWInput", password);
+			Type(SignUpPopup + "Register2/PWRetypeInput", password);
+			Tap(SignUpPopup + "Register2/BtnNext");
+			Tap(SignUpPopup + "Register3/BtnYes");
+			Through(() => Visible(Info + "My/Login"));
 		}
 
 		// The profile card, from the status bar.

@@ -26,8 +26,8 @@ namespace Tests.Profile
 		{
 			UserInfoPopup card = Card();
 			Assert.True(card.BgmSync[0].isChecked && card.PerformanceHigh.isChecked);
-			Tap(Info + "SyncLayout/BgmSync3");
-			Tap(Info + "Performance/Low");
+			Tap(Info + "My/SyncLayout/BgmSync3");
+			Tap(Info + "My/Performance/Low");
 			Assert.Equal(3, Setting.NoteSync);
 			Assert.Equal(0, Setting.Quality);
 
@@ -41,7 +41,7 @@ namespace Tests.Profile
 		public void TouchSyncFromTheCardMeasuresTheCalibrationWhichStaysAfterARestart()
 		{
 			Card();
-			Tap(Info + "BtnTouchSync");
+			Tap(Info + "My/SyncLayout/BtnTouchSync");
 			// the sync song, each note tapped 0.03 s late
 			IngameView view = null;
 			Assert.True(GameBoot.Until(() => (view = GameObject.Find("Ingame")?.GetComponent<IngameView>()) && view.State == IngameView.STATE.Playing));
