@@ -36,7 +36,8 @@ public class FstTutorView : com.quaretra.superstar.app.view.View
     /// </summary>
     public void Open()
     {
-        if (dataList != null) dataList.Clear();
+        if (dataList != null) dataList = new FastArray<FstTutorControl.Data>(0);
+        bool msgTutorial = false;
         
         // popup
         if (0 < com.quaretra.superstar.app.popup.Popup.OpenCount)
@@ -47,6 +48,7 @@ public class FstTutorView : com.quaretra.superstar.app.view.View
                 {
                     IsTutorial = true;
 
+                    msgTutorial = true;
                     dataList = new FastArray<FstTutorControl.Data>(FstTutorControl.MsgUrlList.Count);
                     if (LocaleControl.LanguageCode == 0)
                     {
@@ -64,8 +66,8 @@ public class FstTutorView : com.quaretra.superstar.app.view.View
 
         }
 
-        // The scene check runs after the popup check, so an unseen scene set replaces the message
-        // set chosen above.
+        // The scene check runs only when the popup check chose no message set above.
+        if (!msgTutorial)
         switch (SceneControl.SceneId)
         {
             case SceneControl.SCENE_TYPE.Lobby:
