@@ -37,7 +37,8 @@ public class WebViewControl
 		set
 		{
 			_visibility = value;
-			WebViewObject.SetVisibility(value);			
+			if(WebViewObject != null)
+				WebViewObject.SetVisibility(value);			
 		}
 	}
 
