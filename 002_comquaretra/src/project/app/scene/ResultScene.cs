@@ -902,7 +902,7 @@ namespace com.quaretra.project.app.scene
         public void SetStateLeagueStarRank(SceneControl.SCENE_TYPE sceneType)
         {
             // Reuses the LeagueWeeklyRank state value. Only an Ok result continues to the next
-            // scene; on failure the loading indicator closes and nothing follows.
+            // scene; on failure the loading indicator closes and the state returns to Complete.
             SetState((int)STATE.LeagueWeeklyRank);
 
             LoadingIndicator.Active();
@@ -919,6 +919,7 @@ namespace com.quaretra.project.app.scene
                     case API_RESULT.Except:  //오류발생
                     default:    //비정상적인 에러 발생
                         {
+                            SetState((int)STATE.Complete);
                         }
                         break;
                 }
@@ -934,12 +935,16 @@ namespace com.quaretra.project.app.scene
             LoadingIndicator.Active();
             LeagueControl.GetRank(result =>
             {
-                // Only Ok continues. On any other result the loading indicator stays active and
-                // the chain stops.
+                // Only Ok continues. On any other result the loading indicator closes and the
+                // state returns to Complete.
                 switch (result)
                 {
                     case API_RESULT.Ok:
                         SetStateLeagueRankingReversal(sceneType);
+                        break;
+                    default:
+                        LoadingIndicator.Complete();
+                        SetState((int)STATE.Complete);
                         break;
                 }
             });
@@ -955,7 +960,7 @@ namespace com.quaretra.project.app.scene
             // A smaller Rank means a better place. When the player has moved up, the entry at Rank
             // + 1 is treated as the one just overtaken. This assumes RankingList is indexed so
             // that index Rank + 1 exists.
-            if (myRanking.Rank < PrevRanking.Rank)
+            if (PrevRanking != null && myRanking.Rank < PrevRanking.Rank)
             {
                 prevRanking = LeagueControl.RankingList[myRanking.Rank + 1];
             }

@@ -809,6 +809,10 @@ namespace com.quaretra.superstar.app.scene
 				case LeagueWeeklyControl.LEAGUE_GET_RANK_RESULT.Ok:
 					SetStateRankingReversal( sceneType );
 					break;
+				default:
+					LoadingIndicator.Complete();
+					SetState((int)STATE.Complete);
+					break;
 				}
 			});
 		}
