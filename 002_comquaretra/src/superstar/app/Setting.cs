@@ -30,7 +30,7 @@ namespace com.quaretra.superstar.app
 				double sTime = (DateTime.UtcNow - UnixEpochTime).TotalSeconds;
 				
 				StringBuilder sb = new StringBuilder();
-				sb.AppendFormat("{0}-{1}-{2}-{3}-{4}-{5}", Application.systemLanguage, Application.platform, string.Format("{0:X}", System.Convert.ToInt32(sTime)), string.Format("{0:X}", System.Convert.ToInt32(UnityEngine.Time.time * 1000000)), string.Format("{0:X}", rnd.Next(1000000000)), string.Format("{0:X}", rnd.Next(1000000000)));
+				sb.AppendFormat("{0}-{1}-{2}-{3}-{4}-{5}", Application.systemLanguage, Application.platform, string.Format("{0:X}", System.Convert.ToInt32(sTime)), string.Format("{0:X}", System.Convert.ToInt64(UnityEngine.Time.time * 1000000)), string.Format("{0:X}", rnd.Next(1000000000)), string.Format("{0:X}", rnd.Next(1000000000)));
 				
 				string result = sb.ToString();
 				PlayerPrefs.SetString(key, result);
