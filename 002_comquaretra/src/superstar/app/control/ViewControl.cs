@@ -946,8 +946,7 @@ namespace com.quaretra.superstar.app.control {
 			if (data != null) {
 				// A name match with the local nickname decides which profile artist code is used
 				// below, before isMe is taken from the server data.
-				if (data.Name.CompareTo(UserControl.Nickname) == 0)
-					p.isMe = true;
+				p.isMe = (data.Name.CompareTo(UserControl.Nickname) == 0);
 				
 				// 내 유저명과 서버 유저명이 일치14하면 프로필이 사라지는 문제 수정 프론트로 제어
 				short artCode = (p.isMe) ? UserControl.ProfileArtistCode : data.ProfileArtistCode;
