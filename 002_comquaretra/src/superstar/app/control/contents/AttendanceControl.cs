@@ -46,8 +46,8 @@ public class AttendanceControl {
             }
             break;
           default:
-            // Item[0] throws when no slot was valid. The null check does not cover an empty list.
-            var header = Item[0];
+            // Item is empty when no slot was valid; no header item is taken then.
+            var header = Item.Count > 0 ? Item[0] : null;
             if (header != null) {
               HeaderIconType = (IconType)header.IconType.Value;
               HeaderIcon = header.Icon.Value;
@@ -64,7 +64,7 @@ public class AttendanceControl {
           HeaderIconDownloadPath = extraResource.DownloadPath;
         } // if
       } else {
-        var header = Item[0];
+        var header = Item.Count > 0 ? Item[0] : null;
         if (header != null) {
           HeaderIconType = (IconType)header.IconType.Value;
           HeaderIcon = header.Icon.Value;
