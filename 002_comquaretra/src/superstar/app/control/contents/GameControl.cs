@@ -178,6 +178,7 @@ namespace com.quaretra.superstar.app.control.contents
 				// A limit of 0 means no misses at all; any other limit must be strictly undercut,
 				// e.g. a limit of 3 accepts at most 2 misses.
 				case StarAchieveType.MISS: return (sad.Value == 0) ? (result.MissCount <= sad.Value) : (result.MissCount < sad.Value);
+				case StarAchieveType.STAGE_CLEAR: return result.IsStageClear;
 				}
 			}
 			return false;
