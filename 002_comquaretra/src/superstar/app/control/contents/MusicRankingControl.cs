@@ -236,11 +236,17 @@ namespace com.quaretra.superstar.app.control.contents
             }
             public short Code { get; private set; }
             /// <summary>
-            /// Replaces the raw item in place. itemIndex must be within Raw.ranking, or the array
-            /// indexer throws.
+            /// Replaces the raw item in place. An index past the end grows Raw.ranking to hold it;
+            /// a negative index makes the array indexer throw.
             /// </summary>
             public void Link(int itemIndex, MusicRank.Item item)
             {
+                if (itemIndex >= Raw.ranking.Length)
+                {
+                    var grown = new MusicRank.Item[itemIndex + 1];
+                    Array.Copy(Raw.ranking, grown, Raw.ranking.Length);
+                    Raw.ranking = grown;
+                }
                 Raw.ranking[itemIndex] = item;
             }
 
