@@ -85,10 +85,9 @@ namespace com.quaretra.superstar.app.control.contents {
 
                 // 言語を絞り込んで仮リストを作る
                 var ln_cnt = 0; 
-                // This counts with map keys 0..Count-1, so it assumes news keys are contiguous
-                // from 0; a missing key throws KeyNotFoundException.
-                for (short i = 0; i < Map.Count; ++i) {
-                    if (Map[i].Asset.targetLanguage == LocaleControl.LanguageCode) {
+                // This counts every record in the map, whatever its key.
+                foreach (var item in Map.Values) {
+                    if (item.Asset.targetLanguage == LocaleControl.LanguageCode) {
                         ++ln_cnt;
                     }
                 }
