@@ -373,6 +373,7 @@ namespace com.quaretra.superstar.app.control.contents {
 		/// Example: previous 10000 with promote gives 9500..9999.
 		/// </summary>
 		static int CalcScore(Ranking ranking, TYPE type, int npcIndex, int promote = 5) {
+			if (ranking == null) return GetScore(type, npcIndex);
 			var minScore = 0;
 			var maxScore = int.MaxValue;
 			if (0 < promote) {
