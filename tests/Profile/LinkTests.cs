@@ -55,6 +55,13 @@ namespace Tests.Profile
 			Assert.Equal(CouponPopup.STATE.AlreadyUsedSameCoupon, use("10203040"));
 			Assert.Equal(CouponPopup.STATE.NotExistCoupon, use("99999999"));
 			Assert.Equal(CouponPopup.STATE.ExpiredCoupon, use("90909090"));
+			// The server gone: the failed request closes the indicator and leaves the code to send again.
+			Server.Dispose();
+			Type(C + "Step1/Input0", "1020");
+			Type(C + "Step1/Input1", "3040");
+			Tap(C + "Step1_BtnOk");
+			Assert.True(GameBoot.Until(() => !LoadingIndicator.IsActive));
+			Assert.Equal(CouponPopup.STATE.Input, coupon.State);
 		}
 
 		[Fact]

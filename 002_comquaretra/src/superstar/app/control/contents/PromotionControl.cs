@@ -494,8 +494,7 @@ namespace com.quaretra.superstar.app.control.contents
 					}
 					else
 					{
-						// Failure codes not listed here never invoke the callback, so the caller
-						// gets no result for them and Except is never sent.
+						// Failure codes not listed here are reported to the caller as Except.
 						switch (handle.code)
 						{
 						case -9000:
@@ -522,6 +521,12 @@ namespace com.quaretra.superstar.app.control.contents
 							if (callback != null)
 							{
 								callback(USE_COUPON_RESULT.AlreadyUsedSameCoupon);
+							}
+							break;
+						default:
+							if (callback != null)
+							{
+								callback(USE_COUPON_RESULT.Except);
 							}
 							break;
 						}
