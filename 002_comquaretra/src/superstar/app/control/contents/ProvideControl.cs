@@ -1037,6 +1037,7 @@ namespace com.quaretra.superstar.app.control.contents
 				
 			} else {
 				ProvideControl.ViewList.RemoveFirst();
+				ProvideControl.OpenPopup(tag);
 			}
 		}
 		private static void OpenTicket(Provide provide, Params info, string tag = "")
