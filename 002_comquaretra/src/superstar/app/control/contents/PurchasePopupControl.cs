@@ -123,9 +123,12 @@ namespace com.quaretra.superstar.app.control.contents {
 		/// </summary>
 		public static Data FindBySceneType(UseSceneType type) {
 			var lastTriggerTime = System.TimeExtension.MsToDateTime(GetPurchasePopupConfirmTimeMs(type));
-			// Before 06:00 the threshold is this morning's 06:00, so a confirmation made after
+			// Before 06:00 the threshold is the previous morning's 06:00, so a confirmation made after
 			// midnight but before 06:00 still blocks the next showing.
 			var nextTriggerTime = TimeControl.CurrentTime.Date.AddHours(6d);
+			if (TimeControl.CurrentTime < nextTriggerTime) {
+				nextTriggerTime = nextTriggerTime.AddDays(-1d);
+			}
 			if (nextTriggerTime > lastTriggerTime) {
 				foreach(var pair in Map) {
 					var data = pair.Value;
