@@ -527,12 +527,12 @@ public class SelectMusicControl
 			else if((searchFlags & SEARCH_TYP_REWARD) == 0 && s.Type == TYPE.Reward)
 				continue;
 
-			// Casts every matching slot to FoldableData, which music slots are not, so open/closed
-			// filtering assumes header-type searches only.
-			FoldableData fd = (FoldableData)(s.Data);
-			if  ((searchFlags & SEARCH_OPENED) == 0 && fd.IsOpened)
+			// Open/closed filtering applies only to slots carrying FoldableData; music and reward
+			// slots are not filtered by it.
+			FoldableData fd = s.Data as FoldableData;
+			if  (fd != null && (searchFlags & SEARCH_OPENED) == 0 && fd.IsOpened)
 				continue;
-			else if((searchFlags & SEARCH_CLOSED) == 0 && fd.IsOpened == false)
+			else if(fd != null && (searchFlags & SEARCH_CLOSED) == 0 && fd.IsOpened == false)
 				continue;
 
 			// 条件通りなので、インデックスを返す。
