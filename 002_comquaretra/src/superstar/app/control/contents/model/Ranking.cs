@@ -65,13 +65,13 @@ namespace com.quaretra.superstar.app.control.contents.model
             }
 		}
 		/// <summary>
-		/// This getter returns itself, so reading Level recurses until the stack overflows.
+		/// Always -1: User holds no level.
 		/// </summary>
 		public int Level
 		{
 			get
 			{
-                return Level;
+                return -1;
 			}
 		}
         public InventoryControl.CardItem CardItem
