@@ -12,6 +12,7 @@ namespace com.quaretra.superstar.app.control.contents.model
     {
         public RankingRecord( IRecord raw )
         {
+            Raw = raw;
             List = new List<RecordInfo>();
             List.Add( new RecordInfo( raw.music1ID, raw.score1 ) );
             List.Add( new RecordInfo( raw.music2ID, raw.score2 ) );
