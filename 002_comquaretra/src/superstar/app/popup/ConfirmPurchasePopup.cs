@@ -100,8 +100,8 @@ namespace com.quaretra.superstar.app.popup
 
         protected override void OnClose()
 		{
-            // Box is the UITexture component, so this removes the component, not its GameObject.
-            GameObject.Destroy(Box);
+            // Box is the UITexture component; only its texture is cleared so the next build can set a new one.
+            Box.mainTexture = null;
 		}
 
 		private void OnClickPrice()
