@@ -138,6 +138,10 @@ namespace com.quaretra.superstar.app.popup {
 							OnComplete();
 						});
 					}
+					else {
+						// show
+						Show();
+					}
 				}, LoginControl.Auth, LoginControl.AccountCode, LoginControl.LoginAccessToken);
 			}
 			else {
