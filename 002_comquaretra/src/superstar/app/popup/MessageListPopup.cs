@@ -257,6 +257,11 @@ public class MessageListPopup : Popup
                     });
 
                     break;
+
+                default:
+                    Show();
+                    Refresh(true);
+                    break;
             }
         });
 
