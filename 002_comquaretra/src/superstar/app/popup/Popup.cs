@@ -276,9 +276,9 @@ namespace com.quaretra.superstar.app.popup
 
                 // 参照をキャッシュ
                 pop.savePrefab = prefab;
-                // The key is prefab.name, which for a Resources load normally matches the last
-                // part of the path, so later lookups by name find it.
-                Popup.Map.Add(prefab.name, pop);
+                // The key is the requested name, so later lookups by name find it.
+                pop.mapKey = name;
+                Popup.Map.Add(name, pop);
 
                 // ポジションの再設定
                 Vector3 pos = pop.transform.localPosition;
@@ -363,6 +363,7 @@ namespace com.quaretra.superstar.app.popup
 
             // 参照をキャッシュ
             pop.savePrefab = go;
+            pop.mapKey = go.name;
             Popup.Map.Add(go.name, pop);
 
             // ポジションの再設定
@@ -924,6 +925,7 @@ namespace com.quaretra.superstar.app.popup
         }
         public bool IsAutoSetup;
         GameObject savePrefab;
+        string mapKey;
 
         /// <summary>
         /// ポップアップを閉じる
@@ -978,9 +980,9 @@ namespace com.quaretra.superstar.app.popup
                 {
                     // ポップアップの無効化を行う
                     ParamBuffer = null;
-                    // Map is keyed by prefab or scene object name, matching the key used in Get
-                    // and loadScene, so a later Get reloads a fresh instance.
-                    Popup.Map.Remove(this.savePrefab.name);
+                    // Map is keyed by the key stored when the popup was cached in Get or
+                    // loadScene, so a later Get reloads a fresh instance.
+                    Popup.Map.Remove(this.mapKey);
                     savePrefab = null;
 
                     Popup.UnregistOpened(this);
