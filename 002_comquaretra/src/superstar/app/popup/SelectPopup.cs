@@ -162,6 +162,8 @@ namespace com.quaretra.superstar.app.popup
             }
 
             // Restore.
+            var buttonStartY = ButtonStartY;
+            var bgDefaultHeight = BgDefaultHeight;
             if (p.useRestore)
             {
                 RestoreCallback = p.restoreCallback;
@@ -181,8 +183,8 @@ namespace com.quaretra.superstar.app.popup
 
                 // Without the restore entry its 210-unit slot is removed: buttons move up by 210
                 // and the background shrinks by the same amount.
-                ButtonStartY += 210;
-                BgDefaultHeight -= 210;
+                buttonStartY += 210;
+                bgDefaultHeight -= 210;
             }
 
 			// Layout에 지정된 위치가 있으면 그쪽을 따른다.
@@ -193,21 +195,21 @@ namespace com.quaretra.superstar.app.popup
 				if (BtnOkVisible)
 				{
 					Vector3 v = BtnOkBase.transform.localPosition;
-					v.y = ButtonStartY - row * ItemSize.y;
+					v.y = buttonStartY - row * ItemSize.y;
 					BtnOkBase.transform.localPosition = v;
 				}
 
 				if (BtnCancelVisible)
 				{
 					Vector3 v = BtnCancelBase.transform.localPosition;
-					v.y = ButtonStartY - row * ItemSize.y;
+					v.y = buttonStartY - row * ItemSize.y;
 					BtnCancelBase.transform.localPosition = v;
 				}
 
 				if (Bg.gameObject)
 				{
 					Vector3 v = Bg.transform.localScale;
-					v.y = BgDefaultHeight + row * ItemSize.y;
+					v.y = bgDefaultHeight + row * ItemSize.y;
 					Bg.transform.localScale = v;
 				}
 			}
@@ -225,7 +227,7 @@ namespace com.quaretra.superstar.app.popup
         }
 
         /// <summary>
-        /// Clones and child items in ItemObjs are destroyed and callbacks cleared, so a later open
+        /// Clones in ItemObjs are destroyed and callbacks cleared, so a later open
         /// starts with no selection and no stale handlers.
         /// </summary>
         protected override void OnClose()
@@ -236,7 +238,7 @@ namespace com.quaretra.superstar.app.popup
             {
                 for (int i = 0; i < ItemObjs.Length; ++i)
                 {
-                    if (ItemObjs[i])
+                    if (null != ItemType && ItemObjs[i])
                         GameObject.Destroy(ItemObjs[i]);
                 }
 
@@ -759,6 +761,7 @@ namespace com.quaretra.superstar.app.popup
         {
             // Cancel before the base close, so the coroutines stop on their next check.
             CancellableSignal.Cancel(tipCs);
+            tipCor = null;
             base.OnClose();
         }
     }
