@@ -96,9 +96,9 @@ namespace com.quaretra.superstar.app.popup
         {
             //점수
             uint _integer = (uint)(scoreValue);
-            // Float error can make the tenths digit come out one lower than written. For example,
-            // 0.3 * 10 can truncate to 2.
-            uint _float = (uint)((scoreValue - _integer) * 10f);
+            // The fraction is taken in decimal so float error does not drop the tenths digit one
+            // lower than written. For example, 0.3 * 10 in float can truncate to 2.
+            uint _float = (uint)(((decimal)scoreValue - _integer) * 10m);
             
             ScoreBonusNum.Value = _integer;
             
@@ -134,7 +134,7 @@ namespace com.quaretra.superstar.app.popup
             
             //RP
             uint _integer2 = (uint)goldValue;
-            uint _float2 = (uint)((goldValue - _integer2) * 10f);
+            uint _float2 = (uint)(((decimal)goldValue - _integer2) * 10m);
             
             RpBonusNum.Value = _integer2;
             
