@@ -54,10 +54,11 @@ namespace com.quaretra.superstar.app.scene
                 GameControl.SelectedMusicCode = 47;
             } else {
                 MusicControl.Data md = GameControl.SelectedMusic;
-                // If the chosen difficulty is not installed, the scene stops here. No rank request
-                // is made, so the wait and loading steps never start.
+                // If the chosen difficulty is not installed, loading is rolled back here. No rank
+                // request is made, so the wait and loading steps never start.
                 if (!md.IsInstalled(GameControl.SelectedDifficult)) {
                     Debug.LogError("Resource Not Installed");
+                    Rollback();
                     return;
                 }
             }
@@ -1395,11 +1396,17 @@ namespace com.quaretra.superstar.app.scene
             
             if(audioLoadingException != null) {
                 Debug.LogError(audioLoadingException);
+                Rollback();
+                while(CancellableSignal.IsCanceled(signal) == false) {
+                    yield return wfef;
+                }
+                yield break;
             }
         }
 
         private IEnumerator OnLoading_7_SeqContext(CancellableSignal signal, MusicControl.Data md)
         {
+            bool isSeqFailed = false;
             try {
                 //- 작업에 필요한 시퀀서를 로딩
                 Datas.LoadedContext = new SEQ.SeqContext();
@@ -1411,11 +1418,18 @@ namespace com.quaretra.superstar.app.scene
                 else {
                     seqUri = WWWFile.DownloadPath.GetFileInstalledUri(md.SeqDownloadPath(GameControl.SelectedDifficult));
                 }
-                // Errors are logged and loading goes on. Later steps then use whatever context was
-                // stored in Datas.
+                // Errors are logged and loading is rolled back, so later steps never use a bad
+                // context.
                 Datas.LoadedContext.OpenFromUri(seqUri);
             } catch(Exception e) {
                 UnityEngine.Debug.LogError(e);
+                isSeqFailed = true;
+            }
+            if(isSeqFailed == true) {
+                Rollback();
+                while(CancellableSignal.IsCanceled(signal) == false) {
+                    yield return 0;
+                }
             }
             yield break;
         }
