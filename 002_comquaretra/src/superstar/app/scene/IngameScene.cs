@@ -325,7 +325,7 @@ namespace com.quaretra.superstar.app.scene
                 }
 
                 results.IngameScore = ingameScore;
-                results.TotalScore = ingameScore;
+                results.TotalScore = totalScore + gemBonusScore;
 
                 // The loop indexes gd.ArtistList and gi.CardItemList by member position, so gi
                 // must be non-null and both lists must be at least as long as MemberScores. A null
