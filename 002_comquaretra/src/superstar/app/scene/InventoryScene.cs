@@ -201,6 +201,7 @@ namespace com.quaretra.superstar.app.scene
 
 			// This must run before the group panel reads DisplayGroupList through GroupUpdateData.
 			InventoryControl.UpdateDisplayGroupList();
+			pageMaxCount = InventoryControl.DisplayGroupList.Count;
 			// Capacity comes from the inventory maximum at open time. A later increase in the
 			// maximum does not reallocate this list.
 			CardList = new FastArray<InventoryControl.CardItem>(cardMaxCount);
@@ -1541,9 +1542,11 @@ namespace com.quaretra.superstar.app.scene
 				{
 					InventoryControl.CardItem materialCardItem = materialCardItems[i];
 
-					// Find may return null. A null here would throw when Rate is read in the loop
-					// below.
-					controlItems.Add(CardIntensifyControl.Find(cardItem.IntensifyCode, materialCardItem.IntensifyCode));
+					// Find may return null. Such a pair has no entry and is skipped for the
+					// loop below.
+					CardIntensifyControl.Item controlItem = CardIntensifyControl.Find(cardItem.IntensifyCode, materialCardItem.IntensifyCode);
+					if (controlItem != null)
+						controlItems.Add(controlItem);
 
 					materials.Add(GetMaterialCardObject(cardItem, materialCardItem, i));
 				}
