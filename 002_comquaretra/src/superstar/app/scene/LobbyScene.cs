@@ -236,8 +236,8 @@ namespace com.quaretra.superstar.app.scene
 
         /// <summary>
         /// Reports the step as PROFILE_SETTING, then shows the reward cards the server returns
-        /// before the account choice. If the call fails or returns no rewards, nothing else is
-        /// opened and the scene stays in WaitForSelectStar.
+        /// before the account choice. If the call fails or returns no rewards, the account choice
+        /// opens directly.
         /// </summary>
         private void SetTutorialCompleteAndReceiveCard()
         {
@@ -281,7 +281,15 @@ namespace com.quaretra.superstar.app.scene
 
                             }, "tutorialNormalCardPack30");
                         }
+                        else
+                        {
+                            NewGame_AccountConfirm();
+                        }
 
+                    }
+                    else
+                    {
+                        NewGame_AccountConfirm();
                     }
                 }, (short)nextStep);
 
@@ -343,8 +351,8 @@ namespace com.quaretra.superstar.app.scene
 
                     Game.tutorialStepComplete((Client.NetworkHandler handle) => {
                         
-                        // On failure the loading indicator stays active and the scene does not
-                        // change.
+                        // On failure the loading indicator is completed and the account choice
+                        // opens again.
                         if(handle.isSucceed)
                         {
                             // 아바타 업로드가 필요하다
@@ -363,6 +371,11 @@ namespace com.quaretra.superstar.app.scene
                                 
                             });
 
+                        }
+                        else
+                        {
+                            LoadingIndicator.Complete();
+                            NewGame_AccountConfirm();
                         }
                     }, (short)nextStep);
                 }
@@ -705,8 +718,8 @@ namespace com.quaretra.superstar.app.scene
         }
 
         /// <summary>
-        /// Only Ok reaches LeagueDone. Any other result leaves the lobby in League_Weekly_Rank
-        /// without the ranking panel.
+        /// Every result reaches LeagueDone, so a failed fetch still shows the lobby with the
+        /// ranking data already held.
         /// </summary>
         private void SetStateLeagueWeeklyRank()
         {
@@ -725,6 +738,7 @@ namespace com.quaretra.superstar.app.scene
                         SetStateLeagueDone();
                         break;
                     default:
+                        SetStateLeagueDone();
                         break;
                 }
             });
@@ -732,7 +746,7 @@ namespace com.quaretra.superstar.app.scene
 
         /// <summary>
         /// Fetches attendance and shows the popup. If the info shows attendance already taken,
-        /// nothing opens and the flow stops in this state.
+        /// the flow goes on to the weekly rank.
         /// </summary>
         private void SetStateAttendancePopup()
         {
@@ -763,6 +777,10 @@ namespace com.quaretra.superstar.app.scene
                             {
                                 SetStateLeagueWeeklyRank();
                             });
+                        }
+                        else
+                        {
+                            SetStateLeagueWeeklyRank();
                         }
                          break;
                     }
