@@ -828,9 +828,9 @@ namespace com.quaretra.superstar.app.scene
 			LeagueWeeklyControl.WeeklyRanking myRanking = LeagueWeeklyControl.MyRanking;
 			LeagueWeeklyControl.WeeklyRanking highRanking = null;
 			// A smaller Rank number means a higher place. The popup shows the entry at Rank + 1 in
-			// RankingList, so this relies on that list's indexing lining up with rank values. Both
-			// rankings must be non-null here.
-			if ( myRanking.Rank < PrevRanking.Rank ) {
+			// RankingList, so this relies on that list's indexing lining up with rank values. The
+			// current ranking must be non-null here.
+			if ( null != PrevRanking && myRanking.Rank < PrevRanking.Rank ) {
 				// Example: if the player rises from rank 5 to rank 3, the entry at index 4 is the
 				// one shown as overtaken.
 				highRanking = LeagueWeeklyControl.RankingList[ (int)( myRanking.Rank + 1 ) ];
