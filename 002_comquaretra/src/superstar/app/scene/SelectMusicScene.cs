@@ -1046,6 +1046,8 @@ namespace com.quaretra.superstar.app.scene
                     this.MainView.MusicRecord.UpdateWorldRecord(this.GetSelectMusicRecordViewData_WorldRecord(mr, this.MainView.MusicRecord.GetSharedParam()));
                     this.MainView.MusicRecord.UpdateMyRecord(this.GetSelectMusicRecordViewData_MyRecord(record, this.MainView.MusicRecord.GetSharedParam()));
 
+                    if (rankData == null) return;
+
                     List<WWWFile.DownloadPath> downloadPathList = new List<WWWFile.DownloadPath>();
                     foreach (MusicRankingControl.MusicRanking r in rankData.List)
                     {
