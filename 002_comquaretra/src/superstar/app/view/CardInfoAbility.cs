@@ -346,8 +346,8 @@ namespace com.quaretra.superstar.app.view
             }
             else
             {
-                // The energy bar is scaled by maxCardScore, not maxCardEnergy.
-                EnergyGauge.ApplyGauge(p.maxCardScore, p.energy, deltaEnergy);
+                // The energy bar is scaled by maxCardEnergy.
+                EnergyGauge.ApplyGauge(p.maxCardEnergy, p.energy, deltaEnergy);
                 EnergyGauge.ApplyColor(GaugeColorPalette[0]);
             }
         }
