@@ -547,6 +547,11 @@ namespace com.quaretra.superstar.app.view
                 SetLevelTexture(p.isRCard, p.levelTextures, p.level);
                 IsEnabledReflection = p.useReflection;
 
+                if (null != Glow && null != Glow.gameObject)
+                {
+                    Glow.gameObject.SetActive(p.useGlow);
+                }
+
                 SetEmblemTexture(p.emblemPath);
                 SetThemeNameTexture(p.themePath);
                 SetArtistNameTexture(p.artistPath);
