@@ -26,6 +26,10 @@ namespace com.quaretra.superstar.app.view
         public static void Show(string url)
         {
             // WebViewObjectを生成する
+            if (Instance.ViewObject != null)
+            {
+                GameObject.Destroy(Instance.ViewObject.gameObject);
+            }
             Instance.ViewObject = (new GameObject("WebViewObject")).AddComponent<WebViewObject>();
             Instance.ViewObject.Init(
                 (msg) =>
