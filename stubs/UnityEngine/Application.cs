@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's Time, Debug, Application, PlayerPrefs, Screen and Input (the engine is
 // not on this machine). Time runs in fixed frames (Host.FrameTime); data folders come from
 // $UNITY_STANDIN_DATA (default: <temp>/unity-standin), the streaming assets are the ones the game ships (as
-// Resources: $UNITY_STANDIN_STREAMING or 002_comquaretra/src/StreamingAssets); Input and the connection are fed by
+// Resources: $UNITY_STANDIN_STREAMING or src/StreamingAssets); Input and the connection are fed by
 // the host through Host.Set*.
 using System;
 using System.Collections.Generic;

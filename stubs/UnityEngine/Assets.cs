@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's assets and Resources (the engine is not on this machine). No art ships:
 // a prefab load gives a blank placeholder (Host.PrefabLoaded fills it), a texture load a blank texture; a TextAsset load reads the file
-// the game ships under 002_comquaretra/src/Resources (or $UNITY_STANDIN_RESOURCES) and is null when absent.
+// the game ships under src/Resources (or $UNITY_STANDIN_RESOURCES) and is null when absent.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -119,7 +119,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// A folder the game ships: $env, else 002_comquaretra/src/<name> found upwards from the program or the
+		// A folder the game ships: $env, else src/<name> found upwards from the program or the
 		// working directory (null if none).
 		internal static string Shipped(string env, string name)
 		{
@@ -128,7 +128,7 @@ namespace UnityEngine
 			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
-					string candidate = Path.Combine(d.FullName, "002_comquaretra", "src", name);
+					string candidate = Path.Combine(d.FullName, "src", name);
 					if (Directory.Exists(candidate)) return candidate;
 				}
 			return null;
