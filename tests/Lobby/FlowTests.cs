@@ -80,6 +80,17 @@ namespace Tests.Lobby
 			Attend();
 			Assert.Null(GameObject.Find(Popups + "Popup_Weekly_League_Ranking(Clone)"));
 			Assert.Equal("Rising League", Scene.MainView.title.text);
+
+			// The server gone as the Lobby opens: the failed mail and reward requests go on to the
+			// attendance, whose failure notice opens.
+			Score(0, 50000);
+			Shutdown();
+			Server.Server.ClockOffsetMs += WEEK_MS;
+			Boot();
+			Assert.True(Until(() => LeagueWeeklyControl.IsReward && SceneControl.SceneId == SCENE.Lobby));
+			Server.Dispose();
+			notice = Shown(Popups + "Popup_Notice_1Btn(Clone)").GetComponent<Popup>();
+			Assert.Equal(LocaleControl.GetString(31053001), notice.MessageLabel[0].text);
 		}
 
 		[Fact]

@@ -154,6 +154,23 @@ namespace Tests.Lobby
 		}
 
 		[Fact]
+		public void WithTheServerGoneAMailsTakeGivesNothingAndLeavesTheTake()
+		{
+			Attend();
+			Press("Lobby/Bottom/BtnMessage");
+			string list = Popups + "Popup_Message_List(Clone)/", mail = Popups + "Popup_Message_Contents(Clone)";
+			Assert.NotNull(Shown(list + "ReceiptBase"));
+			Server.Dispose();
+			// A failed take from the mail: no reward popup, the take is still there.
+			Press(list + "DragPanel/1");
+			Press(mail + "/ReceiptBase");
+			Assert.NotNull(Shown(mail + "/ReceiptBase"));
+			Assert.Null(GameObject.Find(Popups + "Popup_Reward(Clone)"));
+			Assert.True(GameObject.Find(mail).GetComponent<MessageContentsPopup>().ReceiptBaseBoxCollider.enabled);
+			Assert.Equal(2, MessageControl.DisplayList.Count);
+		}
+
+		[Fact]
 		public void InventoryEquipsUnequipsAndSellsTheSelectedCard()
 		{
 			Attend();

@@ -79,6 +79,15 @@ namespace Tests.Model
 			ObserverMap.Unregist(7, first);
 			ObserverMap.NotifyObservers(7, "y");
 			Assert.Equal("1x2x2y", log);
+			// A handler that unregisters itself while notified: the ones after it are still notified.
+			string heard = "";
+			Action<int, object> once = null;
+			once = (t, o) => { heard += "o"; ObserverMap.Unregist(8, once); };
+			ObserverMap.Regist(8, once);
+			ObserverMap.Regist(8, (t, o) => heard += "2");
+			ObserverMap.NotifyObservers(8);
+			ObserverMap.NotifyObservers(8);
+			Assert.Equal("o22", heard);
 			ObserverMap.Close();
 			ObserverMap.Regist(7, first);
 			ObserverMap.NotifyObservers(7, "z");

@@ -173,5 +173,20 @@ namespace Tests.Profile
 			Assert.True(GameBoot.Until(() => GameBoot.Opened(SceneControl.SCENE_TYPE.Title)));
 			Assert.False(LoginControl.IsAccountExists);
 		}
+
+		[Fact]
+		public void ALeaveThatFailsOnTheServerShowsTheFailurePopup()
+		{
+			SignUp(Email, Password);
+			const string D = GameBoot.Popups + "Popup_DeleteAccount(Clone)/";
+			Tap(Info + "My/Login/BtnLeave");
+			Tap(D + "WarningBtnOk");
+			Type(D + "PWInput", Password);
+			Type(D + "PWReInput", Password);
+			Server.Dispose();
+			Tap(D + "InputBtnOk");
+			Assert.NotNull(GameBoot.Shown(GameBoot.Popups + "Popup_Exception_1Btn(Clone)"));
+			Assert.True(LoginControl.IsAccountExists);
+		}
 	}
 }

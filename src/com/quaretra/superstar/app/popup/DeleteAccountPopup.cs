@@ -76,9 +76,8 @@ namespace com.quaretra.superstar.app.popup
 			PWHeader.color = SignUpPopup.LabelColorGrey;
 			PWReHeader.color = SignUpPopup.LabelColorGrey;
 
-			// Both bounds are read from the same config key, PasswordMaxLength; only the defaults
-			// differ.
-			int minPWLength = ConfigControl.GetSafe(LoginControl.PasswordMaxLength, client.model.type.GameConfig.MIN_PASSWORD_COUNT);
+			// Each bound is read from its config key, with LoginControl's bound as the default.
+			int minPWLength = ConfigControl.GetSafe(LoginControl.PasswordMinLength, client.model.type.GameConfig.MIN_PASSWORD_COUNT);
 			int maxPWLength = ConfigControl.GetSafe(LoginControl.PasswordMaxLength, client.model.type.GameConfig.MAX_PASSWORD_COUNT);
 
 			// Checks run in order: empty fields show no message, then a mismatch, then the length;
@@ -170,7 +169,7 @@ namespace com.quaretra.superstar.app.popup
 						switch(handle.code)
 						{
 						// Only these server codes reopen step 2 with cleared fields; any other
-						// code leaves the popup hidden with no notice.
+						// code opens the shared failure popup.
 						case -3002:
 						case -3000:
 						case -3027:
@@ -194,6 +193,7 @@ namespace com.quaretra.superstar.app.popup
 							);
 							break;
 						default:
+							ApiExceptControl.Except(handle.code);
 							break;
 						}
 					}

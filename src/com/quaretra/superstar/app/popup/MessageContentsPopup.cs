@@ -237,6 +237,12 @@ namespace com.quaretra.superstar.app.popup {
 							
 						LoadingIndicator.Complete();
 
+						// A failed claim shows the popup again with its claim row as it was.
+						if (result != MessageControl.TAKE_ATTACHMENT_RESULT.Ok) {
+							Show();
+							return;
+						}
+
 						// 통과
 						ProvideControl.Clear();
 						ProvideControl.AddRewards(list);

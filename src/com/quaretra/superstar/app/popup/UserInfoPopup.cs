@@ -230,6 +230,12 @@ namespace com.quaretra.superstar.app.popup
 				// At or above the maximum level the text changes to the max-level string instead
 				// of the experience numbers.
 				isMaxLevel = LevelControl.MaxLevel <= level;
+				// The experience this level needs to reach the next one.
+				LevelControl.Data levelData = LevelControl.Find((short)level);
+				if (levelData != null)
+				{
+					maxExp = levelData.Exp;
+				}
 
 				ExpGauge.Value = exp / maxExp;
 

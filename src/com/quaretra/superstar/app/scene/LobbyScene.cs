@@ -422,8 +422,7 @@ namespace com.quaretra.superstar.app.scene
 
             LoadingIndicator.Active();
 
-            // Only Ok moves on. Any other result leaves the scene in Message with the indicator
-            // completed and no popup.
+            // Any other result than Ok moves on as Ok does: the Lobby opens without the new list.
             MessageControl.GetMessageList(true,
                 (MessageControl.GET_MESSAGE_LIST_RESULT result) =>
             {
@@ -432,6 +431,7 @@ namespace com.quaretra.superstar.app.scene
                 switch (result)
                 {
                     case MessageControl.GET_MESSAGE_LIST_RESULT.Ok:
+                    default:
                         // Players still in the tutorial skip the league reward and attendance
                         // popups.
                         if (TutorialControl.IsCompleted)
@@ -462,7 +462,7 @@ namespace com.quaretra.superstar.app.scene
 
         /// <summary>
         /// Every outcome except Ok ends the same way: attendance if it has not been taken today,
-        /// otherwise the weekly rank. A result with no case here stalls the flow in this state.
+        /// otherwise the weekly rank.
         /// </summary>
         private void SetStateLeagueWeeklyReward()
         {
@@ -494,8 +494,9 @@ namespace com.quaretra.superstar.app.scene
                             }
                         });
                         break;
-                    // No popup for this case; the flow continues straight away.
+                    // No popup for this case or a failed request; the flow continues straight away.
                     case LeagueWeeklyControl.LEAGUE_GET_REWARD_RESULT.RewardPeriodOver:
+                    default:
                         if (!AttendanceSystemControl.AttendedToday)
                         {
                             SetStateAttendancePopup();

@@ -148,8 +148,8 @@ public static class ObserverMap {
       return; // 함수 종료
     }
 
-    // The next node is read only after the handler returns. A handler that removes its own node
-    // ends the walk early, because a removed node's Next is null.
+    // A handler that removes its own node leaves it unlinked (its Next null): the walk then goes on
+    // from the node that followed it before the call.
     var nextNode = linkedList.First;
     while (nextNode != null) {
       var currentAction = nextNode.Value;
@@ -158,8 +158,9 @@ public static class ObserverMap {
         nextNode = nextNode.Next;
         linkedList.Remove(removeNode);
       } else {
+        var afterNode = nextNode.Next;
         currentAction(type, arg);
-        nextNode = nextNode.Next;
+        nextNode = (nextNode.List != null) ? nextNode.Next : afterNode;
       }
     }
   }

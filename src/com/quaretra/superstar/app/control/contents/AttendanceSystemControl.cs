@@ -240,9 +240,9 @@ namespace com.quaretra.superstar.app.control.contents
         {
             Attendance.getAttendanceInfo((handle, info) =>
             {
-                // Runs before the success check, so the list is rebuilt even when the request
-                // fails.
-                OpenList(info);
+                // The list is rebuilt from the info of a successful request; a failed one brings
+                // none and leaves the last list.
+                if (info != null) OpenList(info);
 
                 if (handle.isSucceed)
                 {
